@@ -1,0 +1,8 @@
+namespace TJL
+{
+	public interface ITJLObserver
+	{
+		//error
+		bool TJLStateError(int state);
+	}
+}

@@ -1,0 +1,10 @@
+namespace zalbeRo
+{
+	public interface ITouchCheckMessage
+	{
+		/// <summary>
+		/// Returns whether a touch is accepted.
+		/// </summary>
+		bool touchCheck();
+	}
+}
