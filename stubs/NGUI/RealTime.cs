@@ -1,0 +1,8 @@
+// Small replacement for the NGUI library, written for this project: time that ignores Time.timeScale.
+using UnityEngine;
+
+public static class RealTime
+{
+	public static float time { get { return Time.unscaledTime; } }
+	public static float deltaTime { get { return Time.unscaledDeltaTime; } }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine, written for this project: the log, written to standard error.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static bool isDebugBuild { get { return true; } }
+
+		static void Write(string kind, object message) { Console.Error.WriteLine("[" + kind + "] " + (message ?? "Null")); }
+
+		public static void Log(object message) { Write("Log", message); }
+		public static void Log(object message, Object context) { Write("Log", message); }
+		public static void LogFormat(string format, params object[] args) { Write("Log", string.Format(format, args)); }
+		public static void LogWarning(object message) { Write("Warning", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning", message); }
+		public static void LogWarningFormat(string format, params object[] args) { Write("Warning", string.Format(format, args)); }
+		public static void LogError(object message) { Write("Error", message); }
+		public static void LogError(object message, Object context) { Write("Error", message); }
+		public static void LogErrorFormat(string format, params object[] args) { Write("Error", string.Format(format, args)); }
+		public static void LogException(Exception exception) { Write("Exception", exception); }
+		public static void LogException(Exception exception, Object context) { Write("Exception", exception); }
+	}
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine, written for this project: the platforms the player can run on.
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13,
+		LinuxEditor = 16
+	}
+}
