@@ -7,6 +7,8 @@ namespace TJL
 {
 	public interface ITJL
 	{
+		class STATE : ITJLState { }
+
 		//process
 		void run();
 

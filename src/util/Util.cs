@@ -4,6 +4,32 @@ namespace util
 {
 	public static class Util
 	{
+		// 文字の幅を文字ごとに測る (全角と半角で幅が違う)
+		public const bool GLOBAL_FONT_SYSTEM = true;
+		private static System.Collections.Generic.Dictionary<int, string> s_message;
+
+		// メッセージ表 (Resources/message.txt, 1 行に "番号<TAB>文字列") の文字列. 無い番号は空
+		public static wrap.String getGameMessage(int id) {
+			if (s_message == null) {
+				s_message = new System.Collections.Generic.Dictionary<int, string>();
+				TextAsset table = Resources.Load<TextAsset>("message");
+				foreach (string line in (table == null) ? new string[0] : table.text.Split('\n')) {
+					int tab = line.IndexOf('\t');
+					int no;
+					if (tab > 0 && int.TryParse(line.Substring(0, tab), out no)) {
+						s_message[no] = line.Substring(tab + 1).TrimEnd('\r');
+					}
+				}
+			}
+			string s;
+			return new wrap.String(s_message.TryGetValue(id, out s) ? s : string.Empty);
+		}
+
+		// x を中心に文字列を描く (y はベースライン)
+		public static void centerlingDrawString(drawLib.Graphics g, wrap.String str, int x, int y) {
+			g.drawString(str, x - wl3d.Utilwl3d.FONT_TINY.getBBoxWidth(str) / 2, y);
+		}
+
 		// スマートフォン (iOS/Android) 向けの実行か
 		public static bool isConnectSmartPhonePlatform() {
 			return isNativeSmartPhonePlayer();

@@ -1,0 +1,6 @@
+namespace elriRix
+{
+	public class IXSAVIOPlayerCharacter
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace misaRex
+{
+	public class NgsTransBuf
+	{
+	}
+}

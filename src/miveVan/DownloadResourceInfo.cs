@@ -1,0 +1,6 @@
+namespace miveVan
+{
+	public class DownloadResourceInfo
+	{
+	}
+}
