@@ -5,8 +5,8 @@ namespace drawLib
 {
 	/// <summary>
 	/// 書式付きの文字列. "@cRRGGBB" でそれ以降の色、"@cdefault" で描画時の色に戻し、"@n" で改行する.
-	/// 幅を超える行は折り返す.
 	/// </summary>
+	// 幅を超える行は折り返す.
 	public class FormatText
 	{
 		private wrap.String m_text = new wrap.String();

@@ -4,8 +4,8 @@ namespace drawLib
 {
 	/// <summary>
 	/// Java 風の描画先. 自分の色と反転指定を持ち、描いたものは GuiManager の今の設定に置く.
-	/// drawString の y は文字のベースライン.
 	/// </summary>
+	// drawString の y は文字のベースライン.
 	public class Graphics
 	{
 		private int m_color = -1;

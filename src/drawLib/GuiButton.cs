@@ -4,8 +4,8 @@ namespace drawLib
 {
 	/// <summary>
 	/// 画像ボタン. 作った時の GuiManager の設定の親に付き、押している間は押下画像になる.
-	/// 中で離すと isSelected が true になり、reset まで残る.
 	/// </summary>
+	// 中で離すと isSelected が true になり、reset まで残る.
 	public class GuiButton : SpriteObject
 	{
 		public bool enable = true;

@@ -6,8 +6,8 @@ namespace drawLib
 {
 	/// <summary>
 	/// UI 画像の表. 各画像はアトラス (256 枚で 1 ファイル) の 128 ピクセル升目に置く.
-	/// 絵の無い画像は、表の大きさを持つ空のテクスチャ (名前は IMAGE_NO の名前) になる.
 	/// </summary>
+	// 絵の無い画像は、表の大きさを持つ空のテクスチャ (名前は IMAGE_NO の名前) になる.
 	public class GuiImage
 	{
 		private const int PAGE = 256;

@@ -2,8 +2,8 @@ namespace drawLib
 {
 	/// <summary>
 	/// UI 画像の番号. 数字や番号付きの画像は続き番号なので、先頭に足して使える
-	/// (NUM_PLATE_0 + n, NUMERIC_FONT_12_YELLOW + n, 938 + パレット, 1075 / 1088 + スロット).
 	/// </summary>
+	// (NUM_PLATE_0 + n, NUMERIC_FONT_12_YELLOW + n, 938 + パレット, 1075 / 1088 + スロット).
 	public class GuiImageIndex
 	{
 		public enum IMAGE_NO

@@ -7,9 +7,9 @@ namespace drawLib
 {
 	/// <summary>
 	/// 2D UI の描画管理. draw 系は呼んだ時の設定 (pushSetting の priority と親) で SpriteObject / Text を作る.
-	/// "drawLib" 設定中に作ったもの、設定なしで作って常駐する親に付けなかったものは、そのフレーム限り.
-	/// LateUpdate でアニメーションとタッチ判定を進め、priority 順にエンジンへ描き、フレーム限りのものを捨てる.
 	/// </summary>
+	// "drawLib" 設定中に作ったもの、設定なしで作って常駐する親に付けなかったものは、そのフレーム限り.
+	// LateUpdate でアニメーションとタッチ判定を進め、priority 順にエンジンへ描き、フレーム限りのものを捨てる.
 	public class GuiManager : MonoBehaviour
 	{
 		// 基準点 (横: 左/中/右, 縦: 上/中/下)
@@ -229,6 +229,17 @@ namespace drawLib
 		public static Text drawString(wrap.String str, int x, int y, int pri)
 		{
 			return drawString(str, x, y, 1f, pri, ANC_LT);
+		}
+
+		// 数を文字で描く
+		public static Text drawString(int num, int x, int y, int pri, int anchor)
+		{
+			return drawString(new wrap.String(num.ToString()), x, y, 1f, pri, anchor);
+		}
+
+		public static Text drawString(wrap.String str, int x, int y, int pri, int anchor)
+		{
+			return drawString(str, x, y, 1f, pri, anchor);
 		}
 
 		public static Text drawString(wrap.String str, int x, int y, float scale, int pri, int anchor)

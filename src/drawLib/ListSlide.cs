@@ -5,9 +5,9 @@ namespace drawLib
 {
 	/// <summary>
 	/// 縦にスクロールする升目のリスト. setup の親の中の矩形 (areaSet) に、幅 ow 高さ oh の升を columns 列で並べる.
-	/// ドラッグでスクロールし (離すと滑って行にそろう)、タップで行を選ぶ. m_listSliderUD は今見えている範囲.
-	/// 描画関数は行の左上からの位置で描き、範囲外の行は描かない.
 	/// </summary>
+	// ドラッグでスクロールし (離すと滑って行にそろう)、タップで行を選ぶ. m_listSliderUD は今見えている範囲.
+	// 描画関数は行の左上からの位置で描き、範囲外の行は描かない.
 	public class ListSlide
 	{
 		public class SliderUD
@@ -95,11 +95,12 @@ namespace drawLib
 
 		private void updateRange()
 		{
+			// 行 i は [i * lh, i * lh + oh) にあり、[scroll, scroll + ah) と重なれば見える
 			float lh = Mathf.Max(1f, lineH());
-			int first = Mathf.Max(0, Mathf.FloorToInt(m_scroll / lh));
-			int last = Mathf.CeilToInt((m_scroll + m_ah + m_space) / lh);
+			int first = Mathf.Max(0, Mathf.FloorToInt((m_scroll - m_oh) / lh) + 1);
+			int end = Mathf.CeilToInt((m_scroll + m_ah) / lh);
 			m_listSliderUD.counter = Mathf.Min(m_count, first * m_columns);
-			m_listSliderUD.disp_end = Mathf.Min(m_count, last * m_columns);
+			m_listSliderUD.disp_end = Mathf.Min(m_count, end * m_columns);
 		}
 
 		private void world(out float x, out float y, out float sx, out float sy)

@@ -4,8 +4,8 @@ namespace drawLib
 {
 	/// <summary>
 	/// タッチを受ける矩形. 位置は親 (setParent) からの相対で、描画もその位置に置く.
-	/// hitCheck: 0 触れていない, 1 押した, 2 押している, 3 押したまま外へ出た, 4 中で離した.
 	/// </summary>
+	// hitCheck: 0 触れていない, 1 押した, 2 押している, 3 押したまま外へ出た, 4 中で離した.
 	public class TouchRect
 	{
 		public int m_posx;

@@ -6,9 +6,9 @@ namespace drawLib
 {
 	/// <summary>
 	/// メッセージダイアログ. 文字列と、横に並ぶボタンまたは縦に並ぶ選択肢を出す.
-	/// KeyInput はタッチ (中で離す) と キー (左右/上下・決定・戻る) で選ばせ、決めると閉じる.
-	/// 戻るキーはボタンなら最後のボタン、選択肢なら -1 を選んだことにする.
 	/// </summary>
+	// KeyInput はタッチ (中で離す) と キー (左右/上下・決定・戻る) で選ばせ、決めると閉じる.
+	// 戻るキーはボタンなら最後のボタン、選択肢なら -1 を選んだことにする.
 	public class UI_MessageDialog
 	{
 		public enum Attribute
@@ -48,6 +48,8 @@ namespace drawLib
 		private string m_title;
 		private int m_selectIndex;
 		private float m_openTime;
+		private int m_openFrame = -1;
+		private bool m_ignoreTouch;		// 開いた時に続いていたタッチは使わない
 		private LayoutObject m_base = new LayoutObject();
 
 		public UI_MessageDialog()
@@ -75,6 +77,8 @@ namespace drawLib
 		{
 			m_open = true;
 			m_openTime = UnityEngine.Time.time;
+			m_openFrame = InputUnity.Frame;
+			m_ignoreTouch = InputUnity.CountPoint > 0 || InputUnity.Released;
 			if ((m_attr & ATTR_START_CENTERING) != 0) setCenterPos();
 		}
 
@@ -177,14 +181,15 @@ namespace drawLib
 
 		public void KeyInput(MultiKeyInput key)
 		{
-			if (!m_open) return;
+			if (!m_open || m_openFrame == InputUnity.Frame) return;
+			if (m_ignoreTouch && InputUnity.CountPoint == 0 && !InputUnity.Released) m_ignoreTouch = false;
 			int n = choiceCount();
 			if (!m_custom || n == 0) {
 				// ボタンの無いお知らせはタップか決定で閉じる (待ち表示は閉じない)
-				if (m_noWaitMark && (key != null && key.oneCheckKey(InputManager.KeyCode.SELECT) || baseHit() == 4)) Close();
+				if (m_noWaitMark && (key != null && key.oneCheckKey(InputManager.KeyCode.SELECT) || !m_ignoreTouch && baseHit() == 4)) Close();
 				return;
 			}
-			for (int i = 0; i < n; i++) {
+			for (int i = 0; i < n && !m_ignoreTouch; i++) {
 				int st = choiceHit(i);
 				if (st == 1 || st == 2) m_selectIndex = i;
 				if (st == 4) {

@@ -5,8 +5,8 @@ namespace drawLib
 {
 	/// <summary>
 	/// 数を選ぶダイアログ. [-] [+] と 決定 / やめる. 上右キーで増やし、下左キーで減らす.
-	/// getResult: 1 決定, 2 取り消し, 0 まだ.
 	/// </summary>
+	// getResult: 1 決定, 2 取り消し, 0 まだ.
 	public class UI_NumSelectDialog
 	{
 		public enum VALUE_TYPE
@@ -26,6 +26,7 @@ namespace drawLib
 		private int m_max;
 		private int m_result;
 		private bool m_disable;
+		private int m_openFrame = -1;
 		private VALUE_TYPE m_type;
 		private LayoutObject m_base = new LayoutObject();
 
@@ -37,6 +38,7 @@ namespace drawLib
 			m_type = type;
 			m_result = 0;
 			m_open = true;
+			m_openFrame = InputUnity.Frame;
 			m_base.setPosition((LayoutObject.VirtualScrWidth - W) / 2, (LayoutObject.VirtualScrHeight - H) / 2);
 		}
 
@@ -63,7 +65,7 @@ namespace drawLib
 
 		public void keyInput()
 		{
-			if (!m_open || m_disable) return;
+			if (!m_open || m_disable || m_openFrame == InputUnity.Frame) return;
 			for (int i = 0; i < 4; i++) {
 				if (buttonHit(i) == 4) press(i);
 			}

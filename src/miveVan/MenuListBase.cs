@@ -6,8 +6,8 @@ namespace miveVan
 {
 	/// <summary>
 	/// 縦スクロールする選択リスト. 行は m_Base の子の RectObject で、m_Base の位置がリストの中心.
-	/// Run を毎フレーム呼ぶと、タッチ (タップで決定・ドラッグでスクロール) とキーを処理する.
 	/// </summary>
+	// Run を毎フレーム呼ぶと、タッチ (タップで決定・ドラッグでスクロール) とキーを処理する.
 	public class MenuListBase
 	{
 		public class Slider

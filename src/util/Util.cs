@@ -30,6 +30,11 @@ namespace util
 			g.drawString(str, x - wl3d.Utilwl3d.FONT_TINY.getBBoxWidth(str) / 2, y);
 		}
 
+		// データの MD5 (16 バイト). サーバーが知らせるハッシュと比べる
+		public static byte[] makeHash(byte[] data) {
+			return System.Security.Cryptography.MD5.HashData(data);
+		}
+
 		// スマートフォン (iOS/Android) 向けの実行か
 		public static bool isConnectSmartPhonePlatform() {
 			return isNativeSmartPhonePlayer();
