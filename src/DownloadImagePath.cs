@@ -138,7 +138,7 @@ public class DownloadImagePath : MonoBehaviour, IGetContentManagerObserver
         {
             var loadEndTime = JavaSystem.currentTimeMillisStatic();
             // Any request outstanding for more than 30 seconds is abandoned. The component then
-            // stays disabled until ImagePath is set again.
+            // stays disabled unless a reload is pending.
             if (loadEndTime - m_loadStartTime > 30 * 1000)
             {
                 // ロード中の場合
@@ -152,7 +152,7 @@ public class DownloadImagePath : MonoBehaviour, IGetContentManagerObserver
                 m_nowLoadingPath = string.Empty;
                 Utilwl3d.log(4, "DownloadImagePath timeout. imagePath=" + m_imagePath);
 
-                enabled = false;
+                enabled = m_reload;
             }
         }
         else
@@ -173,8 +173,8 @@ public class DownloadImagePath : MonoBehaviour, IGetContentManagerObserver
     // コンテンツのダウンロードが終了
     public void getContent(int key, int resultCode, int type, int id, int param, wrap.String uri, int mimeType, byte[] data)
     {
-        // Whether the call succeeds or fails, the key and path are cleared and the component is
-        // disabled. Data that is not mimeType 3 is dropped without a log entry.
+        // The key is cleared, the path kept only with a loaded texture (so a reload of it uses the cache), and
+        // the component stays enabled only for a pending reload. Data that is not mimeType 3 is dropped without a log entry.
         if (resultCode == 0)
         {
             // ダウンロードに成功
@@ -197,9 +197,9 @@ public class DownloadImagePath : MonoBehaviour, IGetContentManagerObserver
         }
 
         m_loadKey = 0;
-        m_nowLoadingPath = string.Empty;
+        if (m_texture == null) m_nowLoadingPath = string.Empty;
 
-        enabled = false;
+        enabled = m_reload;
     }
 
 

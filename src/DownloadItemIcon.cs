@@ -6,6 +6,7 @@ using UnityEngine;
 
 using misaRex;
 using wl3d;
+using drawLib;
 
 public class DownloadItemIcon : MonoBehaviour
 {
@@ -147,6 +148,13 @@ public class DownloadItemIcon : MonoBehaviour
 			m_uiIcon.spriteName = spriteName;
 
 			m_loading = false;	// ロード処理はここで終了
+		}
+		else
+		{
+			m_uiTexture.gameObject.SetActive(false);
+			m_uiIcon.gameObject.SetActive(false);
+			m_uiNoImage.gameObject.SetActive(true);
+			m_loading = false;
 		}
 
 	}

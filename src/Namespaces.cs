@@ -1,7 +1,6 @@
 // Namespaces that files of the game import but from which no type of this build is used.
 namespace gameMainParts { }
 namespace menu { }
-namespace observer { }
 namespace PlayerControllerPC { }
 namespace polygonLib { }
 namespace drawLib_enum { }

@@ -331,9 +331,7 @@ public class WLUITools : MonoBehaviour
 		}
 		foreach(Transform transform in uiRoot.transform.GetComponentsInChildren<Transform>())
 		{
-			// This compares a Transform with a GameObject, so the UI root itself is still visited
-			// by the loop below.
-			if(transform==uiRoot)
+			if(transform.gameObject==uiRoot)
 			{
 				continue;
 			}
@@ -357,7 +355,7 @@ public class WLUITools : MonoBehaviour
 		}
 		foreach(Transform transform in uiRoot.transform.GetComponentsInChildren<Transform>())
 		{
-			if(transform==uiRoot)
+			if(transform.gameObject==uiRoot)
 			{
 				continue;
 			}

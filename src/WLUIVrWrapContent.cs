@@ -274,7 +274,7 @@ public class WLUIVrWrapContent : MonoBehaviour {
                 obj.name = "item " + k;
                 attachVRItemEvent(eventOwner, obj, k, onUpdateItemMethod, onClickItemMethod);
 
-                offset -= itemSize;
+                offset += itemSize;
             }
         }
         else
@@ -388,7 +388,7 @@ public class WLUIVrWrapContent : MonoBehaviour {
             float max = corners[2].x + itemSize;
             // Integer division truncates toward zero, so a position within one itemSize of zero on
             // either side maps to index 0 before wrapping.
-            m_itemTopIndex = NormalizeIndex((int)((center.x + startpointCalibration.x) / itemSize));
+            m_itemTopIndex = NormalizeIndex((int)((center.x - startpointCalibration.x) / itemSize));
 
             int fillAmount = (int)((width + itemSize - 1) / itemSize);
             if (fillAmount > m_itemNum)
@@ -407,7 +407,7 @@ public class WLUIVrWrapContent : MonoBehaviour {
                 {
                     t.localPosition += new Vector3(extents * 2f, 0f, 0f);
                     distance = t.localPosition.x - center.x;
-                    int realIndex = NormalizeIndex((int)((t.localPosition.x + startpointCalibration.x) / itemSize));
+                    int realIndex = NormalizeIndex((int)((t.localPosition.x - startpointCalibration.x) / itemSize));
                     UpdateItem(t, realIndex);
                     
                 }
@@ -415,7 +415,7 @@ public class WLUIVrWrapContent : MonoBehaviour {
                 {
                     t.localPosition -= new Vector3(extents * 2f, 0f, 0f);
                     distance = t.localPosition.x - center.x;
-                    int realIndex = NormalizeIndex((int)((t.localPosition.x + startpointCalibration.x) / itemSize));
+                    int realIndex = NormalizeIndex((int)((t.localPosition.x - startpointCalibration.x) / itemSize));
                     UpdateItem(t, realIndex);
                 }
 
@@ -462,7 +462,7 @@ public class WLUIVrWrapContent : MonoBehaviour {
                 {
                     Transform t = mChildren[i];
                     float distance = t.localPosition.x - center.x;
-                    int realIndex = NormalizeIndex((int)((t.localPosition.x + startpointCalibration.x) / itemSize));
+                    int realIndex = NormalizeIndex((int)((t.localPosition.x - startpointCalibration.x) / itemSize));
                     UpdateItem(t, realIndex);
                     if (cullContent)
                     {

@@ -13,6 +13,8 @@ namespace misaRex
 		private GameDataSet m_iGDS;
 		private drawLib.Graphics m_graphics;
 		private RecvMessage m_recvMessage;
+		private ResourceManager m_resourceManager = new ResourceManager();
+		private GetContentManager m_getContentManager = new GetContentManager();
 		private bool m_appFooter;
 		private bool m_appFooterEnable;
 
@@ -30,6 +32,7 @@ namespace misaRex
 			im.setInstance(INSTANCEID.GAMEDATASET, m_iGDS);
 			m_graphics = new drawLib.Graphics();
 			im.setInstance(INSTANCEID.GRAPHICS, m_graphics);
+			im.setInstance(INSTANCEID.UI_RESOURCEMANAGER, new drawLib.UI_ResourceManager());
 			im.setInstance(INSTANCEID.GAMEOPTIONDATASET, new GameOptionDataSet());
 			TJL.ITJL tjl = new TJL.TJLClient();
 			tjl.initialize(0x10000, 0x10000, 0x10000);
@@ -39,6 +42,9 @@ namespace misaRex
 			im.setInstance(INSTANCEID.RECV_MESSAGE, m_recvMessage);
 			im.setInstance(INSTANCEID.AUTO_CONNECT, new AutoConnect());
 			im.setInstance(INSTANCEID.CHARACTER_LIST_MANAGER, new CharacterListManager());
+			im.setInstance(INSTANCEID.RESOURCE_MANAGER, m_resourceManager);
+			im.setInstance(INSTANCEID.DOWNLOADMODELINFO_MANAGER, new DownloadModelInfoManager2());
+			im.setInstance(INSTANCEID.GETCONTENT_MANAGER, m_getContentManager);
 			m_iGDS.setGameMode(GameDataSet.GAMEMODE.CHARASEL2, "GameMain.Awake()");
 		}
 
@@ -48,6 +54,10 @@ namespace misaRex
 			m_iGDS.m_oneFlameSpeed = Time.deltaTime * 60f;
 			m_iGDS.m_multiKeyInput.update();
 			m_recvMessage.proceed();
+			m_resourceManager.proceed();
+			m_getContentManager.proceed();
+			miveVan.ResPoolUnity.getCommonPool().proceed(m_iGDS.m_oneFlameSpeed);
+			miveVan.TextureArrayUnity.getCommon().proceed(m_iGDS.m_oneFlameSpeed);
 			m_iGDS.changeMainMode();
 			mainMode.IMainMode mode = m_iGDS.getMainMode();
 			if (mode != null)

@@ -147,9 +147,7 @@ namespace miveVan
         string ext = Path.GetExtension(name);
         string objName = name;
         if(!string.IsNullOrEmpty(ext)) {
-          // Replace removes every occurrence of the extension string, not only the suffix. For
-          // "a.png.png" it yields "a".
-          objName = objName.Replace(ext, string.Empty);
+          objName = objName.Substring(0, objName.Length - ext.Length);
         }
         UnityEngine.Object obj = Resources.Load(objName);
         if(obj != null) {
@@ -360,9 +358,6 @@ namespace miveVan
       if(null == resContNew) {
         return null;
       }
-      // The container returned by autoRegistResourceContainer already holds one reference for
-      // refName, so this one adds a second.
-      resContNew.incRefCounter(refName);
       return resContNew;
     }
 
@@ -666,9 +661,7 @@ namespace miveVan
     // 指定した名前のリソースの有無チェック
     public bool isExistsResource(string name)
     {
-      // The map is keyed by the short name, so unlike the other lookups this one does not strip
-      // the path from name.
-      return m_allResourceNameMap.ContainsKey(name);
+      return m_allResourceNameMap.ContainsKey(getNameOnly(name));
     }
 
     /// <summary>

@@ -550,9 +550,9 @@ namespace miveVan
                 }
                 m_refCount -= 1;
                 if( refCounter == 0 ){
-                    // Only textures from the Primary pool are queued for delayed deletion; others
+                    // Only textures from the NORMAL pool are queued for delayed deletion; others
                     // stay registered at zero references.
-                    if( m_resCont.poolType == ResPoolUnity.ResPoolType.Primary ){
+                    if( m_resCont?.poolType == ResPoolUnity.PoolType.NORMAL ){
                         m_texArray.addDeleteLink(this);
                         m_delElapsedTime = 0.0f;
                     }

@@ -65,8 +65,8 @@ namespace util
             // The string form of the download id is the key in both the pool and
             // m_commonResources, so both must use the same conversion.
             string id = dlRes.downloadID.ToString();
-            // 共通プールに登録済みならスルー
-            if (pool.isExistsResourceContiner(id)) return;
+            // 登録済みならスルー
+            if (m_commonResources.ContainsKey(id)) return;
 
             // コンテナ作成
             ResPoolUnity.ResourceContainer container = pool.registResourceContainer(id, dlRes, ResPoolUnity.PoolType.ALWAYS, REF_NAME);

@@ -750,8 +750,9 @@ namespace util
         }
         private void saveStorageCommonResourceIdList()
         {
-            // An empty list is never saved, so an older stored list remains in storage.
-            if (m_commonResIdDataSetList.Count > 0)
+            // An empty list deletes the stored one.
+            if (m_commonResIdDataSetList.Count == 0) deleteStorageCommonResourceIdList();
+            else
             {
                 try
                 {

@@ -118,6 +118,9 @@ namespace GameServer
 			catch (ObjectDisposedException)
 			{
 			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 
 		private void serve(TcpClient client)
@@ -215,7 +218,7 @@ namespace GameServer
 			else
 			{
 				status = "404 Not Found";
-				reply = new byte[0];
+				reply = start == "GET " ? ResourceService.get(path, ref status) : new byte[0];
 			}
 			StringBuilder sb = new StringBuilder("HTTP/1.1 " + status + "\r\nContent-Type: application/octet-stream\r\n");
 			sb.Append("Content-Length: " + reply.Length + "\r\nConnection: close\r\n");

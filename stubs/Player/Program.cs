@@ -26,6 +26,8 @@ namespace Player
 			int port = GameServer.Server.Start(0);
 			Environment.SetEnvironmentVariable(util.BootOption.ENV_HOST, System.Net.IPAddress.Loopback.ToString());
 			Environment.SetEnvironmentVariable(util.BootOption.ENV_PORT, port.ToString(CultureInfo.InvariantCulture));
+			// the game's virtual screen size, so that tap and screen share one coordinate system
+			Screen.SetResolution(800, 480, false);
 			GameObject cam = new GameObject("Main Camera");
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();

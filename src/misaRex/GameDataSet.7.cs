@@ -1,0 +1,7 @@
+namespace misaRex
+{
+	public partial class GameDataSet
+	{
+		public ThumbnailImage m_thumbnailImage = new ThumbnailImage();
+	}
+}
