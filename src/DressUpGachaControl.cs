@@ -218,6 +218,8 @@ public class DressUpGachaControl : MonoBehaviour
 			m_mode = Mode.LOADING;
 		}
 		
+		// The views' OnEnable in Awake came before the manager was set up; re-enable to fill them.
+		SetViewActive(Mode.END);
 		SetViewActive(m_mode);
 	}
 	
@@ -868,9 +870,7 @@ public class DressUpGachaControl : MonoBehaviour
 			return;
 		}
 				
-		// This checks m_prefabLineupElement, yet the element instantiated below is
-		// m_prefabBannerElement.
-		if (m_prefabLineupElement == null)
+		if (m_prefabBannerElement == null)
 		{
 			return;
 		}
@@ -1101,7 +1101,7 @@ public class DressUpGachaControl : MonoBehaviour
 	private string makeExpireDateText(ItemGachaDataSet itemGachaDataSet, ItemGachaManager.GachaType type)
 	{
 		//実質有効ではないとき
-		DateTime	today = DateTime.Now.AddDays(3);
+		DateTime	today = DateTime.UtcNow.AddDays(3);
 
 		if (today < itemGachaDataSet.m_publicTo)
 		{
@@ -1297,7 +1297,7 @@ public class DressUpGachaControl : MonoBehaviour
 			return;
 		}
 		
-		if (m_prefabLineupElement == null)
+		if (m_prefabGetItemElement == null)
 		{
 			return;
 		}
@@ -1427,7 +1427,7 @@ public class DressUpGachaControl : MonoBehaviour
 			return;
 		}
 		
-		if (m_prefabLineupElement == null)
+		if (m_prefabGetItemElement == null)
 		{
 			return;
 		}

@@ -213,11 +213,10 @@ public class GachaPlayButton : MonoBehaviour
 	/// @param newPlayMode プレイモード
 	private void updatePlayMode(ItemGachaManager.PlayMode newPlayMode)
 	{
-		// LOTTERY is redrawn even when the mode is unchanged if the count differs from the last
-		// one recorded. m_lastLotteryPlayCount is set from the max count while this compares the
-		// current count, so the two must be equal for the redraw to stop.
+		// LOTTERY is redrawn even when the mode is unchanged if the max count differs from the last
+		// one recorded.
 		if (m_playMode != newPlayMode ||
-			((m_playMode == ItemGachaManager.PlayMode.LOTTERY) && (m_lastLotteryPlayCount != getLotteryPlayCount())))
+			((m_playMode == ItemGachaManager.PlayMode.LOTTERY) && (m_lastLotteryPlayCount != getLotteryPlayCountMax())))
 		{
 			changePlayMode(newPlayMode);
 		}
@@ -324,8 +323,7 @@ public class GachaPlayButton : MonoBehaviour
 			m_uiButton.disabledColor = m_modeFirstFreeColor.disabled;
 			m_label1.text = "ガチャ無料券を使う";
 			m_label2.text = "<使用期限:" + getFreeTicketExpireText() + "まで>";
-			// The 300 is fixed text here and is not read from getPrice().
-			m_label3.text = "[300 "+ accountPointUnitName + " → 0 " + accountPointUnitName + "]";
+			m_label3.text = "[" + getPrice() + " "+ accountPointUnitName + " → 0 " + accountPointUnitName + "]";
 			m_label4.text = getNanigaderukanaString();
 
 			if (m_switchButton != null)
@@ -345,8 +343,6 @@ public class GachaPlayButton : MonoBehaviour
 				int playCountMax = getLotteryPlayCountMax();
 				int price = getBulkPrice();
 				
-				// The max count, not the current count, is stored here; updatePlayMode compares
-				// against this value.
 				m_lastLotteryPlayCount = playCountMax;
 				
 				string playText = isRareLottery() ? "レア宝具召喚" : "宝具召喚";
@@ -433,7 +429,7 @@ public class GachaPlayButton : MonoBehaviour
 
 		// Priority order: the first free play wins over tickets, and tickets win over paid modes.
 		// A positive ticket total therefore hides the paid and point-shortage modes completely.
-		if (itemGachaData.m_userData.m_freePlayStatus == ItemGachaFreeStatusEnum.NONE)
+		if (itemGachaData.m_userData.m_freePlayStatus == ItemGachaDataSet.FreePlayStatus.FIRST_FREE)
 		{
 			// 最初に無料で引ける
 			updatePlayMode(ItemGachaManager.PlayMode.FIRST_FREE);

@@ -18,3 +18,11 @@ namespace seqCommunication { }
 namespace transition { }
 namespace webview { }
 namespace wrapUnity { }
+namespace GuiClass { }
+namespace misaRex.scene.main { }
+namespace wl3d.data { }
+namespace elriRix.scene { }
+namespace elriRix.transition { }
+namespace mainLoop { }
+namespace protocol.protocolchara { }
+namespace protocol.characterdata { }

@@ -1,5 +1,4 @@
 using System; // for ref(C#)
-using wl = global::wrap;
 using wl3d;
 using miveVan;
 
@@ -56,7 +55,7 @@ namespace drawLib
         private int m_limitH = -1;                         // y方向のサイズ制限
 
         // 表示用文字列
-        private wl.String m_priceUnitStr = new wl.String(string.Empty);  // 通貨単位文字列
+        private wrap.String m_priceUnitStr = new wrap.String(string.Empty);  // 通貨単位文字列
         private FormatText m_fmtStatus;            // ステータス
 		private FormatText m_fmtEffect;            // エフェクト
 		private FormatText m_fmtComment;           // コメント
@@ -132,7 +131,7 @@ namespace drawLib
             m_itemData = null;
             m_setuped = false;
 			m_price = 0;
-			m_priceUnitStr = new wl.String(string.Empty);
+			m_priceUnitStr = new wrap.String(string.Empty);
 			m_priceUnitColor = 0;
 			m_itemNum = 0;
 			m_maxStackCnt = 0;
@@ -257,7 +256,7 @@ namespace drawLib
         public void setPriceInfo(
 			bool showPrice,              // [I] true:値段を表示する
             int price,                   // [I] 値段
-			wl.String priceUnitStr,      // [I] 通貨単位文字列
+			wrap.String priceUnitStr,      // [I] 通貨単位文字列
 			int priceUnitColor           // [I] 通貨単位色
 		)
         {
@@ -271,7 +270,7 @@ namespace drawLib
 			else
 			{
 				m_price = 0;
-				m_priceUnitStr = new wl.String();
+				m_priceUnitStr = new wrap.String();
 				m_priceUnitColor = 0;
 			}
         }
@@ -641,7 +640,7 @@ namespace drawLib
             }
 
 			// アイテム名を作る
-			wl.String itemName = makeItemName(itemData, m_isAddSetCount);
+			wrap.String itemName = makeItemName(itemData, m_isAddSetCount);
 
 			// アイテム名幅、高さの計算
 			int nameSw = 0;
@@ -667,7 +666,7 @@ namespace drawLib
 			}
 
 			// アイテム名座標計算(アイテム名の場合センター位置、それ以外の場合、１枚の板にアイテム名+アイコンなので少し左に寄せる
-			int nameX = ( m_limitW - nameSw ) / 2;
+			int nameX = ox + ( m_limitW - nameSw ) / 2;
 			// A scaled name is shifted right by half the icon width so the icon drawn to its left
 			// stays on the plate.
 			if( tmpScale != 1.0f )
@@ -689,7 +688,7 @@ namespace drawLib
 			}
 
 			// 板の開始X位置
-			int plateLeftX = ( limitW - equipMarkPlateX ) / 2;
+			int plateLeftX = ox + ( limitW - equipMarkPlateX ) / 2;
 
             // アイテム名のY位置
             int nameypos = oy + (nameSh - (int)(nameSh * tmpScale)) / 2;
@@ -748,7 +747,7 @@ namespace drawLib
 				nameypos += GuiImage.getH( GuiImageIndex.IMAGE_NO.MARK_SUBWIN_FRAME ) - 15;
 
 				nameSw = Utilwl3d.FONT_SMALL.getBBoxWidth( itemData.getDressUpItemName() );
-				nameX = ( limitW - nameSw ) / 2;
+				nameX = ox + ( limitW - nameSw ) / 2;
 				GuiManager.drawImage( GuiImageIndex.IMAGE_NO.TRAINING_MARK_X, nameX, nameypos, 1 );
 
 				GuiManager.setColor( Graphics.getColorOfRGB( 255, 255, 0 ) );
@@ -764,7 +763,7 @@ namespace drawLib
 		// 戻り値 :  void : 
 		//--------------------------------------------------------------
 		public void drawStringColor(
-			wl.String str, int posx, int posy,
+			wrap.String str, int posx, int posy,
 			int color,
 			float scale,
 			int priority
@@ -919,9 +918,9 @@ namespace drawLib
 		// 引数     : 
 		// 戻り値 :  void : 
 		//--------------------------------------------------------------
-		private void drawPrice( int ox, int oy, int money, wl.String priceUnitStr, int priceUnitColor, int pri )
+		private void drawPrice( int ox, int oy, int money, wrap.String priceUnitStr, int priceUnitColor, int pri )
         {
-			wl.String moneyStr = util.Util.getGameMessage( /* message.SYS_PRICE*/500) + " " + money;
+			wrap.String moneyStr = util.Util.getGameMessage( /* message.SYS_PRICE*/500) + " " + money;
 
 			// 描画サイズ計算
 			int unitW = 0;
@@ -964,18 +963,18 @@ namespace drawLib
 		    )
         {
 			// 文字列作成
-			wl.String stockStr1 = util.Util.getGameMessage( /*message.ST_STOCK1*/506 );
-			wl.String stockStr2 = util.Util.getGameMessage( /*message.ST_STOCK2*/507 );
+			wrap.String stockStr1 = util.Util.getGameMessage( /*message.ST_STOCK1*/506 );
+			wrap.String stockStr2 = util.Util.getGameMessage( /*message.ST_STOCK2*/507 );
 
-			wl.String stock;
+			wrap.String stock;
 			// Shows "n / max" only when the item can stack; otherwise just the count.
 			if( maxStackCnt > 1 )
 			{
-				stock= new wl.String( "" + itemNum + " / " + maxStackCnt );
+				stock= new wrap.String( "" + itemNum + " / " + maxStackCnt );
 		    }
 			else
 			{
-				stock = new wl.String( "" + itemNum );
+				stock = new wrap.String( "" + itemNum );
             }
 
 			// 描画サイズ計算
@@ -1071,21 +1070,21 @@ namespace drawLib
 		// 概要   : 「アイテム名＋(数値個)」作成する。
 		// 処理     : 
 		// 引数     : 
-		// 戻り値 :  wl.String : 「アイテム名＋(数値個)」
+		// 戻り値 :  wrap.String : 「アイテム名＋(数値個)」
 		//--------------------------------------------------------------
-		private wl.String makeItemName(
+		private wrap.String makeItemName(
 			misaRex.ItemDataSet itemData,  // [I] アイテム情報
 			bool isAddSetCount              // [I] true:名前に「{n}個」を付与する。
 			)
         {
-			wl.String nameStr = new wl.String(string.Empty);
+			wrap.String nameStr = new wrap.String(string.Empty);
 
 			if ( itemData == null )
 			{
 				return nameStr;
 			}
 
-			wl.String strBuff = itemData.getName();
+			wrap.String strBuff = itemData.getName();
 			if (isAddSetCount)
 			{
 				// A count is added only for stacks above 1; a single item shows the plain name.
@@ -1110,15 +1109,15 @@ namespace drawLib
 		// 概要   : アイテムの交換、売買状態メッセージを生成する
 		// 処理   : 
 		// 引数     : 
-		// 戻り値 :  wl.String : 
+		// 戻り値 :  wrap.String : 
 		//--------------------------------------------------------------
-		public static wl.String getTradeStateString(
+		public static wrap.String getTradeStateString(
 			misaRex.ItemDataSet itemData  // [I] アイテム情報
 			)
         {
 			if ( itemData == null )
 			{
-				return new wl.String();
+				return new wrap.String();
 			}
 
 			if (itemData.isPresentable())
@@ -1136,19 +1135,19 @@ namespace drawLib
 		// 概要   : 装備パラメータ用文字列
 		// 処理     : 
 		// 引数     : 
-		// 戻り値 :  wl.String : 
+		// 戻り値 :  wrap.String : 
 		//--------------------------------------------------------------
-		private wl.String makeEquipAddParamString(
+		private wrap.String makeEquipAddParamString(
 			int value  // [I] 加算値
 			)
         {
-			wl.String fmtStr = new wl.String("(@c<COLOR><VALUE>@cdefault)");
+			wrap.String fmtStr = new wrap.String("(@c<COLOR><VALUE>@cdefault)");
 
-			wl.String colorUp = new wl.String("00FF00");
-			wl.String colorDown = new wl.String("FF0000");
-			wl.String colorNone = new wl.String("default");
+			wrap.String colorUp = new wrap.String("00FF00");
+			wrap.String colorDown = new wrap.String("FF0000");
+			wrap.String colorNone = new wrap.String("default");
 
-			wl.String outStr;
+			wrap.String outStr;
 			// Positive values are green with an up arrow, negative red with a down arrow and the
 			// sign dropped, e.g. -3 gives "↓3"; zero keeps the default colour.
 			if( value > 0 )
@@ -1175,14 +1174,14 @@ namespace drawLib
 		// 概要   : アイテムステータスの文字列を作る
 		// 処理     : 
 		// 引数     : 
-		// 戻り値 :  wl.String : ステータス文字列
+		// 戻り値 :  wrap.String : ステータス文字列
 		//--------------------------------------------------------------
-		private wl.String makeItemStatusText(
+		private wrap.String makeItemStatusText(
 			misaRex.ItemDataSet itemData,  // [I] アイテム情報
             bool showUniqueStatus           // [I] true:限定ステータスを表示する
 			)
         {
-			wl.String outStr = new wl.String();
+			wrap.String outStr = new wrap.String();
 
 			if( itemData == null )
 			{
@@ -1193,14 +1192,14 @@ namespace drawLib
 			{
 	            // アクセサリー/武器/防具用
 				case (int)misaRex.ITEM_CATEGORY.EQUIP:
-					wl.String equipAtk = new wl.String( "" + itemData.nEquipWeaponDmg );
-					wl.String equipDef = new wl.String( "" + itemData.nEquipArmorDef );
-					wl.String equipSpeed = new wl.String( "" + itemData.nEquipWeaponDelay );
-					wl.String eqLimitLevel = new wl.String( "" + itemData.nEquipLimitLevel );
-					wl.String eqLimitSex = new wl.String( "" + itemData.getLimitSexStr( itemData.nEquipLimitSexBit ) );
-					wl.String eqLimitClass = itemData.getItemClassString( itemData.nEquipLimitClassBit );
+					wrap.String equipAtk = new wrap.String( "" + itemData.nEquipWeaponDmg );
+					wrap.String equipDef = new wrap.String( "" + itemData.nEquipArmorDef );
+					wrap.String equipSpeed = new wrap.String( "" + itemData.nEquipWeaponDelay );
+					wrap.String eqLimitLevel = new wrap.String( "" + itemData.nEquipLimitLevel );
+					wrap.String eqLimitSex = new wrap.String( "" + itemData.getLimitSexStr( itemData.nEquipLimitSexBit ) );
+					wrap.String eqLimitClass = itemData.getItemClassString( itemData.nEquipLimitClassBit );
 
-					wl.String baseText = new wl.String();
+					wrap.String baseText = new wrap.String();
 					// The ring break-rate line and the repair-bonus line are mutually exclusive;
 					// completed dress-up items get neither. The value placeholders are filled
 					// below under the same conditions, so the two blocks must stay in step or a
@@ -1253,7 +1252,7 @@ namespace drawLib
 						else if ( !itemData.isDressUpFlagComp() ) 
 						{
 							// 修復ボーナスが数値で返る形になってしまっていたので個別の関数で数値を返す形にしました。
-							wl.String nBonus = 0 < itemData.getRepairBonus().Length() ? itemData.getRepairBonus() : new wl.String( "--" );
+							wrap.String nBonus = 0 < itemData.getRepairBonus().Length() ? itemData.getRepairBonus() : new wrap.String( "--" );
 							outStr = Utilwl3d.replaceString( outStr, "<VL_RBONUS>", nBonus );
 						}
 					}
@@ -1277,17 +1276,17 @@ namespace drawLib
 					}
 					if( errSex )
 					{
-						eqLimitSex = new wl.String( "@cff0000" ) + eqLimitSex + "@cdefault";
+						eqLimitSex = new wrap.String( "@cff0000" ) + eqLimitSex + "@cdefault";
 					}
 					outStr = Utilwl3d.replaceString( outStr, "<VL_SEX>", eqLimitSex );
 					if( errClass )
 					{
-						eqLimitClass = new wl.String( "@cff0000" ) + eqLimitClass + "@cdefault";
+						eqLimitClass = new wrap.String( "@cff0000" ) + eqLimitClass + "@cdefault";
 					}
 					outStr = Utilwl3d.replaceString( outStr, "<VL_CLASS>", eqLimitClass );
 					if( errLevel )
 					{
-						eqLimitLevel = new wl.String( "@cff0000" ) + eqLimitLevel + "@cdefault";
+						eqLimitLevel = new wrap.String( "@cff0000" ) + eqLimitLevel + "@cdefault";
 					}
 					outStr = Utilwl3d.replaceString( outStr, "<VL_LEVEL>", eqLimitLevel );
 
@@ -1313,11 +1312,11 @@ namespace drawLib
 
 				// 消費アイテム用
 				case (int)misaRex.ITEM_CATEGORY.USE:
-					wl.String useLimitLevel = new wl.String( "" + itemData.nUseLimitLevel );
-					wl.String useLimitSex = new wl.String( "" + itemData.getLimitSexStr( itemData.nUseLimitSexBit ) );
-					wl.String useLimitClass = itemData.getItemClassString( itemData.nUseLimitClassBit );
+					wrap.String useLimitLevel = new wrap.String( "" + itemData.nUseLimitLevel );
+					wrap.String useLimitSex = new wrap.String( "" + itemData.getLimitSexStr( itemData.nUseLimitSexBit ) );
+					wrap.String useLimitClass = itemData.getItemClassString( itemData.nUseLimitClassBit );
 
-					wl.String useText = new wl.String();
+					wrap.String useText = new wrap.String();
 					useText += m_labelColor + "<LB_LEVEL>:@cdefault<VL_LEVEL>@n";
 					useText += m_labelColor + "<LB_SEX>:@cdefault<VL_SEX>@n";
 					useText += m_labelColor + "<LB_CLASS>:@cdefault<VL_CLASS>@n";
@@ -1350,24 +1349,24 @@ namespace drawLib
 
 					if( useErrSex )
 					{
-						useLimitSex = new wl.String( "@cff0000" ) + useLimitSex + "@cdefault";
+						useLimitSex = new wrap.String( "@cff0000" ) + useLimitSex + "@cdefault";
 					}
 					outStr = Utilwl3d.replaceString( outStr, "<VL_SEX>", useLimitSex );
 					if( useErrClass )
 					{
-						useLimitClass = new wl.String( "@cff0000" ) + useLimitClass + "@cdefault";
+						useLimitClass = new wrap.String( "@cff0000" ) + useLimitClass + "@cdefault";
 					}
 					outStr = Utilwl3d.replaceString( outStr, "<VL_CLASS>", useLimitClass );
 					if( useErrLevel )
 					{
-						useLimitLevel = new wl.String( "@cff0000" ) + useLimitLevel + "@cdefault";
+						useLimitLevel = new wrap.String( "@cff0000" ) + useLimitLevel + "@cdefault";
 					}
 					outStr = Utilwl3d.replaceString( outStr, "<VL_LEVEL>", useLimitLevel );
 					outStr = Utilwl3d.replaceString( outStr, "<VL_TRADE>", getTradeStateString(itemData) );
 					break;
 
 				default:
-					wl.String defaultText = new wl.String();
+					wrap.String defaultText = new wrap.String();
 
 					defaultText += m_labelColor + "<LB_TRADE>:@cdefault<VL_TRADE>@n";
 
@@ -1387,13 +1386,13 @@ namespace drawLib
 		// 概要   : アイテムエフェクトの文字列を作る
 		// 処理     : 
 		// 引数     : 
-		// 戻り値 :  wl.String : ステータス文字列
+		// 戻り値 :  wrap.String : ステータス文字列
 		//--------------------------------------------------------------
-		private wl.String makeItemEffectText(
+		private wrap.String makeItemEffectText(
 			misaRex.ItemDataSet itemData  // [I] アイテム情報
 			)
         {
-			wl.String outStr = new wl.String();
+			wrap.String outStr = new wrap.String();
 
 			if( itemData == null )
 			{
@@ -1404,7 +1403,7 @@ namespace drawLib
 			{
 				case (int)misaRex.ITEM_CATEGORY.EQUIP:
 					// アクセサリー/武器/防具用
-					wl.String equipText = new wl.String();
+					wrap.String equipText = new wrap.String();
 					if( itemData.isEquipEffectStr() )
 					{
 						equipText += m_labelColor + "<LB_EFF>:@cdefault<VL_EFF>@n";
@@ -1433,15 +1432,15 @@ namespace drawLib
         // 概要   : 　フレーバーテキストの文字列を作る
         // 処理     : 
         // 引数     : 
-        // 戻り値 :  wl.String : ステータス文字列
+        // 戻り値 :  wrap.String : ステータス文字列
         //--------------------------------------------------------------
-        private wl.String makeItemCommentText(
+        private wrap.String makeItemCommentText(
             misaRex.ItemDataSet itemData,
             int commentFlags
             )
         {
 
-            wl.String outStr = new wl.String();
+            wrap.String outStr = new wrap.String();
 
             if( itemData == null )
             {
@@ -1449,7 +1448,7 @@ namespace drawLib
             }
 
             // 装備情報
-            wl.String toolText = new wl.String();
+            wrap.String toolText = new wrap.String();
             toolText += "<VL_DESC>";
 
             outStr = Utilwl3d.replaceString( toolText, "<VL_DESC>", itemData.getComment( commentFlags ) );  //説明文
@@ -1461,13 +1460,13 @@ namespace drawLib
         // 概要   : ポテンシャル情報を持つ装備の場合のみポテンシャルを取得
         // 処理     : 
         // 引数     : 
-        // 戻り値 :  wl.String : 
+        // 戻り値 :  wrap.String : 
         //--------------------------------------------------------------
-        private wl.String makeItemPotentialText(
+        private wrap.String makeItemPotentialText(
             misaRex.ItemDataSet itemData
             )
         {
-            wl.String outStr = new wl.String();
+            wrap.String outStr = new wrap.String();
 
             if ( itemData == null )
             {
@@ -1480,7 +1479,7 @@ namespace drawLib
                 && itemData.stPotentialInfo != null
                 && itemData.stPotentialInfo.Length() != 0)
             {
-                wl.String strPotentialText         = itemData.stPotentialInfo;
+                wrap.String strPotentialText         = itemData.stPotentialInfo;
                 int       nPotentialLimitBreakMaxLv = m_iGDS.m_reinforceWindow.getLimitBreakSettingMaxLv(itemData);
                 // -1 from the limit-break lookup means no maximum level is set, so the potential
                 // counts as unlocked never; at or above the maximum it is drawn white, otherwise
@@ -1493,9 +1492,9 @@ namespace drawLib
                     strPotentialText = util.Util.getGameMessage(894) + strPotentialText;
                 }
 
-                outStr = new wl.String("@cE5BE71" + util.Util.getGameMessage(893) + ":");
+                outStr = new wrap.String("@cE5BE71" + util.Util.getGameMessage(893) + ":");
 
-                outStr += (bIsLimitBreakFullCending ? new wl.String("@cFFFFFF") : new wl.String("@c808080"));
+                outStr += (bIsLimitBreakFullCending ? new wrap.String("@cFFFFFF") : new wrap.String("@c808080"));
                 outStr += (strPotentialText + "@cdefault");
             }
 

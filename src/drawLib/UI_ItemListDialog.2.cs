@@ -13,7 +13,7 @@ public partial class UI_ItemListDialog
 	/// deactivates the dialog and closes the info dialog. After the switch, m_nDispMode is stored
 	/// and the draw and scroll state and the decision flag are reset.
 	/// </summary>
-	public void changeDispMode(int newMode, bool keepCheckBox, bool keepDispPos)
+	public void changeDispMode(int newMode, bool keepCheckBox = false, bool keepDispPos = false)
 	{
 		// Reset to -1 on every mode change, so no draw start index carries over from the previous
 		// mode.
@@ -754,7 +754,7 @@ public partial class UI_ItemListDialog
 			{
 				if (m_enableWindowAnimeSlide)
 				{
-					m_baseMenuWindow.setSlide(1);
+					m_baseMenuWindow.setSlide(2);
 					baseMenuWindowAnimPlay();
 				}
 				else
@@ -767,7 +767,7 @@ public partial class UI_ItemListDialog
 			{
 				if (m_enableWindowAnimeSlide)
 				{
-					m_baseMenuWindow.setSlide(2);
+					m_baseMenuWindow.setSlide(1);
 					baseMenuWindowAnimPlay();
 				}
 				else

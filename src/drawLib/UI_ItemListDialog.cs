@@ -691,7 +691,7 @@ namespace drawLib
 				m_msInfoDialog.Close();
 				
 				
-				m_iGDS.cancelEventCamera(2);
+				m_iGDS.cancelEventCamera(GameDataSet.CAMERA_OWNER.NPC);
 				// サムネイル表示用std3dgdkインスタンスの削除
 				if (m_dispStorageMode == false && isTradeListMode() == false) {
 					m_iGDS.m_thumbnailImage.delete();
@@ -795,7 +795,7 @@ namespace drawLib
 				baseMenuWindowAnimDraw(pri);
 			}
 			
-			priAdd(8);
+			Utilwl3d.priAdd(8);
 			
 			switch (m_nDispMode) {
 				case DISP_MODE_ITEM_LIST:		// アイテムリストの表示

@@ -919,17 +919,17 @@ namespace mainMode
                     m_menuCreateValue[MCID_CLASS] = m_selectedClassIndex;
                     Utilwl3d.log(2, "parts[1:class] = " + vIds[1]);
                     //	顔はランダム
-                    int num = random.nextInt() % 9;
+                    int num = random.nextInt(9);
                     vIds[2] = m_menuCreateData[MCID_FACE][num].m_value;
                     m_menuCreateValue[MCID_FACE] = num;
                     Utilwl3d.log(2, "parts[2:face] = " + vIds[2]);
                     //	髪タイプはランダム
-                    num = random.nextInt() % 12;
+                    num = random.nextInt(12);
                     vIds[3] = m_menuCreateData[MCID_HAIRTYPE][num].m_value;
                     m_menuCreateValue[MCID_HAIRTYPE] = num;
                     Utilwl3d.log(2, "parts[3:hair] = " + vIds[3]);
                     //	髪の毛の色はランダム
-                    num = random.nextInt() % 9;
+                    num = random.nextInt(9);
                     vIds[4] = m_menuCreateData[MCID_HAIRCOLOR][num].m_value;
                     m_menuCreateValue[MCID_HAIRCOLOR] = num;
                     Utilwl3d.log(2, "parts[4:color] = " + vIds[4]);

@@ -672,7 +672,7 @@ namespace mainMode
                 bool flag = this.m_iGDS.m_opening.isOpeningPlayedCharacter(this.m_iGDS.m_selectMyCharId);
                 if (!flag && (num >= 5 && num < 14 || num2 > 1))
                 {
-                    this.m_iGDS.m_opening.setOpeningPlayedCharacter(this.m_iGDS.m_myCharacterId);
+                    this.m_iGDS.m_opening.setOpeningPlayedCharacter(this.m_iGDS.m_selectMyCharId);
                     this.m_iGDS.m_opening.saveCharacterIds();
                     this.setModeChrsel(ModeCharaSel2.CHRSEL_MODE.SELECT_CONNECT);
                     this.m_iGDS.m_toZoneId = num3;
@@ -774,6 +774,7 @@ namespace mainMode
                 this.m_ac.proceed();
                 TJL.ITJL itjl = (TJL.ITJL)this.m_im.getInstance(misaRex.INSTANCEID.TJL);
                 itjl.cleanup();
+                this.m_ac.cleanup();
                 this.m_iGDS.setGameMode(misaRex.GameDataSet.GAMEMODE.GRAPHICTITLE, "ModeCharaSel2.makeBackToTitleMenu(force)");
             }
             else if (this.m_ac.isConnected())

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using drawLib;
 namespace mainMode
 {
 	public partial class ModeCharaSel2 : IMainMode, observer.IInputTextObserver, util.IResourceManagerObserver
@@ -151,7 +152,7 @@ namespace mainMode
 				// The request flag is cleared once it is handled, so the text input opens only
 				// once per request and not on every poll. Any other game mode leaves the request
 				// pending.
-				wrap.String defStrDef = getNetGetErrorMessage(1573);
+				wrap.String defStrDef = util.Util.getGameMessage(1573);
 				imeParam.initParam(CREATENAME_INPUT_TEXT_ID, 0, 8, false, 0, 0, m_menuCreateName, defStrDef, false);
 				clearInputRequest();
 				return true;

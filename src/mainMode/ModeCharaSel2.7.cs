@@ -1,8 +1,8 @@
 using System;
-using wl;
 using protocol.protocolchara;
 using protocol.characterdata;
 using wrap;
+using drawLib;
 using util;
 
 namespace mainMode
@@ -318,7 +318,7 @@ namespace mainMode
 			int serverType = m_gods.getGameServerSelectType();
 			
 			int selType = -1;
-			// Types 1 and 2 both map to chat selection 1 and type 3 to 2; any other stored type
+			// Type 1 maps to chat selection 0, type 2 to 1 and type 3 to 2; any other stored type
 			// skips straight to the fallback loop.
 			if( serverType == 2 )
 			{
@@ -326,7 +326,7 @@ namespace mainMode
 			}
 			else if( serverType == 1 )
 			{
-				selType = 1;
+				selType = 0;
 			}
 			else if( serverType == 3 )
 			{
@@ -900,6 +900,7 @@ namespace mainMode
 			CONNECT_RELOGIN,			// 再接続中（位置引継ぎなどで必要になってくる情報での接続を作り直す）
 			
 			ERROR			= 99,
+			OPTIMUS_ASK_RESULT, OPTIMUS_RESULT,
 		}
 	}
 }

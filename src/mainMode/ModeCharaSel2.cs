@@ -36,7 +36,7 @@ namespace mainMode
             m_ac = (AutoConnect)m_im.getInstance( INSTANCEID.AUTO_CONNECT ) ;
             m_clm = (CharacterListManager)m_im.getInstance( INSTANCEID.CHARACTER_LIST_MANAGER ) ;
             
-            m_iGDS.setKeyTimeOutLength(KEYTIMEOUT_NORMAL) ;
+            m_iGDS.setKeyTimeOutLength(GameDataSet.KEYTIMEOUT_NORMAL) ;
             
             titlePartCleanup() ;
             
@@ -304,7 +304,7 @@ namespace mainMode
             m_startCharaSelectBGM = false;
             
             //--------------------------------------------------------------------
-            Camera.mainCamera.transform.position = new Vector3( 0, 100000.0f, 0 ) ;
+            Camera.main.transform.position = new Vector3( 0, 100000.0f, 0 ) ;
             //---
             ModelBehaviour.CharaAmbient.SetMapCollider(null) ;
 

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using drawLib;
+using util;
 
 namespace mainMode
 {
@@ -591,7 +593,7 @@ namespace mainMode
 				int execId2 = m_menuData[m_menuPos].m_execId;
 				m_selItem = m_menuPos;
 				m_selParam = m_menuData[m_menuPos].m_param;
-				makeMenu(execId2, "keyEventCharacterSelect: KEY_SELECT");
+				openMenu(execId2, "keyEventCharacterSelect: KEY_SELECT");
 			}
 			else
 			{
@@ -777,7 +779,7 @@ namespace mainMode
 							int execId = m_menuData[m_menuPos].m_execId;
 							m_selItem = m_menuPos;
 							m_selParam = m_menuData[m_menuPos].m_param;
-							makeMenu(execId, "keyEventCharacterSelect: i=" + j);
+							openMenu(execId, "keyEventCharacterSelect: i=" + j);
 							return;
 						}
 					}
@@ -794,7 +796,7 @@ namespace mainMode
 							int execId3 = m_menuData[m_menuPos].m_execId;
 							m_selItem = m_menuPos;
 							m_selParam = m_menuData[m_menuPos].m_param;
-							makeMenu(execId3, "keyEventCharacterSelect: key=ESCAPE j=" + i2);
+							openMenu(execId3, "keyEventCharacterSelect: key=ESCAPE j=" + i2);
 							return;
 						}
 					}

@@ -1,11 +1,6 @@
 namespace misaRex
 {
 	using System;
-	
-	using drawLib = belvivio.drawLib;
-	using util = belvivio.util;
-	using wrap = belvivio.wrap;
-	using wl3d = wl.wl3d;
 
 	/// <summary>
 	/// Exclusive layer that shows the dress-up lottery prefab and reports when the player asks to
@@ -73,7 +68,7 @@ namespace misaRex
 				bool running = ((param & 1) != 0);
 				m_itemGachaMan.loadStart(ixsavioGacha.ItemGachaManager.GachaType.DRESSUP, m_openGachaId, true, running);
 
-				m_dressUpGachaWindow = WLUITools.OpenPrefab(null, m_dressUpGachaWindowPrefab, false, false, 100);
+				m_dressUpGachaWindow = m_dressUpGachaWindowPrefab ? WLUITools.OpenPrefab(null, m_dressUpGachaWindowPrefab, false, false, 100) : null;
 				if (m_dressUpGachaWindow != null) {
 					DressUpGachaControl control = m_dressUpGachaWindow.GetComponent<DressUpGachaControl>();
 					if (control != null) {

@@ -1,4 +1,5 @@
 using System;
+using drawLib;
 
 namespace misaRex
 {

@@ -1,4 +1,5 @@
 using System.Collections;
+using drawLib;
 
 namespace misaRex {
 	public partial class CItemWindow : IExclusiveLayer, observer.ISyncItemManagerObserver {
@@ -277,9 +278,8 @@ namespace misaRex {
 					createEquipConfirmWindow_SmartPhone();
 					break;
 
-				case MID_CTG_ITEM_UNEQUIP:
-					// Unequip does not change the list, so the cursor and scroll position from
-					// before the confirm menu are restored.
+				case MID_CTG_ITEM_DROP:
+					// The cursor and scroll position from before the confirm menu are restored.
 					m_menuPos = m_menuPosPrev;
 					m_dispTopPos = m_dispTopPosPrev;
 					// The quantity is stack count times item number. For example, 3 stacks of 5
@@ -301,7 +301,7 @@ namespace misaRex {
 
 				case MID_CTG_ITEM_EQUIP:
 				case MID_CTG_ITEM_USE:
-				case MID_CTG_ITEM_DROP:
+				case MID_CTG_ITEM_UNEQUIP:
 				case MID_CTG_ITEM_REPAIR_DIALOG:
 				case MID_CTG_ITEM_DU_SEP_CONFIRM_DIALOG:
 				case MID_CTG_ITEM_EXCHANGE_BACK_CONFIRM: {
@@ -334,8 +334,8 @@ namespace misaRex {
 						case MID_CTG_ITEM_USE:
 							m_msInfoDialog.SetString(util.Util.getGameMessage(583)); // "使用しますか？"
 							break;
-						case MID_CTG_ITEM_DROP: {
-							wrap.String st = util.Util.getGameMessage(584); // "<ITEM_NAME>を捨てますか？"
+						case MID_CTG_ITEM_UNEQUIP: {
+							wrap.String st = util.Util.getGameMessage(585); // "<ITEM_NAME>を外しますか？"
 							st = wl3d.Utilwl3d.replaceString(st, "<ITEM_NAME>", name);
 							m_msInfoDialog.SetString(st);
 							break;
@@ -487,7 +487,7 @@ namespace misaRex {
 					if (m_iGDS.isUnbreakableEquipItem()) {
 						m_durabilityBar.setLabelEnable(true);
 					}
-					m_stTitle = new wrap.String("["+m_categoryList[m_selCategory].m_name+"]");
+					m_stTitle = "["+util.Util.getGameMessage(m_categoryList[m_selCategory].m_name)+"]";
 					makeCategoryItemList();
 					makeCategoryItemListMenu(MID_CTG_ITEM_SELECT);
 					itemWindowSetUp(1);

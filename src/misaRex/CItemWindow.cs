@@ -110,7 +110,7 @@ namespace misaRex
                         case 1:
                         case 2:
                         case 10:
-                            if (!m_flagNoItem)
+                            if (!m_flagNoItem && itemDataSet != null)
                             {
                                 bool flagShortcutItem = false;
                                 // getShortcutItem returns null when the item is on no shortcut.
@@ -601,10 +601,8 @@ namespace misaRex
 				itemText.x = (380-itemText.stringWidth())/2 ;
 
                 wrap.String str = util.Util.getGameMessage(847);
-                // The names in this message come from m_selItemDataSet, while the icons and labels
-                // above use m_selItemDataSetDressUpCompSP1.
-                wrap.String str2 = Utilwl3d.replaceString(util.Util.getGameMessage(848), "<ITEM_NAME1>", m_selItemDataSet.getName());
-                str2 = Utilwl3d.replaceString(str2, "<ITEM_NAME2>", m_selItemDataSet.getDressUpItemName());
+                wrap.String str2 = Utilwl3d.replaceString(util.Util.getGameMessage(848), "<ITEM_NAME1>", m_selItemDataSetDressUpCompSP1.getName());
+                str2 = Utilwl3d.replaceString(str2, "<ITEM_NAME2>", m_selItemDataSetDressUpCompSP1.getDressUpItemName());
                 str += str2;
                 // The kit cost line is added only when fusing is not free.
                 if (!m_iGDS.isFuseFree())

@@ -5,6 +5,7 @@ using wrap;
 using util;
 using drawLib;
 using wl3d;
+using Graphics = drawLib.Graphics;
 
 namespace misaRex
 {
@@ -132,7 +133,7 @@ namespace misaRex
 				m_itemGachaMan.loadStart(ixsavioGacha.ItemGachaManager.GachaType.LOTTERY, m_openGachaId, true, bReload); 
 
 				// Prefabから生成.
-				m_lotteryGachaWindow = WLUITools.OpenPrefab(null, m_lotteryGachaWindowPrefab, false, false, 100);
+				m_lotteryGachaWindow = m_lotteryGachaWindowPrefab ? WLUITools.OpenPrefab(null, m_lotteryGachaWindowPrefab, false, false, 100) : null;
 				// If the prefab fails to open, the layer still counts as open, and proceed closes
 				// it on the next frame.
 				if( m_lotteryGachaWindow != null )
@@ -248,7 +249,7 @@ namespace misaRex
 		/// </summary>
 		private void OnEventReturn()
 		{
-			Utilwl3d.log(Utilwl3d.LogLevel.kLogLevelDebug, "OnEventReturn");
+			Utilwl3d.log(2, "OnEventReturn");
 
 			// Only records the request; the caller reads it through isReturnMenu and the window
 			// stays open.
@@ -260,7 +261,7 @@ namespace misaRex
 		/// </summary>
 		private void OnEventClose()
 		{
-			Utilwl3d.log(Utilwl3d.LogLevel.kLogLevelDebug, "OnEventClose");
+			Utilwl3d.log(2, "OnEventClose");
 		}
 	}
 }

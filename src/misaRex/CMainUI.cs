@@ -304,7 +304,7 @@ public partial class CMainUI:ITouchCheckMessage, IBattleEffectObserver, IModeGam
 		if (m_drawData.m_ptyData[partyIdx].m_isLeader) {
 			int mark_x;
 			int name_w = (int)Utilwl3d.FONT_TINY.getBBoxWidth(m_drawData.m_ptyData[partyIdx].m_name);
-			mark_x = ofsX + (int)((mark_w + name_w) * scale);
+			mark_x = ofsX + mark_w + (int)(name_w * scale);
 			m_Icons.drawIcon(g, mark_x-2, ofsY+1, -1, -1, 0);
 		}
 		ofsY += (int)(Utilwl3d.FONT_TINY_HEIGHT * scale);
@@ -347,7 +347,7 @@ public partial class CMainUI:ITouchCheckMessage, IBattleEffectObserver, IModeGam
 			line_w = (int)(line_w * scale);
 			sprite = GuiManager.fillRect(ofsX + (int)(25*scale), ofsY + (int)(6*scale), line_w, (int)(4*scale), 0);
 			sprite.alpha = alpha;
-			int black_w = 57 - line_w;
+			int black_w = (int)(57 * scale) - line_w;
 			if (black_w > 0) {
 				GuiManager.setColor( Graphics.getColorOfRGB(0, 0, 0, 255));
 				sprite = GuiManager.fillRect(ofsX + (int)(25*scale) + line_w, ofsY + (int)(6*scale), black_w, (int)(4*scale), 0);
@@ -361,7 +361,7 @@ public partial class CMainUI:ITouchCheckMessage, IBattleEffectObserver, IModeGam
 			line_w = (int)(line_w * scale);
 			sprite = GuiManager.fillRect(ofsX + (int)(25*scale), ofsY + (int)(14*scale), line_w, (int)(4*scale), 0);
 			sprite.alpha = alpha;
-			int black_w = 57 - line_w;
+			int black_w = (int)(57 * scale) - line_w;
 			if (black_w > 0) {
 				GuiManager.setColor( Graphics.getColorOfRGB(0, 0, 0, 255));
 				sprite = GuiManager.fillRect(ofsX + (int)(25*scale) + line_w, ofsY + (int)(14*scale), black_w, (int)(4*scale), 0);
@@ -421,8 +421,8 @@ public partial class CMainUI:ITouchCheckMessage, IBattleEffectObserver, IModeGam
 					// and 0.
 					int degree = (int)(UnityEngine.Time.realtimeSinceStartup*-400) % 360;
 					so_burstEffect.rotate = degree;
+					so_burstEffect.alpha = alpha;
 				}
-				so_burstEffect.alpha = alpha;
 			}
 		}
 

@@ -93,6 +93,8 @@ namespace misaRex
 				return new ModeTitle(this);
 			case GAMEMODE.ZONELOGIN:
 				return new ModeZoneLogin(this);
+			case GAMEMODE.MAIN:
+				return new ModeGameMain(this);
 			}
 			return null;
 		}
@@ -150,8 +152,7 @@ namespace misaRex
 			{
 				return;
 			}
-			layer.keyEventProceed(m_multiKeyInput);
-			if (!layer.proceed(oneFrameSpeed) || layer.isReturnMenu() || !layer.isOpenLayer())
+			if (!layer.keyEventProceed(m_multiKeyInput) || !layer.proceed(oneFrameSpeed) || layer.isReturnMenu() || !layer.isOpenLayer())
 			{
 				closeExclusiveLayer();
 			}

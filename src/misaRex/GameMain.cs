@@ -45,6 +45,15 @@ namespace misaRex
 			im.setInstance(INSTANCEID.RESOURCE_MANAGER, m_resourceManager);
 			im.setInstance(INSTANCEID.DOWNLOADMODELINFO_MANAGER, new DownloadModelInfoManager2());
 			im.setInstance(INSTANCEID.GETCONTENT_MANAGER, m_getContentManager);
+			im.setInstance(INSTANCEID.DRAWOBJECT_MANAGER, new polygonLib.DrawObjectManager());
+			im.setInstance(INSTANCEID.ITEMGACHA_MANAGER, new ixsavioGacha.ItemGachaManager());
+			m_iGDS.initGuildFinder();
+			// PC (エディタ, コンソール) はエミュレータ扱い (開発用のキーが効く)
+			m_iGDS.m_emuratorFlag = !Util.isNativeSmartPhonePlayer();
+			im.setInstance(INSTANCEID.MUSIC_MANAGER, new mldUtil.MusicManager());
+			im.setInstance(INSTANCEID.SE_MANAGER, new mldUtil.CSEManager());
+			gameObject.AddComponent<TextInputManager>();
+			im.setInstance(INSTANCEID.GAMEMODE_CHARASEL2, new mainMode.ModeCharaSel2());
 			m_iGDS.setGameMode(GameDataSet.GAMEMODE.CHARASEL2, "GameMain.Awake()");
 		}
 

@@ -2,7 +2,7 @@ using System;
 
 using UnityEngine;
 
-using wl;
+using wl = wrap;
 
 using drawMobileGUI;
 
@@ -437,7 +437,7 @@ public class CGuildListWindow : IExclusiveLayer
         }
     }
 
-    public void initialize()
+    public void cleanup()
     {
         m_iGDS = (GameDataSet)m_im.getInstance(INSTANCEID.GAMEDATASET);
         m_dom = (DrawObjectManager)m_im.getInstance(INSTANCEID.DRAWOBJECT_MANAGER);
@@ -578,6 +578,7 @@ public class CGuildListWindow : IExclusiveLayer
         // The flag must be set before updateGuildList, which returns early while it is false.
         // createWindow must also come first, because updateGuildList uses m_GuildList.
         m_bOpenFlag = true;
+        m_returnMenu = false;
 
         createWindow(param, bDispBackBtn);
 

@@ -83,6 +83,18 @@ namespace misaRex
 			case PROTOCOL_ID.SV_CHARACTER_LIST_NOTIFY2:
 				((CharacterListManager)im.getInstance(INSTANCEID.CHARACTER_LIST_MANAGER)).recvCharacterList(data, size);
 				break;
+			case PROTOCOL_ID.SV_SYNC_ITEMDATA_LIST_NOTIFY:
+				((GameDataSet)im.getInstance(INSTANCEID.GAMEDATASET)).m_syncItemManager.recvSyncItemDataList(data, size);
+				break;
+			case PROTOCOL_ID.SV_SYNC_ITEMDATA_OPERATION_NOTIFY:
+				((GameDataSet)im.getInstance(INSTANCEID.GAMEDATASET)).m_syncItemManager.recvSyncItemDataOperation(data, size);
+				break;
+			case PROTOCOL_ID.SV_ITEM_COMMAND_RESULT:
+			case PROTOCOL_ID.SV_ITEM_DRESS_UP_COMMAND_RESULT:
+			case PROTOCOL_ID.SV_ITEM_EXCHANGE_RESULT:
+			case PROTOCOL_ID.SV_ITEM_USED_AT_ONCE_RESULT:
+				((GameDataSet)im.getInstance(INSTANCEID.GAMEDATASET)).m_syncItemManager.recvItemCommandResult(data, size);
+				break;
 			default:
 				Utilwl3d.log(3, "RecvMessage: no handler for 0x" + code.ToString("X8"));
 				break;

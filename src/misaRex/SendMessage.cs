@@ -134,6 +134,11 @@ namespace misaRex
 			return end(begin(PROTOCOL_ID.CL_PARTY_MATCHING_WITHDRAW_REQUEST), "clientFinderMatchingCancelRequest");
 		}
 
+		public bool clientItemListRequest()
+		{
+			return end(begin(PROTOCOL_ID.CL_ITEMLIST_REQUEST), "clientItemListRequest");
+		}
+
 		public bool clientItemCommandNotify(int command, long itemId, int param1, int param2)
 		{
 			ITJL t = begin(PROTOCOL_ID.CL_ITEM_COMMAND_NOTIFY);
@@ -175,6 +180,11 @@ namespace misaRex
 			return end(t, "clientItemExchangeNotify");
 		}
 
+		public bool clientMyStatusRequest()
+		{
+			return end(begin(PROTOCOL_ID.CL_MY_PLSTATUS_REQUEST), "clientMyStatusRequest");
+		}
+
 		/// <summary>位置は x, y, z を int32 に丸めて書く.</summary>
 		public bool clientActionCommandNotify(Vector3D pos, int jumpCounter, int command, int param1, int param2, String memo)
 		{
@@ -206,6 +216,58 @@ namespace misaRex
 			t.writeInt32(cameraY);
 			t.writeString32(memo);
 			return end(t, "clientActionCommandExNotifyNetOnly(" + actionType + ")");
+		}
+
+		/// <summary>ガチャ情報. gachaId "" は既定のガチャ.</summary>
+		public bool clientItemGachaInfoRequest(int gachaType, String gachaId)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_ITEM_GACHA_INFO_REQUEST);
+			t.writeInt32(gachaType);
+			t.writeString32(gachaId);
+			return end(t, "clientItemGachaInfoRequest");
+		}
+
+		public bool clientItemGachaListRequest(int gachaType)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_ITEM_GACHA_LIST_REQUEST);
+			t.writeInt32(gachaType);
+			return end(t, "clientItemGachaListRequest");
+		}
+
+		public bool clientItemGachaPlayRequest(int gachaType, String gachaId, int playMode, int count)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_ITEM_GACHA_PLAY_REQUEST);
+			t.writeInt32(gachaType);
+			t.writeString32(gachaId);
+			t.writeInt32(playMode);
+			t.writeInt32(count);
+			return end(t, "clientItemGachaPlayRequest(" + playMode + ")");
+		}
+
+		/// <summary>プレイ結果を受け取った知らせ.</summary>
+		public bool clientItemGachaPlayResponseAnswer(int gachaType, String gachaId)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_ITEM_GACHA_PLAY_RESPONSE_ANSWER);
+			t.writeInt32(gachaType);
+			t.writeString32(gachaId);
+			return end(t, "clientItemGachaPlayResponseAnswer");
+		}
+
+		public bool clientItemGachaBonusGetItemRequest(int gachaType, String gachaId, String gachaItemId)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_ITEM_GACHA_BONUS_GET_ITEM_REQUEST);
+			t.writeInt32(gachaType);
+			t.writeString32(gachaId);
+			t.writeString32(gachaItemId);
+			return end(t, "clientItemGachaBonusGetItemRequest");
+		}
+
+		public bool clientItemGachaBonusGetItemResponseAnswer(int gachaType, String gachaId)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_ITEM_GACHA_BONUS_GET_ITEM_RESPONSE_ANSWER);
+			t.writeInt32(gachaType);
+			t.writeString32(gachaId);
+			return end(t, "clientItemGachaBonusGetItemResponseAnswer");
 		}
 	}
 }

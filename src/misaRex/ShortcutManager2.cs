@@ -738,7 +738,7 @@ public class ShortcutManager2
 			
 			drawShortcutNum(i, ssd.m_healHp, -28, -15, GuiImageIndex.IMAGE_NO.NUM_MARK_PLUS);
 			
-			drawShortcutNum(i, ssd.m_healMp, -28, -15, GuiImageIndex.IMAGE_NO.NUM_MARK_PLUS);
+			drawShortcutNum(i, ssd.m_healMp, -28, -27, GuiImageIndex.IMAGE_NO.NUM_MARK_PLUS);
 
 			
 			if(ssd.m_enable == false && ssd.m_recastAnimTimer > 0 && ssd.m_recastBar > 0 && ssd.m_recastBar <= 100){
@@ -810,7 +810,7 @@ public class ShortcutManager2
 			}
 
 			
-			if(ssd.m_id == iGDS.m_gameMenu.getSkillStackId()){
+			if(ssd.m_type == SHORTCUT_TYPE_SKILL && ssd.m_id == iGDS.m_gameMenu.getSkillStackId()){
 				SpriteObject imgNext = GuiManager.drawImage(GuiImageIndex.IMAGE_NO.TITLE_NEXT, 0, -(2<<2), drawPriority+5);
 				imgNext.parent = m_shortcutButton[i];
 				imgNext.setScale(0.8f, 0.8f);
@@ -1417,10 +1417,10 @@ public class ShortcutManager2
 		}
 		
 		int posHorizontal = (GuiImage.getW(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW)>>1) - 102;
-		int posY = -(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW)>>1) + 20;
+		int posY2 = -(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW)>>1) + 20;
 		for(int i=0; i<m_registerPalletButton.Length; i++){
 			m_registerPalletButton[i].setParent (spr);
-			m_registerPalletButton[i].setPos(posHorizontal, posY+(i*(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE)+10)), 
+			m_registerPalletButton[i].setPos(posHorizontal, posY2+(i*(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE)+10)), 
 				GuiImage.getW(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE), GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE));
 			SpriteObject imageBack = m_registerPalletButton[i].imageDraw(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE, 0, 0, zureValue+1);
 			if(imageBack != null && i != palletNo){
@@ -1666,6 +1666,7 @@ public class ShortcutManager2
 		public float	m_useAnimTimer;			
 		public float	m_useAnimScale;			
 		public float	m_useAnimColor;			
+		private int		m_healItemId;
 
 		public ShortcutData()
 		{
@@ -1820,7 +1821,8 @@ public class ShortcutManager2
 				if(flag == true){
 					// The placeholder's name is refreshed, and shown again, whenever the current
 					// heal item changes.
-					if(m_name == null || !ReferenceEquals(m_name, itemData.getName())){
+					if(m_name == null || m_healItemId != itemID){
+						m_healItemId = itemID;
 						setName(itemData.getName());
 						setInfoDispFlag();
 					}

@@ -4,7 +4,6 @@ using wrap;
 using wl3d;
 
 using misaRex;
-using misarex;
 
 namespace misaRex
 {
@@ -69,7 +68,7 @@ namespace misaRex
 			// every other action must pass that check first.
 			if( !(actionType==ActionType.SHOP_OPEN && param2==1000001) )
 			{
-				// チュートリアル進行前の場合はログを送らない
+				// チュートリアルの間 (基本職でレベル 6 以下) でなければログを送らない
 				if( (m_iGDS.m_myStatus.GetClassBit() & 0x1f) == 0 || m_iGDS.m_myStatus.GetLevel() > 6 )
 				{
 					return;

@@ -1,12 +1,5 @@
 using System;
 
-using drawLib = belvivio.drawLib;
-using eqDeprecated = belvivio.eqDeprecated;
-using wlCommon = wl.wlCommon;
-using wl3d = wl.wl3d;
-using util = belvivio.util;
-using wrap = belvivio.wrap;
-
 namespace misaRex
 {
 	public class FinderInfo {
@@ -99,8 +92,9 @@ namespace misaRex
 				m_recieveFlag = false;
 			}
 			// Mode 0 sends a fresh contents request and starts the timeout clock; the layer switch
-			// always happens and passes mode on to openLayer.
-			this.m_iGDS.changeExclusiveLayer(this, 62, true, mode);	// 拡張レイヤー切り替え
+			// always happens and passes mode on to openLayer. Only the other modes clean up first,
+			// so the pending request survives the switch.
+			this.m_iGDS.changeExclusiveLayer(this, 62, mode != 0, mode);	// 拡張レイヤー切り替え
 		}
 		public int getType() {
 			return 62;
@@ -214,7 +208,7 @@ namespace misaRex
 				// Times out 30000 ms (30 s) after requestFinder(0) sent the request, unless a
 				// contents reply has set m_recieveFlag first; clearing m_requestFlag makes this
 				// report fire once and makes any later reply get dropped.
-				if ((m_waitTime + TIMEOUT) < belvivio.wrap.JavaSystem.currentTimeMillisStatic()) {	// タイムアウト判定
+				if ((m_waitTime + TIMEOUT) < wrap.JavaSystem.currentTimeMillisStatic()) {	// タイムアウト判定
 					m_requestFlag = false;
 					fcon.setListMessage(util.Util.getGameMessage(1936).ToString(), false);
 				}
@@ -276,7 +270,7 @@ namespace misaRex
 				
 				String message = ba.readString16().ToString();	//サーバSQL文 text
 				message = message.Replace("@n", "\n");
-				bool availableFlg = (ba.readInt8() != 0);	//サーバSQL文 int default 空き状態 1:空き 0、2：満室
+				bool availableFlg = (ba.readInt8() == 1);	//サーバSQL文 int default 空き状態 1:空き 0、2：満室
 				bool clearFlg = (ba.readInt8() != 0); 	//サーバSQL文 int clear default済状態 1:済 0:未
 				// Only offers flagged open are listed, so the list can end up empty even with a
 				// positive count; the check below covers that case.

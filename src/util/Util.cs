@@ -6,6 +6,10 @@ namespace util
 	{
 		// 文字の幅を文字ごとに測る (全角と半角で幅が違う)
 		public const bool GLOBAL_FONT_SYSTEM = true;
+		// 開発用: HTTP への切り替えを 24 時間でなく 3 分で試す
+		public const bool DEBUG_HTTPCHANGE_TIME = false;
+		// 開発版 (BUILD_UNITY_DEV) の仮の uid の元
+		public const int DEBUG_TEST_SERVER_UID = 123400000;
 		private static System.Collections.Generic.Dictionary<int, string> s_message;
 
 		// メッセージ表 (Resources/message.txt, 1 行に "番号<TAB>文字列") の文字列. 無い番号は空

@@ -19,6 +19,15 @@ namespace wl3d
 			return src.Replace(tag.ToString(), (value == null) ? string.Empty : value.ToString());
 		}
 
+		// src を sep で区切る (空の区切りは除く)。src が null なら null
+		public static wrap.String[] splitString(wrap.String src, string sep) {
+			if (src == null) return null;
+			string[] parts = src.ToString().Split(new[] { sep }, StringSplitOptions.RemoveEmptyEntries);
+			wrap.String[] ret = new wrap.String[parts.Length];
+			for (int i = 0; i < parts.Length; i++) ret[i] = new wrap.String(parts[i]);
+			return ret;
+		}
+
 		// 描画の基準 priority を上げる
 		public static void priAdd() {
 			priAdd(1);

@@ -24,6 +24,8 @@ namespace GameServer
 		private int m_nextId = 1001;
 		public readonly List<Character> characters = new List<Character>();
 		public readonly List<Action> actions = new List<Action>();
+		public readonly ItemService items = new ItemService();
+		public readonly List<GameMainCommands.Action> actionCommands = new List<GameMainCommands.Action>();
 		public int lastPlayedCharacterId = -1;
 		public bool lastPlayChallengeMapMode;
 

@@ -8,6 +8,7 @@ namespace GameServer
 		public string oldName;
 		public int classId;
 		public int level = 1;
+		public int exp;
 		public int sex;
 		public int face;
 		public int hairType;

@@ -66,9 +66,19 @@ namespace GameServer
 			setCommand(Protocol.CL_CHARACTER_CHANGE_NAME_REQUEST, rename);
 			setCommand(Protocol.CL_LOGOUTREQUEST_NOTIFY, (s, r) => s.close());
 			setCommand(Protocol.CL_ACCOUNT_ACTION_NOTIFY, accountAction);
+			ItemService.register(this);
+			GameMainCommands.register(this);
+			GachaService.register(this);
+			GuildFinderService.register(this);
 		}
 
 		public Account getAccount() { return m_account; }
+
+		public Command getCommand(int code)
+		{
+			lock (m_account)
+				return m_commands.TryGetValue(code, out Command cmd) ? cmd : null;
+		}
 
 		public int getPort() { return ((IPEndPoint)m_listener.LocalEndpoint).Port; }
 

@@ -8,6 +8,8 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+		// Prefabs a host or test built (inactive) in place of the missing prefab assets; Instantiate makes active copies.
+		internal static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
 		static readonly string[] s_textExtensions = { ".txt", ".bytes", ".json", ".xml", ".csv", ".tsv", ".html", ".htm", ".yaml", ".fnt" };
 
 		internal static string Root
@@ -30,6 +32,8 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type type)
 		{
+			if (path != null && s_prefabs.TryGetValue(path, out GameObject prefab) && prefab)
+				return type.IsInstanceOfType(prefab) ? prefab : null;
 			string root = Root;
 			string file = root == null || string.IsNullOrEmpty(path) ? null : FindFile(root, path);
 			if (file == null)
@@ -67,6 +71,7 @@ namespace UnityEngine
 			foreach (Object o in s_cache.Values)
 				o.m_destroyed = true;
 			s_cache.Clear();
+			s_prefabs.Clear();
 		}
 
 		// Text files become TextAssets, PNG files Texture2Ds; anything else (a prefab, say) is not an asset here.

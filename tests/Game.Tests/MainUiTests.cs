@@ -1,0 +1,333 @@
+// The game-main mode with its main UI and shortcut bar, entered through GameMain after the stand-in's account was made
+// a member by the test; the character's status and skills come from the game server stand-in.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using drawLib;
+using misaRex;
+using miveVan;
+using UnityEngine;
+using util;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class MainUiTests : IDisposable
+	{
+		private const float FRAME = 1f / 30f;
+		private const int SLASH = 101, FIRE = 102, POTION = 5001;
+		private readonly GameServer.Server m_server = new GameServer.Server();
+		private readonly GameServer.Account m_account;
+		private readonly string m_data = Path.Combine(Path.GetTempPath(), "mainui-" + Guid.NewGuid().ToString("N"));
+		private readonly string m_prevData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+		private GameDataSet m_gds;
+
+		public MainUiTests()
+		{
+			int port = m_server.open(0);
+			m_account = m_server.getAccount();
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_data);
+			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
+			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, port.ToString());
+			GameDataSet.m_GameServerURI = null;
+			lock (m_account)
+				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
+		}
+
+		public void Dispose()
+		{
+			endSession();
+			m_server.close();
+			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
+			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_prevData);
+			if (Directory.Exists(m_data))
+				Directory.Delete(m_data, true);
+		}
+
+		// Ends the game as closing the app does: the engine and the connection go, the saved records stay.
+		private void endSession()
+		{
+			((TJL.ITJL)InstanceManager.getInstance().getInstance(INSTANCEID.TJL))?.cleanup();
+			EngineHost.Reset();
+			InstanceManager.getInstance().clear();
+		}
+
+		// Runs frames (pumping the connection while the test's character select stands in) until done or 5 s.
+		private bool run(Func<bool> done, bool pump = false)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(5); DateTime.Now < end; Thread.Sleep(5))
+			{
+				EngineHost.Step(FRAME);
+				if (pump)
+				{
+					((AutoConnect)InstanceManager.getInstance().getInstance(INSTANCEID.AUTO_CONNECT)).proceed();
+					((CharacterListManager)InstanceManager.getInstance().getInstance(INSTANCEID.CHARACTER_LIST_MANAGER)).proceed(1f);
+				}
+				if (done())
+					return true;
+			}
+			return false;
+		}
+
+		// Logs in, selects the account's first character and goes through the zone login into the game-main mode.
+		private GameDataSet enterGame()
+		{
+			m_gds = StartTests.Boot(new StartTests.RecordingMode());
+			InstanceManager im = InstanceManager.getInstance();
+			AutoConnect ac = (AutoConnect)im.getInstance(INSTANCEID.AUTO_CONNECT);
+			((CharacterListManager)im.getInstance(INSTANCEID.CHARACTER_LIST_MANAGER)).startAutoConnect("test");
+			Assert.True(run(ac.isConnected, true));
+			Assert.False(m_gds.isWLFreeMember());
+			int id;
+			lock (m_account)
+				id = m_account.characters[0].id;
+			((SendMessage)im.getInstance(INSTANCEID.SENDMESSAGE)).clientCharacterSelectRequest(id, false, false, false);
+			Assert.True(run(() => { lock (m_account) return m_account.lastPlayedCharacterId == id; }, true));
+			m_gds.setGameMode(GameDataSet.GAMEMODE.ZONELOGIN, "test");
+			Assert.True(run(() => m_gds.getGameMode() == GameDataSet.GAMEMODE.MAIN && m_gds.getSkillDataSetFromAll(SLASH) != null));
+			Assert.Equal(id, m_gds.m_myCharacterId);
+			return m_gds;
+		}
+
+		private ShortcutManager2 bar()
+		{
+			return m_gds.m_MainUI.m_shortcutManager2;
+		}
+
+		private void holdPotions(int count)
+		{
+			ItemDataSet potion = new ItemDataSet { lItemId = 77, nItemSrcId = POTION, nCategory = GameDataSet.ITEM_CATEGORY_USE, nItemNum = count, nUseHealHp = 40, nUseBuffIcon = 5 };
+			potion.stName = new wrap.String("ポーション");
+			m_gds.m_itemList = count > 0 ? new[] { potion } : new ItemDataSet[0];
+		}
+
+		private static bool drawn(string name)
+		{
+			return EngineHost.DrawList.Any(c => c.name == name || c.text == name);
+		}
+
+		private static Vector2 world(LayoutObject o)
+		{
+			if (o.parent == null)
+				return new Vector2(o.x, o.y);
+			Vector2 p = world(o.parent);
+			float sx = 1f, sy = 1f;
+			for (LayoutObject q = o.parent; q != null; q = q.parent)
+			{
+				sx *= q.scale_x;
+				sy *= q.scale_y;
+			}
+			return new Vector2(p.x + o.x * sx, p.y + o.y * sy);
+		}
+
+		// A tap (down one frame, up the next) at the centre of a drawn object, in virtual screen coordinates.
+		private static void tap(LayoutObject o)
+		{
+			Vector2 v = world(o);
+			tapAt(v.x, v.y);
+		}
+
+		private static void tapAt(float vx, float vy)
+		{
+			float scale = Screen.width / (float)LayoutObject.ScreenWidth;
+			float px = (vx - LayoutObject.AnchorOfsLeft) * scale, py = (vy - LayoutObject.AnchorOfsTop) * scale;
+			EngineHost.SetMouse(px, Screen.height - py, true);
+			EngineHost.Step(FRAME);
+			EngineHost.SetMouse(px, Screen.height - py, false);
+			EngineHost.Step(FRAME);
+		}
+
+		private LayoutObject slot(string name)
+		{
+			return m_gds.m_gameMenu.m_attackButtonLayoutObj.GetChild(name);
+		}
+
+		private GameServer.GameMainCommands.Action[] sent()
+		{
+			lock (m_account)
+				return m_account.actionCommands.ToArray();
+		}
+
+		[Fact]
+		public void BarShowsRegisteredSkillAndItemWithDefaultHealSlots()
+		{
+			enterGame();
+			holdPotions(3);
+			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
+			bar().setShortcutItem(0, 1, POTION);
+			EngineHost.Step(FRAME);
+			Assert.True(drawn("SKILL_ICON_START"));		// skill icon 1
+			Assert.True(drawn("スラッシュ") && drawn("ポーション"));
+			Assert.True(drawn("SKILL_ICON_5") && drawn("NUM_MARK_MUL") && drawn("NUM_QUICK_BTN_3"));	// buff icon 5, "x3"
+			Assert.True(drawn("SKILL_ICON_68") && drawn("SKILL_ICON_70"));	// a new character gets the HP and MP heal slots
+			Assert.True(drawn("SHORTCUT_SLOT_EMPTY_3") && drawn("SHORTCUT_PALLET_NUM_1"));
+			// A menu limit hides the whole bar.
+			m_gds.setMenuLimit(0x10000102, true);
+			EngineHost.Step(FRAME);
+			EngineHost.Step(FRAME);
+			Assert.False(drawn("スラッシュ") || drawn("SHORTCUT_SLOT_EMPTY_3") || drawn("SHORTCUT_PALLET_NUM_1"));
+		}
+
+		[Fact]
+		public void TappingASkillSlotSendsTheActionCommandAndTheAnswerStartsTheUseEffect()
+		{
+			enterGame();
+			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
+			EngineHost.Step(FRAME);
+			tap(slot("SCBT0"));
+			Assert.True(run(() => sent().Any(a => !a.ex && a.command == 0x10006)));
+			GameServer.GameMainCommands.Action use = sent().First(a => !a.ex && a.command == 0x10006);
+			Assert.Equal(SLASH, use.param1);
+			Assert.Equal(m_gds.getSkillDataSetFromAll(SLASH).m_targetType, use.param2);
+			Assert.Equal("スラッシュ", use.memo);
+			Assert.True(run(() => drawn("SHORTCUT_ANIM_ZOOM_ICON1")));
+		}
+
+		[Fact]
+		public void TouchesOnTheBarOrTheMenuStayOffTheWorldWhileOthersClearTheTarget()
+		{
+			enterGame();
+			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
+			m_gds.m_nowTargetId = 5;
+			EngineHost.Step(FRAME);
+			tap(slot("SCBT0"));
+			Assert.Equal(5, m_gds.m_nowTargetId);
+			m_gds.m_nowTargetId = 6;
+			tapAt(LayoutObject.VirtualScrWidth - 110, 10 + 46 + 20);		// the menu's guild list button
+			Assert.IsType<CGuildListWindow>(m_gds.getExclusiveLayer());
+			Assert.Equal(GameDataSet.CTRLMODE_GUILD_LIST_WINDOW, m_gds.getControlMode());
+			Assert.Equal(6, m_gds.m_nowTargetId);
+			m_gds.closeExclusiveLayer();
+			tapAt(300, 300);
+			Assert.Equal(0, m_gds.m_nowTargetId);
+		}
+
+		[Fact]
+		public void PalletButtonSwitchesBetweenTheTwoPallets()
+		{
+			enterGame();
+			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
+			bar().setShortcutSkill(1, 0, m_gds.getSkillDataSetFromAll(FIRE));
+			EngineHost.Step(FRAME);
+			Assert.True(drawn("SHORTCUT_PALLET_NUM_1") && drawn("SKILL_ICON_START") && !drawn("SKILL_ICON_2"));
+			tap(slot("SCMSW"));
+			EngineHost.Step(FRAME);
+			Assert.True(drawn("SHORTCUT_PALLET_NUM_2") && drawn("SKILL_ICON_2") && !drawn("SKILL_ICON_START"));
+			tap(slot("SCBT0"));
+			Assert.True(run(() => sent().Any(a => a.command == 0x10006 && a.param1 == FIRE)));
+			tap(slot("SCMSW"));
+			EngineHost.Step(FRAME);
+			Assert.True(drawn("SHORTCUT_PALLET_NUM_1") && drawn("SKILL_ICON_START"));
+		}
+
+		[Fact]
+		public void AShortcutSetInOneSessionIsLoadedInTheNext()
+		{
+			enterGame();
+			ShortcutManager2 sm2 = bar();
+			sm2.initShortcutRegister(m_gds.m_gameMenu.m_attackButtonLayoutObj, 0, 0);
+			sm2.setShortcutSkill(1, 3, m_gds.getSkillDataSetFromAll(FIRE));
+			sm2.deleteShortcutRegister();
+			Assert.NotNull(RecordStore.loadIntBuffer("shortcut_data_0"));
+			endSession();
+			enterGame();
+			Assert.Equal(new[] { 1, 3 }, bar().getShortcutSkill(FIRE));
+			Assert.Equal(new[] { 0, 6 }, bar().getShortcutItem(1));
+			// Setting it again on its own slot clears it (a toggle), and the next session sees that.
+			bar().setShortcutSkill(1, 3, m_gds.getSkillDataSetFromAll(FIRE));
+			bar().save();
+			endSession();
+			enterGame();
+			Assert.Null(bar().getShortcutSkill(FIRE));
+		}
+
+		[Fact]
+		public void ShortcutRecordsOfOtherVersionsAreDeletedAndTheirSlotReused()
+		{
+			int[] old = new int[451];
+			old[0] = 0x45671234;
+			old[1] = 1;
+			RecordStore.saveIntBuffer("shortcut_data_0", old);
+			enterGame();
+			Assert.Null(RecordStore.loadIntBuffer("shortcut_data_0"));
+			bar().setShortcutSkill(0, 2, m_gds.getSkillDataSetFromAll(SLASH));
+			bar().save();
+			int[] saved = RecordStore.loadIntBuffer("shortcut_data_0");
+			Assert.Equal(new[] { 0x45671234, 2, m_gds.m_myCharacterId }, saved.Take(3));
+			Assert.Equal(new[] { 2, SLASH }, saved.Skip(3 + 2 * 2).Take(2));
+		}
+
+		[Fact]
+		public void StatusUpEffectDrawsItsLettersWhileTheAnimationPlays()
+		{
+			lock (m_account)
+				m_account.characters[0].exp = 30;
+			enterGame();
+			EngineHost.Step(FRAME);
+			Assert.False(drawn("STATUS_UP_S"));
+			m_gds.m_MainUI.startStatusUpEffect();
+			EngineHost.Step(FRAME);
+			EngineHost.Step(FRAME);
+			Assert.True(drawn("STATUS_UP_S") && drawn("STATUS_UP_P") && drawn("STATUS_UP_EFFECT1"));
+			for (int i = 0; i < 55; i++)
+				EngineHost.Step(FRAME);
+			// After 1.6 s the letters give way to the cursor and NEXT at the next tenth of the bar.
+			Assert.False(drawn("STATUS_UP_S"));
+			Assert.True(drawn("STATUS_UP_NEXT") && drawn("STATUS_UP_CURSOR"));
+			for (int i = 0; i < 30; i++)
+				EngineHost.Step(FRAME);
+			Assert.False(drawn("STATUS_UP_NEXT") || drawn("STATUS_UP_EFFECT1"));
+		}
+
+		[Fact]
+		public void StatusUpEffectDrawsNothingWithoutExp()
+		{
+			enterGame();
+			m_gds.m_MainUI.startStatusUpEffect();
+			EngineHost.Step(FRAME);
+			EngineHost.Step(FRAME);
+			Assert.False(drawn("STATUS_UP_S") || drawn("STATUS_UP_EFFECT1"));
+		}
+
+		[Theory]
+		[InlineData(1, true)]
+		[InlineData(7, false)]
+		public void UserActionsAreSentOnlyInTheTutorialStageExceptThePaidShop(int level, bool sentAtLevel)
+		{
+			lock (m_account)
+				m_account.characters[0].level = level;
+			enterGame();
+			m_gds.m_userActionLog.addUserActionLog(UserActionLog.ActionType.SHOP_OPEN, 1000002, 0, 0, "shop");
+			m_gds.m_userActionLog.addUserActionLog(UserActionLog.ActionType.SHOP_OPEN, 1000001, 0, 0, "paid shop");
+			Assert.True(run(() => sent().Any(a => a.ex && a.param2 == 1000001)));
+			GameServer.GameMainCommands.Action shop = sent().First(a => a.ex && a.param2 == 1000001);
+			Assert.Equal(0x400000, shop.command);
+			Assert.Equal("memo=paid shop actionType(SHOP_OPEN)", shop.memo);
+			Assert.Equal(sentAtLevel, sent().Any(a => a.param2 == 1000002));
+			Assert.Equal(sentAtLevel, sent().Any(a => a.ex && a.actionType == (int)UserActionLog.ActionType.MAPIN));
+		}
+
+		[Fact]
+		public void AShortcutToAnItemNoLongerHeldIsClearedAndUsesNothing()
+		{
+			enterGame();
+			holdPotions(2);
+			bar().setShortcutItem(0, 0, POTION);
+			EngineHost.Step(FRAME);
+			Assert.Equal(new[] { 0, 0 }, bar().getShortcutItem(POTION));
+			holdPotions(0);
+			EngineHost.Step(FRAME);
+			EngineHost.Step(FRAME);
+			Assert.Null(bar().getShortcutItem(POTION));
+			Assert.True(drawn("SHORTCUT_SLOT_EMPTY_1"));
+			// The HP heal slot stays in place, empty, while no heal item is held.
+			Assert.Equal(new[] { 0, 6 }, bar().getShortcutItem(1));
+			tap(slot("SCBT0"));
+			EngineHost.Step(FRAME);
+			Assert.DoesNotContain(sent(), a => !a.ex);
+		}
+	}
+}
