@@ -164,7 +164,8 @@ namespace misaRex
 			}
 		}
 
-		/// <summary>SV_LOGIN_REQUEST_RESULT_OK: int32 結果, 文字列 メッセージ, 文字列 セッション ID, int32 コース, int32 体験種別.</summary>
+		/// <summary>SV_LOGIN_REQUEST_RESULT_OK: int32 結果, 文字列 メッセージ, 文字列 セッション ID, int32 コース, int32 体験種別;
+		/// 成功時はリソース一覧 (int32 件数, 件数分の string8 ID, int8 ハッシュ長, ハッシュ, int32 サイズ) が続く.</summary>
 		public void recvLoginResult(byte[] bytes, int bytesLength)
 		{
 			if (m_state != CONNECT_STATE.CONNECT_WAIT && m_state != CONNECT_STATE.LOGIN_WAIT)
@@ -182,6 +183,15 @@ namespace misaRex
 			{
 				gds.setRpgKingdomSessionId(sessionId, wrap.JavaSystem.currentTimeMillisStatic());
 				gds.setCourse(courseFlags, trialMemberType);
+				ResourceIdDataSet[] ids = new ResourceIdDataSet[ba.readInt32()];
+				for (int i = 0; i < ids.Length; i++)
+				{
+					String id = ba.readString8();
+					byte[] hash = new byte[ba.readInt8()];
+					ba.readData(hash, hash.Length);
+					ids[i] = new ResourceIdDataSet(id, hash, ba.readInt32());
+				}
+				gds.m_loginResourceIdDataSet = ids;
 				m_state = CONNECT_STATE.CONNECTED;
 				Utilwl3d.log(2, "AutoConnect: login ok course=" + courseFlags);
 				return;

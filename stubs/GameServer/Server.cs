@@ -335,7 +335,7 @@ namespace GameServer
 			s.authSid = text[1].Length > 0 ? text[1] : Guid.NewGuid().ToString("N");
 			if (!m_sessions.Contains(s))
 				m_sessions.Add(s);
-			w.writeInt32(0).writeString("").writeString(s.authSid).writeInt32(m_account.getCourseFlags()).writeInt32(0);
+			w.writeInt32(0).writeString("").writeString(s.authSid).writeInt32(m_account.getCourseFlags()).writeInt32(0).writeBytes(ResourceService.loginResourceList());
 			s.send(Protocol.SV_LOGIN_REQUEST_RESULT_OK, w);
 		}
 

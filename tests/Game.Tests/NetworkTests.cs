@@ -83,6 +83,8 @@ namespace Game.Tests
 			m_gds.m_gsId = info.m_connectGsId;
 			connect();
 			Assert.True(m_gds.isWLFreeMember());
+			// the login reply carries the resource list the character select checks and downloads
+			Assert.Contains(m_gds.m_loginResourceIdDataSet, r => r.getId().ToString() == "FL000001" && r.getHash().Length == 16);
 
 			m_clm.startDownloadCharacter(false);
 			Assert.True(run(() => m_clm.DownloadResult != CharacterListManager.CHARA_DOWNLOAD_RESULT.DOWNLOADING));
