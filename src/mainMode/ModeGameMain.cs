@@ -46,7 +46,9 @@ namespace mainMode
 			rm.setHandler(PROTOCOL_ID.SV_SKILLLIST_NOTIFY, recvSkillList);
 			rm.setHandler(PROTOCOL_ID.SV_STATUSUP_PL_NOTIFY, (data, size) => { foreach (IModeGameMainObserver o in m_observer) o.onStatusUp(); });
 			rm.setHandler(PROTOCOL_ID.SV_USEDSKILLINFO_NOTIFY, recvUsedSkillInfo);
-			((SendMessage)im.getInstance(INSTANCEID.SENDMESSAGE)).clientMyStatusRequest();
+			SendMessage sm = (SendMessage)im.getInstance(INSTANCEID.SENDMESSAGE);
+			sm.clientMyStatusRequest();
+			sm.clientItemListRequest();
 		}
 
 		// スキルまで揃ったらショートカットを読み, マップに入ったことを記録する

@@ -87,7 +87,7 @@ namespace Game.Tests
 			((SendMessage)im.getInstance(INSTANCEID.SENDMESSAGE)).clientCharacterSelectRequest(id, false, false, false);
 			Assert.True(run(() => { lock (m_account) return m_account.lastPlayedCharacterId == id; }, true));
 			m_gds.setGameMode(GameDataSet.GAMEMODE.ZONELOGIN, "test");
-			Assert.True(run(() => m_gds.getGameMode() == GameDataSet.GAMEMODE.MAIN && m_gds.getSkillDataSetFromAll(SLASH) != null));
+			Assert.True(run(() => m_gds.getGameMode() == GameDataSet.GAMEMODE.MAIN && m_gds.getSkillDataSetFromAll(SLASH) != null && m_gds.m_itemList != null));
 			Assert.Equal(id, m_gds.m_myCharacterId);
 			return m_gds;
 		}
