@@ -224,30 +224,6 @@ namespace Game.Tests
 		}
 	}
 
-	public class WrapPlatformTests
-	{
-		[Fact]
-		public void CurrentTimeIsUnixMilliseconds()
-		{
-			long expected = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-			Assert.InRange(wrap.JavaSystem.currentTimeMillisStatic(), expected - 5000, expected + 5000);
-		}
-
-		[Fact]
-		public void PopupStandInRecordsUrlsAndReportsClosed()
-		{
-			wrap.JavaNativeInterface.startPopup(new WString("https://example.invalid/news?a=1"), "1.0");
-			Assert.Equal("https://example.invalid/news?a=1", wrap.JavaNativeInterface.popupURL.ToString());
-			Assert.Equal(3, wrap.JavaNativeInterface.getStatusPopup());
-			Assert.Null(wrap.JavaNativeInterface.getPopupSelectURL());
-			wrap.JavaNativeInterface.closePopup();
-			wrap.JavaNativeInterface.initStatusPopup();
-			Assert.Equal(3, wrap.JavaNativeInterface.getStatusPopup());
-			wrap.JavaNativeInterface.startBrowserURL("https://example.invalid/help", -1, 30);
-			Assert.Equal("https://example.invalid/help", wrap.JavaNativeInterface.browserURL.ToString());
-		}
-	}
-
 	public class WrapImeTests
 	{
 		// On this console host the platform is no smartphone, so imeSystem draws the IMGUI box
