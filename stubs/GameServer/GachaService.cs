@@ -4,6 +4,7 @@
 // they are short; free plays, tickets and stones are used up; each prize is a weighted random draw.
 using System;
 using System.Collections.Generic;
+using System.Net;
 
 namespace GameServer
 {
@@ -39,13 +40,14 @@ namespace GameServer
 
 		private static readonly DateTime EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		private static readonly Dictionary<Server, GachaService> s_services = new Dictionary<Server, GachaService>();
+		private readonly Server m_server;
 		private readonly Account m_account;
 		private readonly Random m_random = new Random();
 		private readonly List<Gacha> m_gachas = new List<Gacha>();
 
 		public static void register(Server s)
 		{
-			GachaService g = new GachaService(s.getAccount());
+			GachaService g = new GachaService(s);
 			lock (s_services)
 				s_services[s] = g;
 			s.setCommand(CL_INFO, g.info);
@@ -63,9 +65,10 @@ namespace GameServer
 				return s_services[s];
 		}
 
-		public GachaService(Account account)
+		public GachaService(Server server)
 		{
-			m_account = account;
+			m_server = server;
+			m_account = server.getAccount();
 			DateTime now = DateTime.UtcNow;
 			Gacha spring = new Gacha {
 				type = DRESSUP, id = "101", name = "春のおしゃれガチャ", gift = "1回ごとに銀のスター1個", description = "春の装いがそろうガチャ",
@@ -114,7 +117,7 @@ namespace GameServer
 		{
 			foreach (string size in new[] { "l", "m", "s", "a", "app" })
 				w.writeString(size == "app" ? "" : "gacha/" + g.id + "_" + size + ".png");
-			w.writeString("http://127.0.0.1/gacha/" + g.id + "/rule");
+			w.writeString("http://" + IPAddress.Loopback + ":" + m_server.getPort() + "/gacha/" + g.id + "/rule");
 		}
 
 		private void writeUser(WireWriter w, Gacha g)

@@ -422,7 +422,7 @@ namespace Game.Tests
 			Assert.True(run(() => showing("Top")));
 			EngineHost.OpenedUrls.Clear();
 			m_root.SendMessage("OnSiteDetail");
-			Assert.Contains("http://127.0.0.1/gacha/101/rule", EngineHost.OpenedUrls);
+			Assert.Contains(EngineHost.OpenedUrls, u => u.EndsWith(":" + m_server.getPort() + "/gacha/101/rule"));
 		}
 
 		[Fact]
