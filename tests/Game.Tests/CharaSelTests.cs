@@ -13,38 +13,18 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class CharaSelTests : IDisposable
+	public class CharaSelTests : ServerTest
 	{
 		private const float FRAME = 1f / 30f;
-		private readonly GameServer.Server m_server = new GameServer.Server();
 		private readonly GameServer.Account m_account;
-		private readonly string m_data = Path.Combine(Path.GetTempPath(), "charasel-" + Guid.NewGuid().ToString("N"));
-		private readonly string m_prevData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 		private GameDataSet m_gds;
 		private ModeCharaSel2 m_mode;
 
 		public CharaSelTests()
 		{
-			int port = m_server.open(0);
 			m_account = m_server.getAccount();
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_data);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, port.ToString());
-			GameDataSet.m_GameServerURI = null;
 		}
 
-		public void Dispose()
-		{
-			((TJL.ITJL)InstanceManager.getInstance().getInstance(INSTANCEID.TJL))?.cleanup();
-			EngineHost.Reset();
-			InstanceManager.getInstance().clear();
-			m_server.close();
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_prevData);
-			if (Directory.Exists(m_data))
-				Directory.Delete(m_data, true);
-		}
 
 		// Starts the game as the Player does (camera, GameMain, 800x480); server: the saved last server, or none.
 		private void boot(string server = null)

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class DownloadTests : IDisposable
+	public class DownloadTests : ServerTest
 	{
 		private class Observer : IResourceManagerObserver
 		{
@@ -35,8 +35,6 @@ namespace Game.Tests
 			}
 		}
 
-		private readonly GameServer.Server m_server = new GameServer.Server();
-		private readonly string m_data = Path.Combine(Path.GetTempPath(), "dltest-" + Guid.NewGuid().ToString("N"));
 		private ResourceManager m_rm = new ResourceManager();
 		private readonly GetContentManager m_gcm = new GetContentManager();
 		private readonly GameDataSet m_gds = new GameDataSet();
@@ -44,10 +42,6 @@ namespace Game.Tests
 		public DownloadTests()
 		{
 			EngineHost.Reset();
-			Directory.CreateDirectory(m_data);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_data);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, m_server.open(0).ToString());
 			InstanceManager im = InstanceManager.getInstance();
 			im.clear();
 			im.setInstance(INSTANCEID.GAMEDATASET, m_gds);
@@ -55,21 +49,16 @@ namespace Game.Tests
 			im.setInstance(INSTANCEID.GETCONTENT_MANAGER, m_gcm);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			m_server.close();
 			CommonResourceManager.getInstance().releaseCommonResources("test");
 			TextureArrayUnity.getCommon().destroyAll();
 			foreach (ResPoolUnity.PoolType type in Enum.GetValues<ResPoolUnity.PoolType>())
 				ResPoolUnity.getCommonPool().fastAllRelease(type, true);
 			foreach (string id in GameServer.ResourceService.LOGIN_IDS.Append("CM999999"))
 				DownloadResourceInfoManager.getInstance().fastReleaseDownloadResourceInfo(new wrap.String(id));
-			EngineHost.Reset();
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
 			Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", null);
-			Directory.Delete(m_data, true);
+			base.Dispose();
 		}
 
 		// Steps frames (the managers are pumped as GameMain pumps them) until done or 5 s.

@@ -15,11 +15,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	public class GachaTests : IDisposable
+	public class GachaTests : ServerTest
 	{
-		private readonly GameServer.Server m_server = new GameServer.Server();
-		private readonly string m_data = Path.Combine(Path.GetTempPath(), "gachatest-" + Guid.NewGuid().ToString("N"));
-		private readonly string m_prevData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 		private GameDataSet m_gds;
 		private ItemGachaManager m_man;
 		private Prefab m_prefab;
@@ -28,11 +25,6 @@ namespace Game.Tests
 
 		public GachaTests()
 		{
-			int port = m_server.open(0);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_data);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, port.ToString());
-			GameDataSet.m_GameServerURI = null;
 			m_gds = StartTests.Boot(new StartTests.RecordingMode());
 			m_man = (ItemGachaManager)InstanceManager.getInstance().getInstance(INSTANCEID.ITEMGACHA_MANAGER);
 			new GameObject("UI Root");
@@ -44,17 +36,6 @@ namespace Game.Tests
 			m_prefab = new Prefab();
 		}
 
-		public void Dispose()
-		{
-			((TJL.ITJL)InstanceManager.getInstance().getInstance(INSTANCEID.TJL)).cleanup();
-			m_server.close();
-			EngineHost.Reset();
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_prevData);
-			if (Directory.Exists(m_data))
-				Directory.Delete(m_data, true);
-		}
 
 		// Runs frames (the auto-connect pumps the transport, GameMain the dispatcher and the layer) until done or 5 s.
 		private bool run(Func<bool> done)

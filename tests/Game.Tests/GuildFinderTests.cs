@@ -13,26 +13,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class GuildFinderTests : IDisposable
+	public class GuildFinderTests : ServerTest
 	{
 		private const float FRAME = 1f / 30f;
-		private readonly GameServer.Server m_server = new GameServer.Server();
 		private GameDataSet m_gds;
-
-		public void Dispose()
-		{
-			((TJL.ITJL)InstanceManager.getInstance().getInstance(INSTANCEID.TJL)).cleanup();
-			m_server.close();
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
-		}
 
 		// Boots the game (with a recording stand-in for the character select), logs in to the stand-in and waits for the guild list.
 		private void boot()
 		{
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, m_server.open(0).ToString());
-			GameDataSet.m_GameServerURI = null;
 			m_gds = StartTests.Boot(new StartTests.RecordingMode());
 			drawLib.GuiManager.instance();
 			new GameObject("UI Root");

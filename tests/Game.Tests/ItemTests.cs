@@ -14,22 +14,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class ItemTests : IDisposable
+	public class ItemTests : ServerTest
 	{
-		private readonly GameServer.Server m_server = new GameServer.Server();
-		private readonly string m_data = Path.Combine(Path.GetTempPath(), "itemtest-" + Guid.NewGuid().ToString("N"));
-		private readonly string m_prevData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 		private readonly GameDataSet m_gds;
 		private readonly GameServer.ItemService m_inv;
 
 		public ItemTests()
 		{
-			int port = m_server.open(0);
 			m_inv = m_server.getAccount().items;
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_data);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, port.ToString());
-			GameDataSet.m_GameServerURI = null;
 			m_gds = StartTests.Boot(new StartTests.RecordingMode());
 			Screen.SetResolution(480, 800, false);
 			miveVan.ResolutionSetting.RotateScreenCheck();
@@ -42,17 +34,6 @@ namespace Game.Tests
 			Assert.True(run(() => m_gds.m_MainUI != null), "game main");
 		}
 
-		public void Dispose()
-		{
-			((TJL.ITJL)InstanceManager.getInstance().getInstance(INSTANCEID.TJL)).cleanup();
-			m_server.close();
-			EngineHost.Reset();
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_prevData);
-			if (Directory.Exists(m_data))
-				Directory.Delete(m_data, true);
-		}
 
 		// Runs frames (the auto-connect pumps the transport, GameMain the dispatcher and the layer) until done or the time is up.
 		private bool run(Func<bool> done, double seconds = 5)

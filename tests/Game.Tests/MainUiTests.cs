@@ -14,38 +14,20 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class MainUiTests : IDisposable
+	public class MainUiTests : ServerTest
 	{
 		private const float FRAME = 1f / 30f;
 		private const int SLASH = 101, FIRE = 102, POTION = 5001;
-		private readonly GameServer.Server m_server = new GameServer.Server();
 		private readonly GameServer.Account m_account;
-		private readonly string m_data = Path.Combine(Path.GetTempPath(), "mainui-" + Guid.NewGuid().ToString("N"));
-		private readonly string m_prevData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 		private GameDataSet m_gds;
 
 		public MainUiTests()
 		{
-			int port = m_server.open(0);
 			m_account = m_server.getAccount();
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_data);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, port.ToString());
-			GameDataSet.m_GameServerURI = null;
 			lock (m_account)
 				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
 		}
 
-		public void Dispose()
-		{
-			endSession();
-			m_server.close();
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_prevData);
-			if (Directory.Exists(m_data))
-				Directory.Delete(m_data, true);
-		}
 
 		// Ends the game as closing the app does: the engine and the connection go, the saved records stay.
 		private void endSession()

@@ -11,12 +11,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class NetworkTests : IDisposable
+	public class NetworkTests : ServerTest
 	{
-		private readonly GameServer.Server m_server = new GameServer.Server();
-		private readonly int m_port;
-		private readonly string m_data = Path.Combine(Path.GetTempPath(), "nettest-" + Guid.NewGuid().ToString("N"));
-		private readonly string m_prevData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 		private readonly GameDataSet m_gds = new GameDataSet();
 		private readonly TJLClient m_tjl = new TJLClient();
 		private readonly SendMessage m_sm = new SendMessage();
@@ -26,11 +22,6 @@ namespace Game.Tests
 
 		public NetworkTests()
 		{
-			m_port = m_server.open(0);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_data);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, IPAddress.Loopback.ToString());
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, m_port.ToString());
-			GameDataSet.m_GameServerURI = null;
 			InstanceManager im = InstanceManager.getInstance();
 			im.clear();
 			im.setInstance(INSTANCEID.GAMEDATASET, m_gds);
@@ -42,15 +33,6 @@ namespace Game.Tests
 			m_tjl.initialize(0x10000, 0x10000, 0x10000);
 		}
 
-		public void Dispose()
-		{
-			m_tjl.cleanup();
-			m_server.close();
-			Environment.SetEnvironmentVariable(BootOption.ENV_PORT, null);
-			Environment.SetEnvironmentVariable(BootOption.ENV_HOST, null);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_prevData);
-			Directory.Delete(m_data, true);
-		}
 
 		// Runs frames (AutoConnect pumps the transport and the dispatcher) until done or 5 s.
 		private bool run(Func<bool> done)
