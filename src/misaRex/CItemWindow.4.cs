@@ -413,7 +413,10 @@ namespace misaRex
 			itemWindowSetUp(2);
 			ShortcutManager2 sm = shortcutManager();
 			if (sm == null) return;
-			sm.initShortcutRegister(m_base, REGISTER_X, REGISTER_Y);
+			// 横画面 (高さ 480) では一覧の下が画面の外なので右下に置く
+			if (miveVan.ResolutionSetting.RotateScreenNormal()) sm.initShortcutRegister(m_base, REGISTER_X, REGISTER_Y);
+			else sm.initShortcutRegister(m_base, miveVan.LayoutObject.VirtualScrWidth - GuiImage.getW(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW),
+				miveVan.LayoutObject.VirtualScrHeight - GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW));
 			sm.shortcutRegisterEnable(true);
 		}
 

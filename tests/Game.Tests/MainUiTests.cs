@@ -133,6 +133,34 @@ namespace Game.Tests
 				return m_account.actionCommands.ToArray();
 		}
 
+		private static void key(KeyCode k)
+		{
+			EngineHost.SetKey(k, true);
+			EngineHost.Step(FRAME);
+			EngineHost.SetKey(k, false);
+			EngineHost.Step(FRAME);
+		}
+
+		// The item window from the game menu, on the list of its first category (the stand-in's potions first).
+		private void openPotionList()
+		{
+			tapAt(LayoutObject.VirtualScrWidth - 210, 12);
+			Assert.IsType<CItemWindow>(m_gds.getExclusiveLayer());
+			key(KeyCode.Return);
+		}
+
+		[Fact]
+		public void TheItemWindowsRegisterPanelIsOnTheScreenAndPlacesTheListedItem()
+		{
+			enterGame();
+			openPotionList();
+			DrawCommand panel = EngineHost.DrawList.Find(c => c.name == "SHORTCUT_SELECT_WINDOW");
+			Assert.True(panel.y + panel.h <= LayoutObject.VirtualScrHeight && panel.x + panel.w <= LayoutObject.VirtualScrWidth, panel.ToString());
+			DrawCommand first = EngineHost.DrawList.Find(c => c.name == "SHORTCUT_SELECT_BUTTON");
+			tapAt(first.x + first.w / 2, first.y + first.h / 2);
+			Assert.Equal(new[] { 0, 0 }, bar().getShortcutItem(101));
+		}
+
 		[Fact]
 		public void BarShowsRegisteredSkillAndItemWithDefaultHealSlots()
 		{
