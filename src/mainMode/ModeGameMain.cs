@@ -47,8 +47,9 @@ namespace mainMode
 			rm.setHandler(PROTOCOL_ID.SV_STATUSUP_PL_NOTIFY, (data, size) => { foreach (IModeGameMainObserver o in m_observer) o.onStatusUp(); });
 			rm.setHandler(PROTOCOL_ID.SV_USEDSKILLINFO_NOTIFY, recvUsedSkillInfo);
 			SendMessage sm = (SendMessage)im.getInstance(INSTANCEID.SENDMESSAGE);
-			sm.clientMyStatusRequest();
+			// 持ち物を先に: スキルが揃った時に読むショートカットの品がそこに無いと置けない
 			sm.clientItemListRequest();
+			sm.clientMyStatusRequest();
 		}
 
 		// スキルまで揃ったらショートカットを読み, マップに入ったことを記録する

@@ -225,6 +225,8 @@ namespace misaRex
 			m_intact = intact;
 			if (intact) return;
 			m_bOpenFlag = false;
+			// 登録の升を消し, 窓で置いたショートカットを保存する
+			if (shortcutManager() != null) shortcutManager().deleteShortcutRegister();
 			m_msInfoDialog.Close();
 			m_msCommentDialog.Close();
 			m_numSelectDialog.close();

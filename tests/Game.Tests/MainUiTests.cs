@@ -162,6 +162,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnItemRegisteredInTheItemWindowIsStillOnTheBarAfterARestart()
+		{
+			enterGame();
+			openPotionList();
+			DrawCommand third = EngineHost.DrawList.FindAll(c => c.name == "SHORTCUT_SELECT_BUTTON")[2];
+			tapAt(third.x + third.w / 2, third.y + third.h / 2);
+			key(KeyCode.F2);
+			Assert.Null(m_gds.getExclusiveLayer());
+			endSession();
+			enterGame();
+			Assert.Equal(new[] { 0, 2 }, bar().getShortcutItem(101));
+		}
+
+		[Fact]
 		public void BarShowsRegisteredSkillAndItemWithDefaultHealSlots()
 		{
 			enterGame();
