@@ -111,6 +111,25 @@ namespace misaRex
 			return null;
 		}
 
+		// 今の回復薬 (ショートカットの HP / MP 回復の升が使う). 持っている間はそのまま, 無くなれば回復する最初の品, 無ければ 0
+		public void updateHealItemSrcId()
+		{
+			hpHealItemSrcId = healItemSrcId(hpHealItemSrcId, true);
+			mpHealItemSrcId = healItemSrcId(mpHealItemSrcId, false);
+		}
+
+		private int healItemSrcId(int srcId, bool hp)
+		{
+			ItemDataSet now = findItemDataSet(srcId);
+			if (now != null && (hp ? now.nUseHealHp : now.nUseHealMp) > 0) return srcId;
+			if (m_itemList != null) {
+				foreach (ItemDataSet d in m_itemList) {
+					if (d != null && d.nCategory == ITEM_CATEGORY_USE && (hp ? d.nUseHealHp : d.nUseHealMp) > 0) return d.nItemSrcId;
+				}
+			}
+			return 0;
+		}
+
 		// ショートカットでの種類: 0 回復薬, 1 通常, 2 便利(対象あり), 3 便利, 4 装備, 5 HP 自動, 6 MP 自動, 7 ブースト. 置けなければ -1
 		public int getItemCategoryFromShortcut(ItemDataSet item)
 		{

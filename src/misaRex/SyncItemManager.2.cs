@@ -24,6 +24,7 @@ namespace misaRex
 			ItemDataSet[] list = new ItemDataSet[ba.readInt32()];
 			for (int i = 0; i < list.Length; i++) list[i] = ItemDataSet.read(ba);
 			gds().setItemList(list, slotMax, comp, sep);
+			gds().updateHealItemSrcId();
 			foreach (observer.ISyncItemManagerObserver o in m_observers.ToArray()) o.onSyncItemList();
 		}
 
@@ -48,6 +49,7 @@ namespace misaRex
 				if (i < 0) list.Add(item); else list[i] = item;
 			}
 			g.setItemList(list.ToArray(), g.getItemSlotMax(), g.getItemDressUpCompKitCountTotal(), g.getItemDressUpSepKitCountTotal());
+			g.updateHealItemSrcId();
 			foreach (observer.ISyncItemManagerObserver o in m_observers.ToArray()) o.onSyncItemOperation(op, id);
 		}
 

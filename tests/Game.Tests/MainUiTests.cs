@@ -176,6 +176,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheDefaultHpHealSlotUsesTheHeldPotion()
+		{
+			enterGame();
+			EngineHost.Step(FRAME);
+			Assert.True(drawn("ポーション"));
+			tap(slot("SCBT6"));
+			Assert.True(run(() => { lock (m_account) return m_account.items.items[0].stack == 4; }));
+		}
+
+		[Fact]
 		public void BarShowsRegisteredSkillAndItemWithDefaultHealSlots()
 		{
 			enterGame();
