@@ -52,14 +52,18 @@ namespace mainMode
 			sm.clientMyStatusRequest();
 		}
 
-		// スキルまで揃ったらショートカットを読み, マップに入ったことを記録する
+		// スキルまで揃ったらショートカットを読み, マップに入ったことを記録する. 新しく持ったスキルは空いている升へ置く
+		// (初めて届いた時は, 登録の無い初めてのキャラの時だけ持っているスキルを全部)
 		private void recvSkillList(byte[] data, int size)
 		{
-			m_iGDS.recvSkillList(data, size);
-			if (m_shortcutLoaded) return;
-			m_shortcutLoaded = true;
-			m_iGDS.m_MainUI.loadShortcut();
-			m_iGDS.m_userActionLog.addUserActionLog(UserActionLog.ActionType.MAPIN, m_iGDS.m_toZoneId, 0, 0, "mapin");
+			List<int> learned = m_iGDS.recvSkillList(data, size);
+			if (!m_shortcutLoaded)
+			{
+				m_shortcutLoaded = true;
+				if (!m_iGDS.m_MainUI.loadShortcut()) learned.Clear();
+				m_iGDS.m_userActionLog.addUserActionLog(UserActionLog.ActionType.MAPIN, m_iGDS.m_toZoneId, 0, 0, "mapin");
+			}
+			foreach (int id in learned) m_iGDS.m_MainUI.m_shortcutManager2.setAutoShortcutSkill(id);
 		}
 
 		// SV_USEDSKILLINFO_NOTIFY: 使ったスキルの id

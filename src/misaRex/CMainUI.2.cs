@@ -78,13 +78,13 @@ public partial class CMainUI
 		m_shortcutManager2.create();
 	}
 
-	// 自キャラの状態とスキルが揃ったら呼ぶ. 登録が何も無ければ (初めてのキャラ) 回復の既定を置く
-	public void loadShortcut()
+	// 自キャラの状態とスキルが揃ったら呼ぶ. 登録が何も無ければ (初めてのキャラ) 回復の既定を置いて true
+	public bool loadShortcut()
 	{
 		m_shortcutManager2.loadShortcutOne();
-		if (isShortcutEmpty()) {
-			m_shortcutManager2.setDefaultShortcut();
-		}
+		if (!isShortcutEmpty()) return false;
+		m_shortcutManager2.setDefaultShortcut();
+		return true;
 	}
 
 	private bool isShortcutEmpty()

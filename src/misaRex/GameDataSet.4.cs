@@ -68,7 +68,7 @@ namespace misaRex
 			return max;
 		}
 
-		/// <summary>選んだキャラで入り直す前に, 前のキャラの行き先を消す.</summary>
+		/// <summary>選んだキャラで入り直す前に, 前のキャラの行き先とスキルを消す.</summary>
 		public void startCharacterCleanUp()
 		{
 			m_myCharacterId = INVALID_CHARACTER_ID;
@@ -77,6 +77,7 @@ namespace misaRex
 			m_toMapName = null;
 			m_zoneChangeName = null;
 			m_createCharaChangeZone = false;
+			m_skillListAll = m_skillListView = null;
 		}
 
 		/// <summary>エラー記録をゾーンログインから取り始める (今のモードで).</summary>

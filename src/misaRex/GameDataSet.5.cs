@@ -214,9 +214,11 @@ namespace misaRex
 			m_elementalCharge = ba.readInt32();
 		}
 
-		// SV_SKILLLIST_NOTIFY: 数, スキルごとに id, 名前, アイコン, 対象, 副対象, 距離, 詠唱, MP, HP, 待ち, 効果種別, 系統, チャージ要, 説明
-		public void recvSkillList(byte[] data, int size)
+		// SV_SKILLLIST_NOTIFY: 数, スキルごとに id, 名前, アイコン, 対象, 副対象, 距離, 詠唱, MP, HP, 待ち, 効果種別, 系統, チャージ要, 説明.
+		// 前の一覧に無かった (新しく持った) スキルの id を返す
+		public List<int> recvSkillList(byte[] data, int size)
 		{
+			List<int> learned = new List<int>();
 			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
 			SkillDataSet[] list = new SkillDataSet[ba.readInt32()];
 			for (int i = 0; i < list.Length; i++) {
@@ -236,9 +238,11 @@ namespace misaRex
 				d.m_elementalCharge = ba.readInt8() != 0;
 				d.m_info = ba.readString();
 				list[i] = d;
+				if (getSkillDataSetFromAll(d.m_id) == null) learned.Add(d.m_id);
 			}
 			m_skillListAll = list;
 			m_skillListView = list;
+			return learned;
 		}
 	}
 }

@@ -186,11 +186,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANewCharactersSkillsStandOnTheBar()
+		{
+			enterGame();
+			Assert.Equal(new[] { 0, 0 }, bar().getShortcutSkill(SLASH));
+			Assert.Equal(new[] { 0, 1 }, bar().getShortcutSkill(FIRE));
+		}
+
+		[Fact]
 		public void BarShowsRegisteredSkillAndItemWithDefaultHealSlots()
 		{
 			enterGame();
 			holdPotions(3);
-			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
 			bar().setShortcutItem(0, 1, POTION);
 			EngineHost.Step(FRAME);
 			Assert.True(drawn("SKILL_ICON_START"));		// skill icon 1
@@ -209,7 +216,6 @@ namespace Game.Tests
 		public void TappingASkillSlotSendsTheActionCommandAndTheAnswerStartsTheUseEffect()
 		{
 			enterGame();
-			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
 			EngineHost.Step(FRAME);
 			tap(slot("SCBT0"));
 			Assert.True(run(() => sent().Any(a => !a.ex && a.command == 0x10006)));
@@ -224,7 +230,6 @@ namespace Game.Tests
 		public void TouchesOnTheBarOrTheMenuStayOffTheWorldWhileOthersClearTheTarget()
 		{
 			enterGame();
-			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
 			m_gds.m_nowTargetId = 5;
 			EngineHost.Step(FRAME);
 			tap(slot("SCBT0"));
@@ -243,7 +248,6 @@ namespace Game.Tests
 		public void PalletButtonSwitchesBetweenTheTwoPallets()
 		{
 			enterGame();
-			bar().setShortcutSkill(0, 0, m_gds.getSkillDataSetFromAll(SLASH));
 			bar().setShortcutSkill(1, 0, m_gds.getSkillDataSetFromAll(FIRE));
 			EngineHost.Step(FRAME);
 			Assert.True(drawn("SHORTCUT_PALLET_NUM_1") && drawn("SKILL_ICON_START") && !drawn("SKILL_ICON_2"));
