@@ -137,6 +137,19 @@ public partial class CMainUI
 		d.m_myElementalChargeTimer = (int)(10000 * m_chargeFlashTime / (CHARGE_FLASH_INTERVAL * 2));
 		m_chargeFlashDisp = m_iGDS.isElementalChargeFull() && m_chargeFlashTime < CHARGE_FLASH_INTERVAL;
 		d.m_targetAnim.set(m_iGDS.m_nowTargetNowHP, m_iGDS.m_nowTargetMaxHP, frameTime);
+		for (int i = 0; i < PARTY_MAX; i++) {
+			PlayerDataSet p = (m_iGDS.m_partyMemberInfo != null && i < m_iGDS.m_partyMemberInfo.Length) ? m_iGDS.m_partyMemberInfo[i] : null;
+			DrawData.PartyData pd = d.m_ptyData[i];
+			pd.m_name = (p == null) ? null : p.m_name;
+			if (p == null) continue;
+			pd.m_lv = p.m_level;
+			pd.m_hp = p.m_hp;
+			pd.m_hpMax = p.m_hpMax;
+			pd.m_mp = p.m_mp;
+			pd.m_mpMax = p.m_mpMax;
+			pd.m_elementalCharge = p.m_elementalCharge;
+			pd.m_isLeader = p.m_isLeader;
+		}
 		m_shortcutManager2.enable(enable);
 		m_shortcutManager2.update(frameTime);
 	}

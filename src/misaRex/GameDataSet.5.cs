@@ -214,6 +214,37 @@ namespace misaRex
 			m_elementalCharge = ba.readInt32();
 		}
 
+		// SV_PARTYLIST_NOTIFY: 人数, 一人ごとに キャラ id, 名前, リーダーか. 自キャラを除いて持つ (0 人はパーティ無し)
+		public void recvPartyList(byte[] data, int size)
+		{
+			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
+			List<PlayerDataSet> list = new List<PlayerDataSet>();
+			for (int n = ba.readInt32(); n > 0; n--) {
+				PlayerDataSet p = new PlayerDataSet();
+				p.m_id = ba.readInt32();
+				p.m_name = ba.readString();
+				p.m_isLeader = ba.readInt8() != 0;
+				if (p.m_id != m_myCharacterId) list.Add(p);
+			}
+			m_partyMemberInfo = list.ToArray();
+			m_partyMemberId = list.ConvertAll(p => p.m_id).ToArray();
+		}
+
+		// SV_PARTY_STATUS_NOTIFY: キャラ id, レベル, HP, 最大 HP, MP, 最大 MP, エレメンタルチャージ
+		public void recvPartyStatus(byte[] data, int size)
+		{
+			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
+			int i = m_partyMemberId == null ? -1 : System.Array.IndexOf(m_partyMemberId, ba.readInt32());
+			if (i < 0) return;
+			PlayerDataSet p = m_partyMemberInfo[i];
+			p.m_level = ba.readInt32();
+			p.m_hp = ba.readInt32();
+			p.m_hpMax = ba.readInt32();
+			p.m_mp = ba.readInt32();
+			p.m_mpMax = ba.readInt32();
+			p.m_elementalCharge = ba.readInt32();
+		}
+
 		// SV_SKILLLIST_NOTIFY: 数, スキルごとに id, 名前, アイコン, 対象, 副対象, 距離, 詠唱, MP, HP, 待ち, 効果種別, 系統, チャージ要, 説明.
 		// 前の一覧に無かった (新しく持った) スキルの id を返す
 		public List<int> recvSkillList(byte[] data, int size)

@@ -81,6 +81,10 @@ namespace GameServer
 			act.command = r.readInt32();
 		}
 
+		/// <summary>A character's full HP and MP at a level (the own character's and a party member's).</summary>
+		public static int hpMax(int level) { return 80 + 20 * level; }
+		public static int mpMax(int level) { return 30 + 10 * level; }
+
 		private static bool knows(Character c, int skillId)
 		{
 			int n = skillId - 100 * (c.classId + 1);
@@ -96,7 +100,7 @@ namespace GameServer
 				Server.log?.WriteLine("[server] status request without a selected character");
 				return;
 			}
-			int hp = 80 + 20 * c.level, mp = 30 + 10 * c.level;
+			int hp = hpMax(c.level), mp = mpMax(c.level);
 			session.send(SV_MY_PLSTATUS_NOTIFY, new WireWriter().writeInt32(c.id).writeInt32(c.classId).writeInt32(c.sex).writeInt32(c.level)
 				.writeInt32(hp).writeInt32(hp).writeInt32(mp).writeInt32(mp).writeInt32(c.exp).writeInt32(100 * c.level).writeInt32(0));
 			List<int> known = new List<int>();

@@ -194,6 +194,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePartyPanelShowsTheMembersTheFindersMatchingJoined()
+		{
+			enterGame();
+			Assert.False(drawn("PARTY_STATUS"));
+			m_gds.m_finderWindow.sendMatchingRequest(0, 1);
+			Assert.True(run(() => drawn("ガルド") && drawn("ミナ")));
+			Assert.True(drawn("LV_NUM_1") && drawn("LV_NUM_2") && drawn("LV_NUM_9"));	// Lv 12 and 9
+			Assert.Equal(4, EngineHost.DrawList.Count(c => c.kind == "fill" && c.w == 57));	// full HP and MP bars
+		}
+
+		[Fact]
 		public void BarShowsRegisteredSkillAndItemWithDefaultHealSlots()
 		{
 			enterGame();
