@@ -300,6 +300,7 @@ namespace misaRex {
 					break;
 
 				case MID_CTG_ITEM_EQUIP:
+				case MID_CTG_ITEM_EQUIP_ERR:
 				case MID_CTG_ITEM_USE:
 				case MID_CTG_ITEM_UNEQUIP:
 				case MID_CTG_ITEM_REPAIR_DIALOG:
@@ -325,6 +326,11 @@ namespace misaRex {
 					switch (m_menuId) {
 						case MID_CTG_ITEM_EQUIP:
 							m_msInfoDialog.SetString(util.Util.getGameMessage(581)); // "装備しますか？"
+							break;
+						case MID_CTG_ITEM_EQUIP_ERR:
+							m_msInfoDialog.SetString(wl3d.Utilwl3d.replaceString(util.Util.getGameMessage(9971), "<ITEM_NAME>", name)); // "<ITEM_NAME>は装備できません"
+							m_msInfoDialog.SetButtonNum(1);
+							m_msInfoDialog.SetButtonText(0, util.Util.getGameMessage(20)); // "OK"
 							break;
 						case MID_CTG_ITEM_REPAIR_DIALOG:
 							m_msInfoDialog.SetString(util.Util.getGameMessage(582)); // "リペアしますか？"

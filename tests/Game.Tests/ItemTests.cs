@@ -124,6 +124,18 @@ namespace Game.Tests
 			Assert.True(run(() => item("ショートソード").nEquipPoint == 0), "unequipped");
 		}
 
+		[Fact]
+		public void EquippingWhatTheLevelForbidsShowsWhyAndReturnsToTheCommands()
+		{
+			open();
+			openCategory(4);
+			command(1, 0);
+			seen("グレートソードは装備できません");
+			key(KeyCode.Return);
+			seen("詳細");
+			Assert.Equal(0, served("グレートソード").equipPoint);
+		}
+
 		private void tap(float x, float y)
 		{
 			EngineHost.SetMouse(x, Screen.height - y, true);
