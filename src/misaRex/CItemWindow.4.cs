@@ -492,7 +492,7 @@ namespace misaRex
 			for (int i = 0; i < n; i++)
 			{
 				ItemDataSet d = (ItemDataSet)m_categoryItemList.elementAt(i);
-				m_selectItemCheckBox[i] = new BoostListItem { m_itemDataSet = d, disable = !m_iGDS.checkUseItemLimit(d) };
+				m_selectItemCheckBox[i] = new BoostListItem { m_itemDataSet = d, disable = !m_iGDS.checkUseItemLimit(d, false) };
 				m_menuData[i] = new MenuData(d.getName(), MID_CTG_BOOST_ITEM_WND);
 				m_menuData[i].m_lItemId = d.lItemId;
 				m_menuData[i].m_enable = !m_selectItemCheckBox[i].disable;

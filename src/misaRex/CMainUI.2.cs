@@ -185,6 +185,10 @@ public partial class CMainUI
 			y += (int)r.height + 4;
 		}
 		m_shortcutManager2.draw();
+		// エラーの知らせ (使えないアイテムなど) は m_errMessageKeepTime の間出す
+		if (m_iGDS.m_errMessage1 != null && wrap.JavaSystem.currentTimeMillisStatic() - m_iGDS.m_errMessageStartTime < GameDataSet.m_errMessageKeepTime) {
+			GuiManager.drawString(m_iGDS.m_errMessage1, LayoutObject.VirtualScrWidth / 2, 150, 10, GuiManager.ANC_CC);
+		}
 	}
 
 	public void unuse()

@@ -147,12 +147,15 @@ namespace misaRex
 			return -1;
 		}
 
-		// 使えるアイテムか (使用アイテムで、級・性別・レベルの制限を満たし、系統の待ちが無い)
+		// 使えるアイテムか (使用アイテムで、級・性別・レベルの制限を満たし、系統の待ちが無い). showMessage なら制限を画面に知らせる
 		public bool checkUseItemLimit(ItemDataSet item, bool showMessage)
 		{
 			if (item == null || item.nCategory != ITEM_CATEGORY_USE) return false;
 			if ((item.nUseLimitClassBit & (1 << m_myClass)) == 0 || (item.nUseLimitSexBit & (1 << m_mySex)) == 0 || m_myStatus.GetLevel() < item.nUseLimitLevel) {
-				if (showMessage) Utilwl3d.log(2, "checkUseItemLimit: " + item.nItemSrcId + " limited");
+				if (showMessage) {
+					m_errMessage1 = Utilwl3d.replaceString(Util.getGameMessage(9972), "<ITEM_NAME>", item.getName());
+					m_errMessageStartTime = wrap.JavaSystem.currentTimeMillisStatic();
+				}
 				return false;
 			}
 			SkillStatusSet st = getSkillStatusSet(item);

@@ -157,7 +157,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void UsingAnItemWhoseLevelLimitForbidsItSendsNothing()
+		public void UsingAnItemWhoseLevelLimitForbidsItSendsNothingAndSaysWhy()
 		{
 			open();
 			openCategory(0);
@@ -165,6 +165,7 @@ namespace Game.Tests
 			seen("使用しますか？");
 			key(KeyCode.Return);
 			Assert.Null(m_gds.getExclusiveLayer());
+			seen("エリクサーは今のキャラクターでは使えません");
 			Assert.False(run(() => served("エリクサー") == null, 0.5), "no use reached the stand-in");
 			Assert.NotNull(served("エリクサー"));
 			Assert.NotNull(item("エリクサー"));
