@@ -1,5 +1,5 @@
-// The stand-in's guilds and party finder. The account belongs to two guilds; their list (SV_SNS_GUILD_LIST_NOTIFY)
-// follows a successful login. The finder holds a few offers: open ones, a full one and a closed one, listed as the
+// The stand-in's guilds and party finder. The account belongs to twelve guilds, more than the guild list window shows
+// at once; their list (SV_SNS_GUILD_LIST_NOTIFY) follows a successful login. The finder holds a few offers: open ones, a full one and a closed one, listed as the
 // client's CFinderWindow reads them. A join is accepted for an open offer while the account is not registered for
 // another; a withdraw only while it is registered. The matching puts a joined character at once into the offer's
 // party: the party list and each member's status are sent then and on each status request, an empty list on withdraw.
@@ -68,6 +68,9 @@ namespace GameServer
 		{
 			guilds.Add(new Guild { id = "c1001", name = "星降る騎士団", chat = true, page = true });
 			guilds.Add(new Guild { id = "c1002", name = "のんびり釣り部", chat = false, page = true });
+			string[] more = { "夜明けの旅団", "銀の竪琴", "はらぺこ食堂", "竜の巣探検隊", "月影の塔", "草原の風", "鍛冶屋連合", "北の灯台守", "雪国の狩人", "初心者の集い" };
+			for (int i = 0; i < more.Length; i++)
+				guilds.Add(new Guild { id = "c" + (1003 + i), name = more[i], chat = i % 3 != 2, page = i % 2 == 0 });
 			offers.Add(offer(1, "森の巨人討伐", 12, 7005, "巨人を一緒に倒してください@n回復役を歓迎します", OPEN, false, "ガルド", 12, "ミナ", 9));
 			offers.Add(offer(2, "古代遺跡の探索", 25, 3002, "遺跡の奥の宝を目指します", OPEN, true, "セリス", 27));
 			offers.Add(offer(3, "ドラゴンタワー攻略", 40, 7005, "上級者向けです", FULL, false, "ヴォルフ", 45, "リン", 41, "トマ", 40));

@@ -92,7 +92,7 @@ namespace Game.Tests
 		public void GuildListShowsAccountGuildsAndRowMenuOpensChatLogAndPage()
 		{
 			boot();
-			Assert.Equal(2, m_gds.m_guildList.getListSize());
+			Assert.Equal(12, m_gds.m_guildList.getListSize());
 			CGuildListWindow win = openGuildList();
 			Assert.Same(win, m_gds.getExclusiveLayer());
 			Assert.Contains("星降る騎士団", texts());
