@@ -152,6 +152,14 @@ namespace mainMode
                     this.m_iGDS.setEnableDirectQuickLogin(true);
                     this.m_iGDS.setGameMode(misaRex.GameDataSet.GAMEMODE.ZONELOGIN, "ModeCharaSel2.onCharacterSelectResult()");
                 }
+                // Code 0 means another game server: the connection is dropped by a logout, and
+                // once the server closes it the zone login connects afresh to m_gsId.
+                else if (this.m_result.m_resultCode == 0)
+                {
+                    this.m_iGDS.setGameModeNext(misaRex.GameDataSet.GAMEMODE.ZONELOGIN, "ModeCharaSel2.onCharacterSelectResult()");
+                    this.m_sendMessage.logoutRequest();
+                    this.m_ac.UseConnect = misaRex.AutoConnect.USE_CONNECT.DETACH;
+                }
             }
             else
             {

@@ -4,11 +4,14 @@ namespace mainMode
 
 	/// <summary>
 	/// Stand-in for the zone login mode, whose class is not part of this client's source:
-	/// it leads straight into the game-main mode.
+	/// on the same game server it keeps the character select's connection; otherwise it connects
+	/// and logs in on m_gsId. Then it leads into the game-main mode (back to the character select
+	/// when the login fails).
 	/// </summary>
 	public class ModeZoneLogin : IMainMode
 	{
 		private GameDataSet m_iGDS;
+		private AutoConnect m_ac;
 
 		public ModeZoneLogin(GameDataSet gds)
 		{
@@ -17,10 +20,16 @@ namespace mainMode
 
 		public void cleanUp()
 		{
+			m_ac = (AutoConnect)InstanceManager.getInstance().getInstance(INSTANCEID.AUTO_CONNECT);
 		}
 
 		public void start()
 		{
+			if (m_ac.UseConnect != AutoConnect.USE_CONNECT.DETACH)
+			{
+				m_ac.cleanup();
+				m_ac.UseConnect = AutoConnect.USE_CONNECT.USE;
+			}
 		}
 
 		public void keyEventProceed()
@@ -29,7 +38,15 @@ namespace mainMode
 
 		public void proceed()
 		{
-			m_iGDS.setGameMode(GameDataSet.GAMEMODE.MAIN, "ModeZoneLogin.proceed()");
+			m_ac.proceed();
+			if (m_ac.UseConnect == AutoConnect.USE_CONNECT.DETACH || m_ac.isConnected())
+			{
+				m_iGDS.setGameMode(GameDataSet.GAMEMODE.MAIN, "ModeZoneLogin.proceed()");
+			}
+			else if (m_ac.isError())
+			{
+				m_iGDS.setGameMode(GameDataSet.GAMEMODE.CHARASEL2, "ModeZoneLogin.proceed()");
+			}
 		}
 
 		public void draw()

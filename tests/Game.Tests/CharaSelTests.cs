@@ -218,6 +218,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMemberOnAnotherGameServerLogsInThereAndReachesTheGameMain()
+		{
+			lock (m_account)
+				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
+			boot();
+			waitList("リオ");
+			key(KeyCode.Return);
+			Assert.True(run(() => m_gds.getGameMode() == GameDataSet.GAMEMODE.MAIN && drawn("アイテム")));
+			Assert.Equal(2, m_gds.m_gsId);
+			Assert.True(((AutoConnect)InstanceManager.getInstance().getInstance(INSTANCEID.AUTO_CONNECT)).isConnected());
+		}
+
+		[Fact]
 		public void ServerIsChosenFromTheList()
 		{
 			boot();
