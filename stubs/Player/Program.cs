@@ -3,7 +3,9 @@
 // input and prints what is drawn.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
+using System.Threading;
 using UnityEngine;
 
 namespace Player
@@ -11,6 +13,9 @@ namespace Player
 	public static class Program
 	{
 		private const float FRAME = 1f / 30f;
+		// real time: each frame starts FRAME seconds after the one before (or at once when late)
+		private static readonly Stopwatch s_clock = Stopwatch.StartNew();
+		private static double s_nextFrame;
 
 		private static readonly Dictionary<string, KeyCode> s_keys = new Dictionary<string, KeyCode> {
 			{ "select", KeyCode.Return }, { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow },
@@ -126,8 +131,15 @@ namespace Player
 			Step();
 		}
 
+		// One frame at the game's frame rate in real time, as the engine steps it.
 		private static void Step()
 		{
+			double wait = s_nextFrame - s_clock.Elapsed.TotalSeconds;
+			if (wait > 0)
+			{
+				Thread.Sleep(TimeSpan.FromSeconds(wait));
+			}
+			s_nextFrame = Math.Max(s_nextFrame, s_clock.Elapsed.TotalSeconds) + FRAME;
 			EngineHost.Step(FRAME);
 		}
 
