@@ -255,6 +255,12 @@ namespace mainMode
                     
                 }
             }
+            // The membership comes only from a login's answer in this run: until one has
+            // reported the course, the entry logs in as the needLogin path does.
+            if( !m_ac.isCourseReported() )
+            {
+                requestAutoConnect = true ;
+            }
             // The forced download is used up on this entry. The error mode and proceed() set it
             // again to push the next entry down the login path.
             m_forceDownloadInfo = false ;

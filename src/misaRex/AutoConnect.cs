@@ -40,6 +40,7 @@ namespace misaRex
 		private CONNECT_STATE m_state = CONNECT_STATE.NONE;
 		private CONNECT_STATE m_lastErrorState = CONNECT_STATE.NONE;
 		private bool m_connectedConnectFailTrapMode;
+		private bool m_courseReported;
 		private long m_connectStartTime;
 
 		public USE_CONNECT UseConnect { get; set; }
@@ -183,6 +184,7 @@ namespace misaRex
 			{
 				gds.setRpgKingdomSessionId(sessionId, wrap.JavaSystem.currentTimeMillisStatic());
 				gds.setCourse(courseFlags, trialMemberType);
+				m_courseReported = true;
 				ResourceIdDataSet[] ids = new ResourceIdDataSet[ba.readInt32()];
 				for (int i = 0; i < ids.Length; i++)
 				{
@@ -225,6 +227,12 @@ namespace misaRex
 		public void cleanup()
 		{
 			m_state = CONNECT_STATE.NONE;
+		}
+
+		/// <summary>この起動でログインが通り, 会員コースがサーバーから知らされたか.</summary>
+		public bool isCourseReported()
+		{
+			return m_courseReported;
 		}
 
 		public bool isConnected()

@@ -231,6 +231,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMemberRestartedWithTheStoredDataStartsTheGame()
+		{
+			lock (m_account)
+				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
+			boot();
+			waitList("リオ");
+			boot();
+			waitList("リオ");
+			key(KeyCode.Return);
+			Assert.True(run(() => m_gds.getGameMode() == GameDataSet.GAMEMODE.MAIN));
+		}
+
+		[Fact]
 		public void ServerIsChosenFromTheList()
 		{
 			boot();
