@@ -1040,6 +1040,9 @@ namespace mainMode
 
                     if (checkStartGame())
                     {
+                        // The create rows give way to the list's menu again, as the membership
+                        // prompt does in checkStartGame, before the list screen is drawn.
+                        backMenu("proceedOfCharacterCreateResultMode");
                         //	初めて作ったときは「最初の街」だよ。
                         startBySelectCharacterPrev();
                     }

@@ -145,6 +145,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMemberStartsWithTheCharacterJustCreatedOverTheList()
+		{
+			lock (m_account)
+				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
+			boot();
+			waitList("リオ");
+			tap(630, 272);
+			tap(640, 438);
+			key(KeyCode.DownArrow, 5);
+			key(KeyCode.Return);
+			EngineHost.SetKeyboardText("リク", true, false);
+			Assert.True(shown("名前 : リク"));
+			key(KeyCode.DownArrow, 2);
+			key(KeyCode.Return, 2);
+			Assert.True(shown("「リク」を作成しました"));
+			key(KeyCode.Return);
+			Assert.True(run(() => m_mode.getModeChrsel() == ModeCharaSel2.CHRSEL_MODE.SELECT_WAIT));
+			Assert.True(drawn("ワールド2"));
+		}
+
+		[Fact]
 		public void DeleteGoesThroughFourConfirmations()
 		{
 			boot();
