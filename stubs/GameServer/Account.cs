@@ -32,6 +32,8 @@ namespace GameServer
 		public Account()
 		{
 			addCharacter("リオ", 0, 0, 0, 0, 0, 2);
+			// one the server asks to rename (list flag 1): selecting it leads through the rename
+			addCharacter("ミナ", 1, 2, 1, 1, 1, 2).needChangeName = 1;
 		}
 
 		public int getCourseFlags() { lock (this) return m_courseFlags; }

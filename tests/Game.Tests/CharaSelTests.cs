@@ -97,7 +97,7 @@ namespace Game.Tests
 			boot();
 			waitList("リオ");
 			Assert.True(drawn("ファイター") && drawn("はじまりの町") && drawn("CHARASEL_NAME_BASE_BLACK"));
-			Assert.Equal(3, EngineHost.DrawList.Count(c => c.text == "キャラクター作成"));
+			Assert.Equal(2, EngineHost.DrawList.Count(c => c.text == "キャラクター作成"));
 			Assert.Contains(EngineHost.DrawList, c => c.kind == "model" && c.name == "sex 0 class 0 face 0 hair 0/0 equip -");
 			key(KeyCode.Return);
 			Assert.True(shown("続けて遊ぶには会員登録が必要です"));
@@ -113,7 +113,7 @@ namespace Game.Tests
 		{
 			boot();
 			waitList("リオ");
-			tap(630, 272);
+			tap(630, 324);
 			tap(640, 438);
 			Assert.True(shown("名前 : "));
 			key(KeyCode.Return);
@@ -151,7 +151,7 @@ namespace Game.Tests
 				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
 			boot();
 			waitList("リオ");
-			tap(630, 272);
+			tap(630, 324);
 			tap(640, 438);
 			key(KeyCode.DownArrow, 5);
 			key(KeyCode.Return);
@@ -168,6 +168,8 @@ namespace Game.Tests
 		[Fact]
 		public void DeleteGoesThroughFourConfirmations()
 		{
+			lock (m_account)
+				m_account.characters.RemoveAt(1);
 			boot();
 			waitList("リオ");
 			tap(80, 440);
@@ -200,23 +202,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RenameWhenTheServerAsksForANewName()
+		public void TheSecondCharacterMustBeRenamedAndATakenNameIsRefused()
 		{
-			lock (m_account)
-				m_account.characters[0].needChangeName = 1;
 			boot();
-			waitList("リオ");
-			key(KeyCode.Return);
-			Assert.True(shown("名前の変更が必要です。新しい名前を入力してください"));
-			key(KeyCode.Return);
-			EngineHost.SetKeyboardText("リオン", true, false);
-			Assert.True(shown("「リオン」に名前を変更しますか？"));
-			key(KeyCode.Return);
-			Assert.True(shown("「リオン」に名前を変更しました"));
-			key(KeyCode.Return);
-			waitList("リオン");
+			foreach (string name in new[] { "リオ", "ミオ" })
+			{
+				waitList("ミナ");
+				tap(630, 272);
+				tap(640, 438);
+				Assert.True(shown("名前の変更が必要です。新しい名前を入力してください"));
+				key(KeyCode.Return);
+				EngineHost.SetKeyboardText(name, true, false);
+				Assert.True(shown("「" + name + "」に名前を変更しますか？"));
+				key(KeyCode.Return);
+				Assert.True(shown(name == "リオ" ? "名前を変更できませんでした" : "「ミオ」に名前を変更しました"));
+				key(KeyCode.Return);
+			}
+			waitList("ミオ");
 			lock (m_account)
-				Assert.Equal("リオン", m_account.characters[0].name);
+				Assert.Equal("ミオ", m_account.characters[1].name);
 		}
 
 		[Fact]

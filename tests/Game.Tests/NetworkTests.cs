@@ -122,7 +122,7 @@ namespace Game.Tests
 			GameServer.Character created = m_server.getAccount().find(id);
 			Assert.Equal("Nova", created.name);
 			Assert.Equal(3, created.classId);
-			Assert.Equal(2, m_server.getAccount().characters.Count);
+			Assert.Equal(3, m_server.getAccount().characters.Count);
 		}
 
 		[Fact]
