@@ -166,7 +166,8 @@ namespace misaRex
 		}
 
 		/// <summary>SV_LOGIN_REQUEST_RESULT_OK: int32 結果, 文字列 メッセージ, 文字列 セッション ID, int32 コース, int32 体験種別;
-		/// 成功時はリソース一覧 (int32 件数, 件数分の string8 ID, int8 ハッシュ長, ハッシュ, int32 サイズ) が続く.</summary>
+		/// 成功時はリソース一覧 (int32 件数, 件数分の string8 ID, int8 ハッシュ長, ハッシュ, int32 サイズ) と
+		/// お知らせ (文字列 URL, 文字列 版, int32 再表示までの時間) が続く.</summary>
 		public void recvLoginResult(byte[] bytes, int bytesLength)
 		{
 			if (m_state != CONNECT_STATE.CONNECT_WAIT && m_state != CONNECT_STATE.LOGIN_WAIT)
@@ -194,6 +195,9 @@ namespace misaRex
 					ids[i] = new ResourceIdDataSet(id, hash, ba.readInt32());
 				}
 				gds.m_loginResourceIdDataSet = ids;
+				gds.strPopupURL = ba.readString();
+				gds.m_strPopupVersion = ba.readString();
+				gds.m_iPopupInterval = ba.readInt32();
 				m_state = CONNECT_STATE.CONNECTED;
 				Utilwl3d.log(2, "AutoConnect: login ok course=" + courseFlags);
 				return;

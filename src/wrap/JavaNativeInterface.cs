@@ -16,6 +16,7 @@ namespace wrap
 		public static String browserURL { get { return ms_browserURL; } }
 
 		public static void startPopup(String url, String appVersion) {
+			wl3d.Utilwl3d.log(2, "JavaNativeInterface.startPopup: " + url);
 			ms_popupURL = url;
 			ms_statusPopup = POPUP_STATUS_END;
 		}

@@ -24,6 +24,9 @@ namespace GameServer
 
 		/// <summary>Players a game server holds; the load shown in the list is its logged-in sessions against this.</summary>
 		public const int CAPACITY = 50;
+		/// <summary>The information (notice) page: its version, and the hours after which the client shows it again.</summary>
+		public const string INFORMATION_VERSION = "20261201";
+		public const int INFORMATION_INTERVAL_HOURS = 12;
 		public static TextWriter log;
 		private static Server s_default;
 		private static readonly World[] s_worlds = {
@@ -311,7 +314,8 @@ namespace GameServer
 			return new WireWriter().writeBytes(m_account.listBody());
 		}
 
-		/// <summary>Login: the connect arguments (14 strings, then platform type, world, channel, gs). An empty uid is refused.</summary>
+		/// <summary>Login: the connect arguments (14 strings, then platform type, world, channel, gs). An empty uid is refused.
+		/// The answer ends with the information page: its URL for this uid on this server, its version and interval.</summary>
 		private void login(Session s, WireReader r)
 		{
 			string[] text = new string[14];
@@ -336,6 +340,8 @@ namespace GameServer
 			if (!m_sessions.Contains(s))
 				m_sessions.Add(s);
 			w.writeInt32(0).writeString("").writeString(s.authSid).writeInt32(m_account.getCourseFlags()).writeInt32(0).writeBytes(ResourceService.loginResourceList());
+			w.writeString("http://" + IPAddress.Loopback + ":" + getPort() + "/information?uid=" + Uri.EscapeDataString(s.uid));
+			w.writeString(INFORMATION_VERSION).writeInt32(INFORMATION_INTERVAL_HOURS);
 			s.send(Protocol.SV_LOGIN_REQUEST_RESULT_OK, w);
 		}
 
