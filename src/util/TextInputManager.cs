@@ -7,7 +7,7 @@ namespace util
 
 	/// <summary>
 	/// 文字入力の窓口. 入力していない間は登録した相手に checkInputText で頼みを聞き, あれば wrap.imeSystem で入力を始める.
-	/// 決定か取り消しで相手の resultInputText を呼ぶ (決定した文字は最大文字数で切る).
+	/// 決定か取り消しで相手の resultInputText を呼ぶ (決定した文字は最大文字数で, サロゲートペアを分けずに切る).
 	/// </summary>
 	public class TextInputManager : MonoBehaviour
 	{
@@ -55,7 +55,12 @@ namespace util
 			if (info != wrap.imeSystem.IME_TYPE_COMMITTED && info != wrap.imeSystem.IME_TYPE_CANCELED) return;
 			IInputTextObserver target = m_target;
 			String text = m_ime.imeGetText();
-			if (m_param.m_maxLength > 0 && text.Length() > m_param.m_maxLength) text = text.substring(0, m_param.m_maxLength);
+			if (m_param.m_maxLength > 0 && text.Length() > m_param.m_maxLength)
+			{
+				// サロゲートペアの間では切らない (その 1 文字を落とす)
+				int end = char.IsLowSurrogate(((string)text)[m_param.m_maxLength]) ? m_param.m_maxLength - 1 : m_param.m_maxLength;
+				text = text.substring(0, end);
+			}
 			m_target = null;
 			m_ime.clean();
 			target.resultInputText(info == wrap.imeSystem.IME_TYPE_COMMITTED, m_param.m_id, m_param.m_param, text);

@@ -166,6 +166,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALongNameIsCutWithoutSplittingACharacter()
+		{
+			boot();
+			waitList("リオ");
+			tap(630, 324);
+			tap(640, 438);
+			key(KeyCode.DownArrow, 5);
+			key(KeyCode.Return);
+			EngineHost.SetKeyboardText("あいうえおかき😀", true, false);
+			Assert.True(shown("名前 : あいうえおかき"));
+		}
+
+		[Fact]
 		public void DeleteGoesThroughFourConfirmations()
 		{
 			lock (m_account)
