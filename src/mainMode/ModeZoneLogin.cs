@@ -25,11 +25,6 @@ namespace mainMode
 
 		public void start()
 		{
-			if (m_ac.UseConnect != AutoConnect.USE_CONNECT.DETACH)
-			{
-				m_ac.cleanup();
-				m_ac.UseConnect = AutoConnect.USE_CONNECT.USE;
-			}
 		}
 
 		public void keyEventProceed()
@@ -38,6 +33,11 @@ namespace mainMode
 
 		public void proceed()
 		{
+			// No connection (moving to another game server, or it dropped): connect and log in on m_gsId.
+			if (m_ac.UseConnect == AutoConnect.USE_CONNECT.OFF)
+			{
+				m_ac.UseConnect = AutoConnect.USE_CONNECT.USE;
+			}
 			m_ac.proceed();
 			if (m_ac.UseConnect == AutoConnect.USE_CONNECT.DETACH || m_ac.isConnected())
 			{
