@@ -16,13 +16,13 @@ public class MessageBox4
 	public void Init()
 	{
 		m_root = makeRoot("MessageBox4");
-		m_title = addLabel(m_root, "Title");
-		m_message = addLabel(m_root, "Message");
+		m_title = addLabel(m_root, "Title", 0f, 70f);
+		m_message = addLabel(m_root, "Message", 0f, 20f);
 		m_kuruKuru = new GameObject("KuruKuru");
 		m_kuruKuru.AddComponent<UISprite>().spriteName = "KuruKuru";
 		m_kuruKuru.transform.parent = m_root.transform;
 		m_kuruKuru.SetActive(false);
-		addButton(m_root, "BtnOK", () => { if (callback != null) callback(); });
+		addLabel(addButton(m_root, "BtnOK", 0f, () => { if (callback != null) callback(); }), "Label", 0f, 0f).text = "OK";
 	}
 
 	/// <summary>title は null なら出さない.</summary>
@@ -49,10 +49,15 @@ public class MessageBox4
 		Object.Destroy(m_root);
 	}
 
-	/// <summary>"UI Root" の下の, 閉じた箱.</summary>
+	/// <summary>"UI Root" の下の, 閉じた箱 (画面の中ほど, 奥の窓より手前).</summary>
 	internal static GameObject makeRoot(string name)
 	{
 		GameObject root = new GameObject(name);
+		UISprite frame = root.AddComponent<UISprite>();
+		frame.spriteName = "message_box";
+		frame.width = 420;
+		frame.height = 200;
+		frame.depth = 20;
 		GameObject uiRoot = GameObject.Find("UI Root");
 		if (uiRoot != null)
 		{
@@ -62,17 +67,30 @@ public class MessageBox4
 		return root;
 	}
 
-	internal static UILabel addLabel(GameObject parent, string name)
+	/// <summary>x, y: 親の中ほどからの位置.</summary>
+	internal static UILabel addLabel(GameObject parent, string name, float x, float y)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
-		return go.AddComponent<UILabel>();
+		go.transform.localPosition = new Vector3(x, y, 0f);
+		UILabel label = go.AddComponent<UILabel>();
+		label.width = 380;
+		label.height = 40;
+		label.depth = 22;
+		return label;
 	}
 
-	internal static GameObject addButton(GameObject parent, string name, EventDelegate.Callback onClick)
+	/// <summary>箱の下の段, 中ほどから x の所のボタン.</summary>
+	internal static GameObject addButton(GameObject parent, string name, float x, EventDelegate.Callback onClick)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
+		go.transform.localPosition = new Vector3(x, -55f, 0f);
+		UISprite sprite = go.AddComponent<UISprite>();
+		sprite.spriteName = "button";
+		sprite.width = 160;
+		sprite.height = 44;
+		sprite.depth = 21;
 		EventDelegate.Add(go.AddComponent<UIButton>().onClick, onClick);
 		return go;
 	}

@@ -32,6 +32,8 @@ namespace Player
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();
 			cam.AddComponent<UICamera>();
+			// the scene's NGUI root, under which the windows open their prefabs
+			new GameObject("UI Root");
 			GameObject boot = new GameObject("GameMain");
 			boot.AddComponent<misaRex.GameMain>();
 			Step();

@@ -34,13 +34,6 @@ namespace UnityEngine
 
 		public static void Record(DrawCommand command) { DrawList.Add(command); }
 
-		// Makes Resources.Load(path) return prefab, which stays inactive; Instantiate gives active copies.
-		public static void AddPrefab(string path, GameObject prefab)
-		{
-			prefab.SetActive(false);
-			Resources.s_prefabs[path] = prefab;
-		}
-
 		// Mouse in screen pixels, y up from the bottom; also seen as touch 0. Changes of the button state between two Steps reach the game one per frame.
 		public static void SetMouse(float x, float y, bool down) { Input.QueueMouse(x, y, down); }
 

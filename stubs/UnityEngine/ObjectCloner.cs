@@ -16,7 +16,7 @@ namespace UnityEngine
 			List<Component> copies = new List<Component>();
 			GameObject root = CopyTree(src, null, map, copies);
 			root.name = src.name + "(Clone)";
-			root.m_activeSelf |= Resources.s_prefabs.ContainsValue(src);
+			root.m_activeSelf |= Resources.s_cache.ContainsValue(src);
 			foreach (Component c in copies)
 				RemapFields(c, map, 0);
 			foreach (Component c in copies)

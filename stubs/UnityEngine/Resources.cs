@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine, written for this project: assets read from the game's Resources folder ($GAME_RESOURCES_DIR, ./src/Resources or <app>/Resources).
+// Stand-in for the Unity engine, written for this project: assets read from the game's Resources folder ($GAME_RESOURCES_DIR, ./src/Resources or <app>/Resources):
+// text files, PNG images and prefabs (*.prefab, read by PrefabReader).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,9 +8,8 @@ namespace UnityEngine
 {
 	public static class Resources
 	{
-		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
-		// Prefabs a host or test built (inactive) in place of the missing prefab assets; Instantiate makes active copies.
-		internal static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
+		// Loaded assets by file; a prefab's root stays inactive there and Instantiate makes active copies.
+		internal static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 		static readonly string[] s_textExtensions = { ".txt", ".bytes", ".json", ".xml", ".csv", ".tsv", ".html", ".htm", ".yaml", ".fnt" };
 
 		internal static string Root
@@ -32,8 +32,6 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type type)
 		{
-			if (path != null && s_prefabs.TryGetValue(path, out GameObject prefab) && prefab)
-				return type.IsInstanceOfType(prefab) ? prefab : null;
 			string root = Root;
 			string file = root == null || string.IsNullOrEmpty(path) ? null : FindFile(root, path);
 			if (file == null)
@@ -71,13 +69,14 @@ namespace UnityEngine
 			foreach (Object o in s_cache.Values)
 				o.m_destroyed = true;
 			s_cache.Clear();
-			s_prefabs.Clear();
 		}
 
-		// Text files become TextAssets, PNG files Texture2Ds; anything else (a prefab, say) is not an asset here.
+		// Text files become TextAssets, PNG files Texture2Ds, prefab files GameObjects; anything else is not an asset here.
 		internal static Object MakeAsset(string name, string extension, byte[] bytes)
 		{
 			extension = extension.ToLowerInvariant();
+			if (extension == ".prefab")
+				return PrefabReader.Read(name, System.Text.Encoding.UTF8.GetString(bytes));
 			if (Array.IndexOf(s_textExtensions, extension) >= 0)
 				return new TextAsset(bytes) { name = name };
 			if (extension == ".png")
@@ -91,7 +90,7 @@ namespace UnityEngine
 		static bool IsAsset(string file)
 		{
 			string ext = Path.GetExtension(file).ToLowerInvariant();
-			return ext == ".png" || Array.IndexOf(s_textExtensions, ext) >= 0;
+			return ext == ".png" || ext == ".prefab" || Array.IndexOf(s_textExtensions, ext) >= 0;
 		}
 
 		// Resolves a Unity resource path (no extension); names match exactly first, then ignoring case as Unity does.

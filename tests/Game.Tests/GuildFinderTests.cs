@@ -1,6 +1,6 @@
 // The guild list window and the party finder, run in the booted game against the game server stand-in: the guild
 // list arrives after login, the finder's requests go over the transport and its replies come back through RecvMessage.
-// The finder's NGUI prefabs are not written, so each test builds the objects a prefab would hold and registers it.
+// The finder's windows are its NGUI prefabs, loaded by the game; the tests tap their buttons.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -23,6 +23,7 @@ namespace Game.Tests
 		{
 			m_gds = StartTests.Boot(new StartTests.RecordingMode());
 			drawLib.GuiManager.instance();
+			new GameObject("Main Camera").AddComponent<UICamera>();
 			new GameObject("UI Root");
 			InstanceManager im = InstanceManager.getInstance();
 			((CharacterListManager)im.getInstance(INSTANCEID.CHARACTER_LIST_MANAGER)).startAutoConnect("test");
@@ -171,89 +172,6 @@ namespace Game.Tests
 
 		// ---- finder -------------------------------------------------------------------------------------------
 
-		private static GameObject child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
-		}
-
-		private static T child<T>(GameObject parent, string name) where T : Component
-		{
-			return child(parent, name).AddComponent<T>();
-		}
-
-		private static UIScrollView scrollView(GameObject parent)
-		{
-			UIScrollView sv = child<UIScrollView>(parent, "Scroll View");
-			sv.verticalScrollBar = child<UIProgressBar>(parent, "Scroll Bar");
-			return sv;
-		}
-
-		// The prefabs as FinderController, FinderPanelController, FinderResultController and FinderMessageBox find their parts.
-		private static void registerFinderPrefabs()
-		{
-			GameObject window = new GameObject("FinderWindow");
-			window.SetActive(false);
-			FinderController fc = window.AddComponent<FinderController>();
-			fc.ObjLandScapePortrait = new GameObject[2];
-			for (int i = 0; i < 2; i++)
-			{
-				GameObject layout = fc.ObjLandScapePortrait[i] = child(window, i == 0 ? "Landscape" : "Portrait");
-				GameObject start = child(layout, "BtnStart");
-				start.AddComponent<UIButton>().onClick.Add(new EventDelegate(fc, "tapStartButton"));
-				child<UILabel>(start, "Label");
-				child<UILabel>(child(layout, "TitleFrame"), "Label");
-				GameObject list = child(layout, "List");
-				child(child<UILabel>(list, "Message").gameObject, "KuruKuru");
-				child<UIGrid>(scrollView(list).gameObject, "Grid");
-				GameObject info = child(layout, "Info");
-				child<UILabel>(info, "Message");
-				GameObject parts = child(info, "Parts");
-				child<UITexture>(parts, "TextureOld");
-				child<UITexture>(parts, "Texture");
-				child<UILabel>(child(parts, "NameFrame"), "NameLabel");
-				child<UILabel>(scrollView(parts).gameObject, "InfoText");
-			}
-			EngineHost.AddPrefab("prefabs/ixsavioNGUI/FinderWindow", window);
-
-			GameObject panel = new GameObject("FinderPanel");
-			panel.SetActive(false);
-			child<UILabel>(panel, "NameLabel");
-			child<UILabel>(panel, "LevelLabel");
-			child(panel, "ClearBadge");
-			FinderPanelController pc = panel.AddComponent<FinderPanelController>();
-			UIToggle toggle = panel.AddComponent<UIToggle>();
-			toggle.group = 1;
-			toggle.onChange.Add(new EventDelegate(pc, "onChangeValue"));
-			EngineHost.AddPrefab("prefabs/ixsavioNGUI/FinderPanel", panel);
-
-			GameObject result = new GameObject("FinderResultWindow");
-			result.SetActive(false);
-			FinderResultController rc = result.AddComponent<FinderResultController>();
-			rc.BtnCancel = child(result, "BtnCancel");
-			rc.BtnCancel.AddComponent<UIButton>().onClick.Add(new EventDelegate(rc, "tapCancelButton"));
-			child<UILabel>(rc.BtnCancel, "Label");
-			child<UILabel>(child(child(result, "Matching"), "TitleFrame"), "Label");
-			rc.ContentsInfo = child(result, "Info");
-			GameObject rparts = child(rc.ContentsInfo, "Parts");
-			child<UITexture>(rparts, "Texture");
-			child<UILabel>(child(rparts, "NameFrame"), "NameLabel");
-			child<UILabel>(scrollView(rparts).gameObject, "InfoText");
-			child<UILabel>(child(rparts, "MatchingFrame"), "MatchingLabel");
-			rc.m_waitLabel = child<UILabel>(result, "WaitLabel");
-			EngineHost.AddPrefab("prefabs/ixsavioNGUI/FinderResultWindow", result);
-
-			GameObject box = new GameObject("MessageBox3");
-			box.SetActive(false);
-			FinderMessageBox fmb = box.AddComponent<FinderMessageBox>();
-			box.AddComponent<MessageBox3>();
-			child<UILabel>(box, "Message");
-			fmb.BtnOK = child(box, "BtnOK");
-			fmb.BtnOK.AddComponent<UIButton>().onClick.Add(new EventDelegate(fmb, "tapOKButton"));
-			EngineHost.AddPrefab("prefabs/ixsavioNGUI/MessageBox3", box);
-		}
-
 		// Inactive objects too.
 		private static GameObject find(string path)
 		{
@@ -261,10 +179,16 @@ namespace Game.Tests
 			return t == null ? null : t.gameObject;
 		}
 
+		// A tap (down one frame, up the next) on the middle of the object's widget (UI Root sits at the screen's centre); the layer sees it a frame later.
 		private static void click(GameObject go)
 		{
 			Assert.True(go != null && go.activeInHierarchy, "no button");
-			UICamera.Notify(go, "OnClick", null);
+			Vector3[] c = go.GetComponent<UIWidget>().worldCorners;
+			float x = Screen.width / 2f + (c[0].x + c[2].x) / 2f, y = Screen.height / 2f + (c[0].y + c[2].y) / 2f;
+			EngineHost.SetMouse(x, y, true);
+			EngineHost.Step(FRAME);
+			EngineHost.SetMouse(x, y, false);
+			EngineHost.Step(FRAME);
 			EngineHost.Step(FRAME);
 		}
 
@@ -288,7 +212,6 @@ namespace Game.Tests
 
 		private void openFinderList()
 		{
-			registerFinderPrefabs();
 			m_gds.m_finderWindow.requestFinder(0);
 			Assert.True(find("FinderWindow(Clone)") != null);
 			Assert.True(run(() => panels().Count > 0), "no offers");
@@ -326,9 +249,7 @@ namespace Game.Tests
 			Assert.Equal(Color.white, panels()[0].NameLabel.color);
 			Assert.Equal("はじまりの町の案内", label(layout() + "Info/Parts/NameFrame/NameLabel"));
 
-			FinderController fc = find("FinderWindow(Clone)").GetComponent<FinderController>();
-			fc.tapCloseButton();
-			EngineHost.Step(FRAME);
+			click(find(layout() + "BtnClose"));
 			Assert.Null(m_gds.getExclusiveLayer());
 			Assert.True(find("FinderWindow(Clone)") == null);
 		}
@@ -389,7 +310,6 @@ namespace Game.Tests
 		public void TimeoutsShowTheListErrorAndTurnTheWaitIntoAnError()
 		{
 			boot();
-			registerFinderPrefabs();
 			// No list reply (the stand-in is gone) and the request's 30 s clock wound back past its end.
 			m_server.close();
 			m_gds.m_finderWindow.requestFinder(0);
@@ -418,7 +338,6 @@ namespace Game.Tests
 		public void FinderNoticeShowsUntilOk()
 		{
 			boot();
-			registerFinderPrefabs();
 			m_gds.m_finderWindow.requestFinder(-2);
 			EngineHost.Step(FRAME);
 			Assert.Equal(msg(1937), label("MessageBox3(Clone)/Message"));
