@@ -98,7 +98,8 @@ namespace misaRex
 				m_iGDS.changeExclusiveLayer(m_guildListWindow, GameDataSet.CTRLMODE_GUILD_LIST_WINDOW, true, CGuildListWindow.MODE_LIST);
 				break;
 			case WINDOW_FINDER:
-				m_iGDS.m_finderWindow.requestFinder(0);
+				// 募集に参加中ならその状態 (マッチング中) を, でなければ募集の一覧を開く
+				m_iGDS.m_finderWindow.requestFinder(m_iGDS.m_finderInfo.id >= 0 ? 1 : 0);
 				break;
 			case WINDOW_LOTTERY_GACHA:
 				m_iGDS.openLotteryGachaWindow(0);
