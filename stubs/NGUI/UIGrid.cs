@@ -1,4 +1,5 @@
-// Small replacement for the NGUI library, written for this project: lays its children out in cells, in rows or columns of maxPerLine.
+// Small replacement for the NGUI library, written for this project: lays its children out in cells, in rows or columns of maxPerLine, and again
+// when their number has changed (children destroyed at the end of a frame leave their cells then).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +31,7 @@ public class UIGrid : MonoBehaviour
 	public bool hideInactive = true;
 	public bool repositionNow;
 	public OnReposition onReposition;
+	int mCount = -1;
 
 	public static int SortByName(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
 	public static int SortHorizontal(Transform a, Transform b) { return a.localPosition.x.CompareTo(b.localPosition.x); }
@@ -39,7 +41,7 @@ public class UIGrid : MonoBehaviour
 
 	void Update()
 	{
-		if (repositionNow)
+		if (repositionNow || transform.childCount != mCount)
 		{
 			repositionNow = false;
 			Reposition();
@@ -68,6 +70,7 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
+		mCount = transform.childCount;
 		List<Transform> list = GetChildList();
 		Comparison<Transform> cmp = sorting == Sorting.Alphabetic ? SortByName : sorting == Sorting.Horizontal ? SortHorizontal : sorting == Sorting.Vertical ? (Comparison<Transform>)SortVertical : null;
 		if (cmp != null)

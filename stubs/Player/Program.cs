@@ -32,8 +32,9 @@ namespace Player
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();
 			cam.AddComponent<UICamera>();
-			// the scene's NGUI root, under which the windows open their prefabs
+			// the scene's NGUI root, under which the windows open their prefabs, and the resolution settings that the character preview reads
 			new GameObject("UI Root");
+			new GameObject("WLResolutionSettings").AddComponent<WLResolutionSettings>();
 			GameObject boot = new GameObject("GameMain");
 			boot.AddComponent<misaRex.GameMain>();
 			Step();

@@ -87,13 +87,14 @@ namespace UnityEngine
 
 		static FormatException Error(string name, int line, string message) { return new FormatException(name + ".prefab:" + (line + 1) + ": " + message); }
 
-		// A component type by its full name, in the engine or in an assembly that uses it.
+		// A component type by its full name (the engine's without "UnityEngine."), in the engine or in an assembly that uses it.
 		static Type FindType(string name)
 		{
 			if (!s_types.TryGetValue(name, out Type found))
 			{
+				found = typeof(Component).Assembly.GetType("UnityEngine." + name);
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-					if (a == typeof(Component).Assembly || Array.Exists(a.GetReferencedAssemblies(), r => r.Name == "UnityEngine"))
+					if (Array.Exists(a.GetReferencedAssemblies(), r => r.Name == "UnityEngine"))
 						found = found ?? a.GetType(name);
 				s_types[name] = found != null && typeof(Component).IsAssignableFrom(found) ? found : null;
 			}

@@ -180,7 +180,7 @@ namespace Game.Tests
 		}
 
 		// A tap (down one frame, up the next) on the middle of the object's widget (UI Root sits at the screen's centre); the layer sees it a frame later.
-		private static void click(GameObject go)
+		internal static void click(GameObject go)
 		{
 			Assert.True(go != null && go.activeInHierarchy, "no button");
 			Vector3[] c = go.GetComponent<UIWidget>().worldCorners;
