@@ -22,10 +22,10 @@ public class MessageBox2
 	public void Init()
 	{
 		m_root = MessageBox4.makeRoot("MessageBox2");
-		m_title = MessageBox4.addLabel(m_root, "Title", 0f, 70f);
-		m_message = MessageBox4.addLabel(m_root, "Message", 0f, 20f);
-		m_okLabel = MessageBox4.addLabel(MessageBox4.addButton(m_root, "BtnOK", -90f, () => press(RESULT.YES)), "Label", 0f, 0f);
-		MessageBox4.addLabel(MessageBox4.addButton(m_root, "BtnCancel", 90f, () => press(RESULT.NO)), "Label", 0f, 0f).text = "キャンセル";
+		m_title = MessageBox4.addLabel(m_root, "Title", 70f, 380);
+		m_message = MessageBox4.addLabel(m_root, "Message", 20f, 380);
+		m_okLabel = MessageBox4.addLabel(MessageBox4.addButton(m_root, "BtnOK", -90f, () => press(RESULT.YES)), "Label", 0f, 150);
+		MessageBox4.addLabel(MessageBox4.addButton(m_root, "BtnCancel", 90f, () => press(RESULT.NO)), "Label", 0f, 150).text = "キャンセル";
 	}
 
 	public void Show(string title, string okLabel, string message)

@@ -16,13 +16,13 @@ public class MessageBox4
 	public void Init()
 	{
 		m_root = makeRoot("MessageBox4");
-		m_title = addLabel(m_root, "Title", 0f, 70f);
-		m_message = addLabel(m_root, "Message", 0f, 20f);
+		m_title = addLabel(m_root, "Title", 70f, 380);
+		m_message = addLabel(m_root, "Message", 20f, 380);
 		m_kuruKuru = new GameObject("KuruKuru");
 		m_kuruKuru.AddComponent<UISprite>().spriteName = "KuruKuru";
 		m_kuruKuru.transform.parent = m_root.transform;
 		m_kuruKuru.SetActive(false);
-		addLabel(addButton(m_root, "BtnOK", 0f, () => { if (callback != null) callback(); }), "Label", 0f, 0f).text = "OK";
+		addLabel(addButton(m_root, "BtnOK", 0f, () => { if (callback != null) callback(); }), "Label", 0f, 150).text = "OK";
 	}
 
 	/// <summary>title は null なら出さない.</summary>
@@ -67,14 +67,14 @@ public class MessageBox4
 		return root;
 	}
 
-	/// <summary>x, y: 親の中ほどからの位置.</summary>
-	internal static UILabel addLabel(GameObject parent, string name, float x, float y)
+	/// <summary>y: 親の中ほどからの高さ. width: 幅.</summary>
+	internal static UILabel addLabel(GameObject parent, string name, float y, int width)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
-		go.transform.localPosition = new Vector3(x, y, 0f);
+		go.transform.localPosition = new Vector3(0f, y, 0f);
 		UILabel label = go.AddComponent<UILabel>();
-		label.width = 380;
+		label.width = width;
 		label.height = 40;
 		label.depth = 22;
 		return label;
