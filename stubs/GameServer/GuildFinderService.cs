@@ -1,8 +1,9 @@
 // The stand-in's guilds and party finder. The account belongs to twelve guilds, more than the guild list window shows
-// at once; their list (SV_SNS_GUILD_LIST_NOTIFY) follows a successful login. The finder holds a few offers: open ones, a full one and a closed one, listed as the
-// client's CFinderWindow reads them. A join is accepted for an open offer while the account is not registered for
-// another; a withdraw only while it is registered. The matching puts a joined character at once into the offer's
-// party: the party list and each member's status are sent then and on each status request, an empty list on withdraw.
+// at once; their list (SV_SNS_GUILD_LIST_NOTIFY) follows a successful login. The finder holds a few offers: open ones,
+// a full one and a closed one, listed as the client's CFinderWindow reads them. A join is accepted for an open offer
+// while the account is not registered for another; a withdraw only while it is registered. The matching puts a joined
+// character at once into the offer's party: the party list and each member's status are sent then and on each status
+// request, an empty list on withdraw.
 using System;
 using System.Collections.Generic;
 
@@ -139,7 +140,8 @@ namespace GameServer
 			if (res == 0)
 				registeredId = id;
 			s.send(SV_JOIN, new WireWriter().writeInt32(res));
-			sendParty(s);
+			if (res == 0)
+				sendParty(s);
 		}
 
 		private void withdraw(Session s, WireReader r)
