@@ -44,6 +44,8 @@ namespace drawLib
 		}
 
 		public int getSelectNum() { return m_selectNum; }
+		/// <summary>IsDecide の時の決定 (DECIDE_PARAM_*): 一覧の閉じるボタンは RETURN.</summary>
+		public int getDecideParam() { return m_decideParam; }
 
 		// ---- 一覧 ----
 
@@ -311,6 +313,7 @@ namespace drawLib
 			m_infoDialogType = INFO_DIALOG_ERROR;
 			m_msInfoDialog.Clear(0);
 			m_msInfoDialog.SetString(message);
+			m_msInfoDialog.SetCustomSelect(true);
 			m_msInfoDialog.SetButtonNum(1);
 			m_msInfoDialog.SetButtonText(0, Util.getGameMessage(20));
 			m_msInfoDialog.Open();
@@ -417,6 +420,9 @@ namespace drawLib
 				baseObject.world(out bx, out by, out sx, out sy);
 				if (TouchRect.hitState(bx + x * sx, by + y * sy, w * sx, h * sy) == 4) tapped = i;
 			}
+			// 閉じるボタンは持ち主へ「戻る」の決定 (RETURN) を返す
+			m_CButton[0].draw(1);
+			if (tapped < 0 && !m_numSelectDialog.isOpen() && !m_msInfoDialog.IsOpen() && m_CButton[0].pushCheck()) setDecide(true, DECIDE_PARAM_RETURN);
 			if (tapped < 0 || m_numSelectDialog.isOpen() || m_msInfoDialog.IsOpen()) return;
 			if (category)
 			{
@@ -438,6 +444,14 @@ namespace drawLib
 			}
 		}
 
+		// 知らせの答え (閉じる)
+		private void infoDialogPlay()
+		{
+			m_msInfoDialog.KeyInput(GuiManager.keyInput());
+			if (m_msInfoDialog.IsOpen()) return;
+			m_infoDialogType = INFO_DIALOG_NONE;
+		}
+
 		// 選んだ品: 情報, 決定ボタン (m_buttonDecide[2]), 戻る (閉じるボタン 1) と確認の小ダイアログ
 		private void drawItemSelect_unity(Graphics g)
 		{
@@ -451,6 +465,7 @@ namespace drawLib
 			decide.msgDraw(Util.getGameMessage(isBuyListMode() ? 9906 : isListModeSell() ? 9907 : 20), Graphics.getColorOfRGB(255, 255, 255), 20, 20, 2);
 			m_CButton[1].draw(1);
 			if (m_itemDialog != null && m_itemDialog.IsOpen()) m_itemDialog.Draw(g, false, Utilwl3d.DISPLAY_COFS_X, Utilwl3d.DISPLAY_COFS_Y);
+			else if (m_msInfoDialog.IsOpen()) infoDialogPlay();
 			else if (!m_numSelectDialog.isOpen() && m_CButton[1].pushCheck()) changeDispMode(DISP_MODE_ITEM_LIST, true, true);
 		}
 	}

@@ -301,7 +301,8 @@ namespace drawLib
 
 		private static string normalize(string s)
 		{
-			return (s ?? string.Empty).Replace("@n", "\n");
+			// 色の指定 (@cRRGGBB, @cdefault) は文字にしない
+			return System.Text.RegularExpressions.Regex.Replace(s ?? string.Empty, "@c(default|[0-9A-Fa-f]{6})", "").Replace("@n", "\n");
 		}
 
 		private string[] textLines(string s)

@@ -860,6 +860,14 @@ namespace misaRex
 									return m_bOpenFlag;
 								}
 							}
+							// The shop button is drawn on every list screen (itemDraw, menuTopDraw), so it
+							// is checked here as on the 4000 and dress-up screens.
+							if (m_menuData != null && m_itemCase != 0 && m_itemButton[12].hitCheck() == 4)
+							{
+								closeLayer();
+								m_iGDS.openItemVendorWindow();
+								return true;
+							}
 							if (m_menuData != null)
 							{
 								if (m_dispMenu)

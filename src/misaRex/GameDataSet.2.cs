@@ -152,7 +152,9 @@ namespace misaRex
 			{
 				return;
 			}
-			if (!layer.keyEventProceed(m_multiKeyInput) || !layer.proceed(oneFrameSpeed) || layer.isReturnMenu() || !layer.isOpenLayer())
+			// keyEventProceed が別のレイヤーを開いたら (持ち物ウィンドウから店へ) それは閉じない
+			bool open = layer.keyEventProceed(m_multiKeyInput) && (m_exclusiveLayer != layer || layer.proceed(oneFrameSpeed) && !layer.isReturnMenu() && layer.isOpenLayer());
+			if (!open && m_exclusiveLayer == layer)
 			{
 				closeExclusiveLayer();
 			}

@@ -113,12 +113,21 @@ namespace misaRex
 			changeExclusiveLayer(m_itemWindow, CTRLMODE_ITEM_WINDOW, true, param);
 		}
 
-		// 持ち物ウィンドウから開く他の窓. ここにはまだ無いので記録だけ残す
+		// 持ち物ウィンドウから開く窓 (店)
+		private CItemShopWindow m_itemShopWindow;
+
 		public void openDeliveryBoxWindow() { openOther("delivery box"); }
-		public void openItemVendorWindow() { openOther("item vendor"); }
+		public void openItemVendorWindow() { openItemShopWindow(CItemShopWindow.MODE_VENDOR, CItemShopWindow.ITEM_VENDOR_ID, CTRLMODE_VENDOR_WINDOW); }
 		public void openRepairWindowFromItemWindow() { openOther("repair"); }
 		public void selectRepairWindowItem(ItemDataSet item) { Utilwl3d.log(2, "repair item " + (item == null ? -1 : item.lItemId)); }
 		public void openPayItemVendorWindowEx(int type, int mode, int tab, int vendorId) { openOther("pay item vendor " + vendorId + " mode " + mode); }
+
+		private void openItemShopWindow(int mode, int vendorId, int ctrlMode)
+		{
+			if (m_itemShopWindow == null) m_itemShopWindow = new CItemShopWindow();
+			m_itemShopWindow.setVendorId(vendorId);
+			changeExclusiveLayer(m_itemShopWindow, ctrlMode, true, mode);
+		}
 
 		private void openOther(string name)
 		{

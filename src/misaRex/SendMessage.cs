@@ -180,6 +180,18 @@ namespace misaRex
 			return end(t, "clientItemExchangeNotify");
 		}
 
+		/// <summary>店の命令 (CItemShopWindow.VENDOR_COMMAND_*): 一覧, 元番号 srcId の品を num 個買う, 持ち物 itemId を num 個売る.</summary>
+		public bool clientVendorCommandNotify(int command, int vendorId, int srcId, long itemId, int num)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_VENDOR_COMMAND_NOTIFY);
+			t.writeInt32(command);
+			t.writeInt32(vendorId);
+			t.writeInt32(srcId);
+			writeLong(t, itemId);
+			t.writeInt32(num);
+			return end(t, "clientVendorCommandNotify(" + command + ")");
+		}
+
 		public bool clientMyStatusRequest()
 		{
 			return end(begin(PROTOCOL_ID.CL_MY_PLSTATUS_REQUEST), "clientMyStatusRequest");

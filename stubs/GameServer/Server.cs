@@ -70,6 +70,7 @@ namespace GameServer
 			GameMainCommands.register(this);
 			GachaService.register(this);
 			GuildFinderService.register(this);
+			ShopService.register(this);
 		}
 
 		public Account getAccount() { return m_account; }

@@ -16,7 +16,7 @@ namespace Game.Tests
 {
 	public class ItemTests : ServerTest
 	{
-		private readonly GameDataSet m_gds;
+		internal readonly GameDataSet m_gds;
 		private readonly GameServer.ItemService m_inv;
 
 		public ItemTests()
@@ -36,7 +36,7 @@ namespace Game.Tests
 
 
 		// Runs frames (the auto-connect pumps the transport, GameMain the dispatcher and the layer) until done or the time is up.
-		private bool run(Func<bool> done, double seconds = 5)
+		internal bool run(Func<bool> done, double seconds = 5)
 		{
 			AutoConnect ac = (AutoConnect)InstanceManager.getInstance().getInstance(INSTANCEID.AUTO_CONNECT);
 			for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(5))
@@ -49,7 +49,7 @@ namespace Game.Tests
 			return false;
 		}
 
-		private void key(KeyCode k)
+		internal void key(KeyCode k)
 		{
 			EngineHost.SetKey(k, true);
 			EngineHost.Step(1f / 30f);
@@ -65,16 +65,16 @@ namespace Game.Tests
 			return EngineHost.DrawList.FindAll(c => c.kind == "text").ConvertAll(c => c.text);
 		}
 
-		private bool shows(string text) { return texts().Exists(t => t != null && t.Contains(text)); }
+		internal bool shows(string text) { return texts().Exists(t => t != null && t.Contains(text)); }
 
 		// Asserts that text is on the screen now (a dialog may wrap it over lines), naming what is there when it is not.
-		private void seen(string text)
+		internal void seen(string text)
 		{
 			List<string> now = texts();
 			Assert.True(string.Join("", now).Contains(text), text + " not in: " + string.Join(" | ", now));
 		}
 
-		private ItemDataSet item(string name) { return Array.Find(m_gds.m_itemList, d => d.getName().ToString() == name); }
+		internal ItemDataSet item(string name) { return Array.Find(m_gds.m_itemList, d => d.getName().ToString() == name); }
 
 		private GameServer.ItemService.Item served(string name)
 		{
@@ -82,7 +82,7 @@ namespace Game.Tests
 		}
 
 		// Opens the window with the game menu's item button and waits for the stand-in's list.
-		private void open()
+		internal void open()
 		{
 			tap(miveVan.LayoutObject.VirtualScrWidth - 210, 12);
 			Assert.True(run(() => m_gds.m_itemList != null), "item list");
@@ -90,10 +90,10 @@ namespace Game.Tests
 		}
 
 		// Categories of the first menu: potion, normal, useful, dress-up, then right hand .. ring.
-		private void openCategory(int row) { down(row); key(KeyCode.Return); }
+		internal void openCategory(int row) { down(row); key(KeyCode.Return); }
 
 		// In a list: the row, then the command of the item's menu.
-		private void command(int row, int commandRow) { down(row); key(KeyCode.Return); down(commandRow); key(KeyCode.Return); }
+		internal void command(int row, int commandRow) { down(row); key(KeyCode.Return); down(commandRow); key(KeyCode.Return); }
 
 		[Fact]
 		public void BrowseCategoriesAndTheirList()
@@ -124,7 +124,7 @@ namespace Game.Tests
 			Assert.True(run(() => item("ショートソード").nEquipPoint == 0), "unequipped");
 		}
 
-		private void tap(float x, float y)
+		internal void tap(float x, float y)
 		{
 			EngineHost.SetMouse(x, Screen.height - y, true);
 			EngineHost.Step(1f / 30f);

@@ -11,7 +11,7 @@ namespace Game.Tests
 {
 	public abstract class ServerTest : IDisposable
 	{
-		protected readonly GameServer.Server m_server = new GameServer.Server();
+		protected internal readonly GameServer.Server m_server = new GameServer.Server();
 		protected readonly int m_port;
 		protected readonly string m_data = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		private readonly string m_prevData = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");

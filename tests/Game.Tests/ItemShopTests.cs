@@ -1,0 +1,45 @@
+// The windows that the item window hands off to (the item vendor), reached through
+// the item window's own button and answered by the game server stand-in; the set-up and helpers are ItemTests'.
+using System;
+using misaRex;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ItemShopTests : IDisposable
+	{
+		private readonly ItemTests t = new ItemTests();
+
+		public void Dispose() { t.Dispose(); }
+
+		// The list dialog's row n, its decide button, then the number picker's decision.
+		private void pick(int row)
+		{
+			t.tap(140, 128 + row * 56);
+			t.tap(240, 670);
+			t.key(KeyCode.Return);
+		}
+
+		[Fact]
+		public void ShopButtonOpensTheVendorThatSellsAndBuys()
+		{
+			t.open();
+			t.openCategory(0);
+			t.tap(410, 40);
+			Assert.True(t.run(() => t.shows("ロングソード")), "vendor goods");
+			t.seen("所持金: 1000ロンド");
+			pick(0);
+			t.key(KeyCode.Return);
+			Assert.True(t.run(() => t.item("ポーション").nStackCnt == 6), "bought");
+			t.seen("ポーションを1個買いました");
+			t.seen("所持金: 970ロンド");
+			t.key(KeyCode.Return);
+			t.tap(330, 72);
+			pick(0);
+			t.key(KeyCode.Return);
+			Assert.True(t.run(() => t.item("ポーション").nStackCnt == 5), "sold");
+			t.seen("所持金: 975ロンド");
+		}
+	}
+}
