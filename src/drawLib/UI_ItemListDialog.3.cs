@@ -44,7 +44,7 @@ namespace drawLib
 		}
 
 		public int getSelectNum() { return m_selectNum; }
-		/// <summary>IsDecide の時の決定 (DECIDE_PARAM_*): 一覧の閉じるボタンは RETURN.</summary>
+		/// <summary>IsDecide の時の決定 (DECIDE_PARAM_*): 受取所の「はい」は INVENTORY, 一覧の閉じるボタンは RETURN.</summary>
 		public int getDecideParam() { return m_decideParam; }
 
 		// ---- 一覧 ----
@@ -324,6 +324,7 @@ namespace drawLib
 			m_infoDialogType = INFO_DIALOG_BULK_DELI;
 			m_msInfoDialog.Clear(0);
 			m_msInfoDialog.SetString(message);
+			m_msInfoDialog.SetCustomSelect(true);
 			m_msInfoDialog.SetDefaultYesNoButton();
 			m_msInfoDialog.Open();
 		}
@@ -444,11 +445,12 @@ namespace drawLib
 			}
 		}
 
-		// 知らせの答え (閉じる)
+		// 知らせ・確認の答え: 受取の確認の「はい」で決定 (INVENTORY). 持ち主は IsDecide で受け取って送る
 		private void infoDialogPlay()
 		{
 			m_msInfoDialog.KeyInput(GuiManager.keyInput());
 			if (m_msInfoDialog.IsOpen()) return;
+			if (m_infoDialogType == INFO_DIALOG_BULK_DELI && m_msInfoDialog.GetSelectIndex() == 0) setDecide(true, DECIDE_PARAM_INVENTORY);
 			m_infoDialogType = INFO_DIALOG_NONE;
 		}
 

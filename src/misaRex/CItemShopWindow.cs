@@ -6,15 +6,16 @@ namespace misaRex
 	using util;
 
 	/// <summary>
-	/// 持ち物ウィンドウから開く窓: アイテム屋 (買う・売る).
-	/// 店は UI_ItemListDialog をその一覧の種類で持ち, 毎フレーム Proceed, keyTouchDecido, Draw で回す.
+	/// 持ち物ウィンドウから開く窓: アイテム屋 (買う・売る), 受取所.
+	/// 店と受取所は UI_ItemListDialog をその一覧の種類で持ち, 毎フレーム Proceed, keyTouchDecido, Draw で回す.
 	/// 一覧はサーバーに求め, 決めたことを送り, 答えを知らせる.
 	/// </summary>
 	public class CItemShopWindow : IExclusiveLayer
 	{
-		public const int MODE_NONE = 0, MODE_VENDOR = 1;
-		// 店の要求の命令
+		public const int MODE_NONE = 0, MODE_VENDOR = 1, MODE_DELIVERY = 2;
+		// 店・受取所の要求の命令
 		public const int VENDOR_COMMAND_LIST = 0, VENDOR_COMMAND_BUY = 1, VENDOR_COMMAND_SELL = 2;
+		public const int DELIVERY_COMMAND_TAKE = 0;
 		// 持ち物ウィンドウの店ボタンで開くアイテム屋
 		public const int ITEM_VENDOR_ID = 0;
 		private const int MSG_MONEY = 9909;
@@ -72,6 +73,10 @@ namespace misaRex
 				openList(UI_ItemListDialog.LIST_MODE_BUY);
 				m_sendMessage.clientVendorCommandNotify(VENDOR_COMMAND_LIST, m_vendorId, 0, -1L, 0);
 				break;
+			case MODE_DELIVERY:
+				openList(UI_ItemListDialog.LIST_MODE_DELI);
+				m_sendMessage.clientDeliveryItemListRequest();
+				break;
 			}
 			return true;
 		}
@@ -98,11 +103,16 @@ namespace misaRex
 				return true;
 			}
 			if (m_waitResult || !m_listDialog.IsOpen()) return true;
-			// 一覧の閉じるボタン (RETURN) は Draw の中で決まる
-			if (m_listDialog.IsDecide() && m_listDialog.getDecideParam() == UI_ItemListDialog.DECIDE_PARAM_RETURN)
+			// 一覧の閉じるボタン (RETURN) と受取所の確認の「はい」(INVENTORY) は Draw の中で決まる
+			if (m_listDialog.IsDecide())
 			{
-				m_bOpenFlag = false;
-				return false;
+				if (m_listDialog.getDecideParam() == UI_ItemListDialog.DECIDE_PARAM_RETURN)
+				{
+					m_bOpenFlag = false;
+					return false;
+				}
+				send(m_listDialog.getSelItemData(), m_listDialog.getSelectNum());
+				return true;
 			}
 			for (int i = 0; m_canSell && i < m_tab.Length; i++)
 			{
@@ -158,6 +168,7 @@ namespace misaRex
 		// 所持金
 		private void drawMoney()
 		{
+			if (m_mode == MODE_DELIVERY) return;
 			wrap.String st = Util.getGameMessage(MSG_MONEY) + ": " + m_iGDS.m_myStatus.GetMoney() + Util.getGameMessage(9905);
 			GuiManager.drawString(st, 40, 16, 1, GuiManager.ANC_LT);
 		}
@@ -185,6 +196,8 @@ namespace misaRex
 			if (item == null || num <= 0) return;
 			if (m_listMode == UI_ItemListDialog.LIST_MODE_SELL)
 				m_sendMessage.clientVendorCommandNotify(VENDOR_COMMAND_SELL, m_vendorId, item.nItemSrcId, item.lItemId, num);
+			else if (m_listMode == UI_ItemListDialog.LIST_MODE_DELI)
+				m_sendMessage.clientDeliveryItemCommandRequest(DELIVERY_COMMAND_TAKE, item.lItemId, num);
 			else
 				m_sendMessage.clientVendorCommandNotify(VENDOR_COMMAND_BUY, m_vendorId, item.nItemSrcId, -1L, num);
 			m_waitResult = true;
@@ -207,6 +220,8 @@ namespace misaRex
 		{
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_VENDOR_DATA_NOTIFY, on ? recvVendorData : null);
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_VENDOR_COMMAND_RESULT, on ? recvVendorResult : null);
+			m_recvMessage.setHandler(PROTOCOL_ID.SV_DELIVERY_ITEMLIST_RESULT, on ? recvDeliveryList : null);
+			m_recvMessage.setHandler(PROTOCOL_ID.SV_DELIVERY_ITEM_COMMAND_RESULT, on ? recvDeliveryResult : null);
 		}
 
 		private static ItemDataSet[] readItems(BinaryAdapter ba)
@@ -237,6 +252,20 @@ namespace misaRex
 			m_waitResult = false;
 			showList(m_listMode, true);
 			openMessage(st);
+		}
+
+		private void recvDeliveryList(byte[] data, int size)
+		{
+			m_goods = readItems(new BinaryAdapter(data, 0, size));
+			showList(UI_ItemListDialog.LIST_MODE_DELI, true);
+		}
+
+		private void recvDeliveryResult(byte[] data, int size)
+		{
+			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
+			ba.readInt32();
+			m_waitResult = false;
+			openMessage(ba.readString());
 		}
 	}
 }

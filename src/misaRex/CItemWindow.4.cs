@@ -133,9 +133,10 @@ namespace misaRex
 			m_categoryList_equip = slotCategories();
 			m_categoryList_comp = slotCategories();
 			m_categoryList_dressup = new CategoryData[] { new CategoryData(434, 434, 0x1FF) };
-			CategoryData[] all = new CategoryData[m_categoryList_item.Length + m_categoryList_normal.Length];
+			CategoryData[] all = new CategoryData[m_categoryList_item.Length + m_categoryList_normal.Length + 1];
 			m_categoryList_item.CopyTo(all, 0);
 			m_categoryList_normal.CopyTo(all, m_categoryList_item.Length);
+			all[all.Length - 1] = new CategoryData(9908, 9908, DELIVERYBOX_CATEGORY);	// 受取所: 決定で受取所の窓を開く
 			m_categoryList_item = all;
 		}
 

@@ -113,10 +113,10 @@ namespace misaRex
 			changeExclusiveLayer(m_itemWindow, CTRLMODE_ITEM_WINDOW, true, param);
 		}
 
-		// 持ち物ウィンドウから開く窓 (店)
+		// 持ち物ウィンドウから開く窓 (店, 受取所)
 		private CItemShopWindow m_itemShopWindow;
 
-		public void openDeliveryBoxWindow() { openOther("delivery box"); }
+		public void openDeliveryBoxWindow() { openItemShopWindow(CItemShopWindow.MODE_DELIVERY, 0, CTRLMODE_DELIVERYBOX_WINDOW); }
 		public void openItemVendorWindow() { openItemShopWindow(CItemShopWindow.MODE_VENDOR, CItemShopWindow.ITEM_VENDOR_ID, CTRLMODE_VENDOR_WINDOW); }
 		public void openRepairWindowFromItemWindow() { openOther("repair"); }
 		public void selectRepairWindowItem(ItemDataSet item) { Utilwl3d.log(2, "repair item " + (item == null ? -1 : item.lItemId)); }

@@ -192,6 +192,21 @@ namespace misaRex
 			return end(t, "clientVendorCommandNotify(" + command + ")");
 		}
 
+		public bool clientDeliveryItemListRequest()
+		{
+			return end(begin(PROTOCOL_ID.CL_DELIVERY_ITEMLIST_REQUEST), "clientDeliveryItemListRequest");
+		}
+
+		/// <summary>受取所の品 itemId を num 件受け取る.</summary>
+		public bool clientDeliveryItemCommandRequest(int command, long itemId, int num)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_DELIVERY_ITEM_COMMAND_REQUEST);
+			t.writeInt32(command);
+			writeLong(t, itemId);
+			t.writeInt32(num);
+			return end(t, "clientDeliveryItemCommandRequest(" + command + ")");
+		}
+
 		public bool clientMyStatusRequest()
 		{
 			return end(begin(PROTOCOL_ID.CL_MY_PLSTATUS_REQUEST), "clientMyStatusRequest");

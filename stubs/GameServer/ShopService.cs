@@ -1,6 +1,6 @@
-// The stand-in's shops on the account: its money and the item vendor (vendor 0, which also buys the player's
-// items). Each command checks the account (money, free slots, stacks), changes it, sends the inventory
-// (SV_SYNC_ITEMDATA_LIST_NOTIFY) and answers with its result code and text.
+// The stand-in's shops on the account: its money, the item vendor (vendor 0, which also buys the player's items)
+// and the delivery box with items waiting. Each command checks the account (money, free slots, stacks), changes it,
+// sends the inventory (SV_SYNC_ITEMDATA_LIST_NOTIFY) and answers with its result code and text.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -8,15 +8,19 @@ namespace GameServer
 	public class ShopService
 	{
 		public const int CL_VENDOR_COMMAND_NOTIFY = 0x00020E40, SV_VENDOR_DATA_NOTIFY = 0x00020E41, SV_VENDOR_COMMAND_RESULT = 0x00020E42;
-		// Vendor commands (as the client's CItemShopWindow).
-		public const int LIST = 0, BUY = 1, SELL = 2;
+		public const int CL_DELIVERY_ITEMLIST_REQUEST = 0x00020EB0, SV_DELIVERY_ITEMLIST_RESULT = 0x00020EB1;
+		public const int CL_DELIVERY_ITEM_COMMAND_REQUEST = 0x00020EB2, SV_DELIVERY_ITEM_COMMAND_RESULT = 0x00020EB3;
+		// Vendor commands and the delivery box's one command (as the client's CItemShopWindow).
+		public const int LIST = 0, BUY = 1, SELL = 2, TAKE = 0;
 		public const int ITEM_VENDOR = 0;
 
 		private static readonly Dictionary<Server, ShopService> s_services = new Dictionary<Server, ShopService>();
 		private readonly Account m_account;
 		private readonly ItemService m_inv;
 		private readonly Dictionary<int, List<ItemService.Item>> m_vendors = new Dictionary<int, List<ItemService.Item>>();
+		public readonly List<ItemService.Item> deliveryBox = new List<ItemService.Item>();
 		public int money = 1000;
+		private long m_nextBoxId = 8001;
 
 		public static void register(Server s)
 		{
@@ -24,9 +28,11 @@ namespace GameServer
 			lock (s_services)
 				s_services[s] = shop;
 			s.setCommand(CL_VENDOR_COMMAND_NOTIFY, (session, r) => shop.vendor(session, r.readInt32(), r.readInt32(), r.readInt32(), r.readLong(), r.readInt32()));
+			s.setCommand(CL_DELIVERY_ITEMLIST_REQUEST, (session, r) => session.send(SV_DELIVERY_ITEMLIST_RESULT, shop.writeItems(new WireWriter(), shop.deliveryBox)));
+			s.setCommand(CL_DELIVERY_ITEM_COMMAND_REQUEST, (session, r) => shop.delivery(session, r.readInt32(), r.readLong(), r.readInt32()));
 		}
 
-		/// <summary>The shops of that server (a test may look at the account's money).</summary>
+		/// <summary>The shops of that server (a test may look at the account's money or the box).</summary>
 		public static ShopService of(Server s)
 		{
 			lock (s_services)
@@ -42,6 +48,8 @@ namespace GameServer
 				new ItemService.Item { src = 203, category = ItemService.CATEGORY_EQUIP, pointBits = 1, name = "ロングソード", comment = "長い剣", dmg = 20, delay = 40, durability = 60, durabilityMax = 60, buyPrice = 500, sellPrice = 100 },
 				new ItemService.Item { src = 204, category = ItemService.CATEGORY_EQUIP, pointBits = 2, name = "木の盾", comment = "軽い盾", def = 3, durability = 30, durabilityMax = 30, buyPrice = 50, sellPrice = 10 },
 			};
+			deliveryBox.Add(new ItemService.Item { id = m_nextBoxId++, src = 103, category = ItemService.CATEGORY_USE, stack = 3, maxStack = 99, name = "エーテル", comment = "MPを回復する", useTarget = 3, healMp = 30, sellPrice = 10 });
+			deliveryBox.Add(new ItemService.Item { id = m_nextBoxId++, src = 601, category = ItemService.CATEGORY_EQUIP, pointBits = 0x80, name = "記念の指輪", comment = "おくりもの", def = 2 });
 		}
 
 		private WireWriter writeItems(WireWriter w, List<ItemService.Item> items)
@@ -112,6 +120,22 @@ namespace GameServer
 				m_inv.add(i);
 			}
 			return true;
+		}
+
+		/// <summary>Take num of the box item's entries into the inventory; the box is sent again, then the result.</summary>
+		private void delivery(Session s, int command, long itemId, int num)
+		{
+			ItemService.Item item = deliveryBox.Find(i => i.id == itemId);
+			string error = null;
+			if (command != TAKE || item == null || num <= 0 || num > item.num) error = "受け取れません";
+			else if (!receive(item, num * item.stack)) error = "持ち物がいっぱいで受け取れません";
+			if (error == null)
+			{
+				if (num == item.num) deliveryBox.Remove(item); else item.num -= num;
+				s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_inv.listBody());
+			}
+			s.send(SV_DELIVERY_ITEMLIST_RESULT, writeItems(new WireWriter(), deliveryBox));
+			s.send(SV_DELIVERY_ITEM_COMMAND_RESULT, new WireWriter().writeInt32(error == null ? 0 : -1).writeString(error ?? item.name + "を受け取りました"));
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// The windows that the item window hands off to (the item vendor), reached through
-// the item window's own button and answered by the game server stand-in; the set-up and helpers are ItemTests'.
+// The windows that the item window hands off to (item vendor, delivery box), reached through
+// the item window's own buttons and rows and answered by the game server stand-in; the set-up and helpers are ItemTests'.
 using System;
 using misaRex;
 using UnityEngine;
@@ -40,6 +40,21 @@ namespace Game.Tests
 			t.key(KeyCode.Return);
 			Assert.True(t.run(() => t.item("ポーション").nStackCnt == 5), "sold");
 			t.seen("所持金: 975ロンド");
+		}
+
+		[Fact]
+		public void DeliveryRowOpensTheBoxAndTakingMovesTheItemToTheInventory()
+		{
+			t.open();
+			t.openCategory(12);
+			Assert.True(t.run(() => t.shows("記念の指輪")), "box items");
+			t.tap(140, 128 + 56);
+			t.tap(240, 670);
+			t.seen("記念の指輪を1個受け取りますか？");
+			t.key(KeyCode.Return);
+			Assert.True(t.run(() => t.item("記念の指輪") != null), "taken");
+			t.seen("記念の指輪を受け取りました");
+			Assert.Single(GameServer.ShopService.of(t.m_server).deliveryBox);
 		}
 	}
 }
