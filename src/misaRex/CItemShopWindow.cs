@@ -6,13 +6,13 @@ namespace misaRex
 	using util;
 
 	/// <summary>
-	/// 持ち物ウィンドウから開く窓: アイテム屋 (買う・売る), 受取所.
+	/// 持ち物ウィンドウから開く窓: アイテム屋 (買う・売る), 受取所, 有料アイテム屋.
 	/// 店と受取所は UI_ItemListDialog をその一覧の種類で持ち, 毎フレーム Proceed, keyTouchDecido, Draw で回す.
 	/// 一覧はサーバーに求め, 決めたことを送り, 答えを知らせる.
 	/// </summary>
 	public class CItemShopWindow : IExclusiveLayer
 	{
-		public const int MODE_NONE = 0, MODE_VENDOR = 1, MODE_DELIVERY = 2;
+		public const int MODE_NONE = 0, MODE_VENDOR = 1, MODE_DELIVERY = 2, MODE_PAYITEM_VENDOR = 3;
 		// 店・受取所の要求の命令
 		public const int VENDOR_COMMAND_LIST = 0, VENDOR_COMMAND_BUY = 1, VENDOR_COMMAND_SELL = 2;
 		public const int DELIVERY_COMMAND_TAKE = 0;
@@ -49,7 +49,7 @@ namespace misaRex
 			m_goods = null;
 		}
 
-		/// <summary>開く前に: 店の番号 (アイテム屋は ITEM_VENDOR_ID).</summary>
+		/// <summary>開く前に: 店の番号 (アイテム屋は ITEM_VENDOR_ID, 有料アイテム屋はその番号).</summary>
 		public void setVendorId(int vendorId)
 		{
 			m_vendorId = vendorId;
@@ -70,7 +70,8 @@ namespace misaRex
 			switch (m_mode)
 			{
 			case MODE_VENDOR:
-				openList(UI_ItemListDialog.LIST_MODE_BUY);
+			case MODE_PAYITEM_VENDOR:
+				openList(m_mode == MODE_VENDOR ? UI_ItemListDialog.LIST_MODE_BUY : UI_ItemListDialog.LIST_MODE_PAYITEM_VENDOR);
 				m_sendMessage.clientVendorCommandNotify(VENDOR_COMMAND_LIST, m_vendorId, 0, -1L, 0);
 				break;
 			case MODE_DELIVERY:
@@ -122,7 +123,7 @@ namespace misaRex
 					return true;
 				}
 			}
-			// 買う・売るは確認の「はい」で決定の番号が返る
+			// 買う・売るは確認の「はい」で決定の番号が返る (有料アイテム屋は数を決めたところで)
 			if (m_listDialog.keyTouchDecido(mkeyInput) >= 0)
 			{
 				send(m_listDialog.getSelItemData(), m_listDialog.getSelectNum());
@@ -165,11 +166,13 @@ namespace misaRex
 			m_listDialog.baseObject.setPosition((LayoutObject.VirtualScrWidth - 480 * mul) / 2, 0);
 		}
 
-		// 所持金
+		// 所持金 (有料アイテム屋ではアカウントのポイント)
 		private void drawMoney()
 		{
 			if (m_mode == MODE_DELIVERY) return;
-			wrap.String st = Util.getGameMessage(MSG_MONEY) + ": " + m_iGDS.m_myStatus.GetMoney() + Util.getGameMessage(9905);
+			bool paid = m_mode == MODE_PAYITEM_VENDOR;
+			wrap.String st = (paid ? m_iGDS.getAccountPointName() : Util.getGameMessage(MSG_MONEY)) + ": "
+				+ (paid ? m_iGDS.m_myStatus.GetAccountPoint() : m_iGDS.m_myStatus.GetMoney()) + (paid ? m_iGDS.getAccountPointUnitName() : Util.getGameMessage(9905));
 			GuiManager.drawString(st, 40, 16, 1, GuiManager.ANC_LT);
 		}
 
@@ -219,6 +222,7 @@ namespace misaRex
 		private void setHandlers(bool on)
 		{
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_VENDOR_DATA_NOTIFY, on ? recvVendorData : null);
+			m_recvMessage.setHandler(PROTOCOL_ID.SV_VENDOR_PAYITEM_DATA_NOTIFY, on ? recvVendorData : null);
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_VENDOR_COMMAND_RESULT, on ? recvVendorResult : null);
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_DELIVERY_ITEMLIST_RESULT, on ? recvDeliveryList : null);
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_DELIVERY_ITEM_COMMAND_RESULT, on ? recvDeliveryResult : null);
@@ -231,24 +235,27 @@ namespace misaRex
 			return list;
 		}
 
-		// 店の一覧: 店の番号, 所持金, 買い取るか, 品
+		// 店の一覧: 店の番号, 所持金 (有料アイテム屋ではポイント), 買い取るか, 品
 		private void recvVendorData(byte[] data, int size)
 		{
 			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
 			ba.readInt32();
-			m_iGDS.m_myStatus.m_money = ba.readInt32();
+			int money = ba.readInt32();
+			if (m_mode == MODE_PAYITEM_VENDOR) m_iGDS.m_myStatus.SetAccountPoint(money);
+			else m_iGDS.m_myStatus.m_money = money;
 			m_canSell = ba.readInt8() != 0;
 			m_goods = readItems(ba);
-			showList(UI_ItemListDialog.LIST_MODE_BUY, false);
+			showList(m_mode == MODE_PAYITEM_VENDOR ? UI_ItemListDialog.LIST_MODE_PAYITEM_VENDOR : UI_ItemListDialog.LIST_MODE_BUY, false);
 		}
 
-		// 売り買いの答え: 結果, 文, 所持金
+		// 売り買いの答え: 結果, 文, 所持金, ポイント
 		private void recvVendorResult(byte[] data, int size)
 		{
 			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
 			ba.readInt32();
 			wrap.String st = ba.readString();
 			m_iGDS.m_myStatus.m_money = ba.readInt32();
+			m_iGDS.m_myStatus.SetAccountPoint(ba.readInt32());
 			m_waitResult = false;
 			showList(m_listMode, true);
 			openMessage(st);

@@ -232,6 +232,7 @@ namespace misaRex
 		}
 
 		public void setIntactMode(bool intact) { m_intact = intact; }
+		public bool isIntactMode() { return m_intact; }
 
 		public void exitLayer()
 		{

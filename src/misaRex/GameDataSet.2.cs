@@ -143,7 +143,7 @@ namespace misaRex
 		}
 
 		/// <summary>
-		/// 排他レイヤーの毎フレーム処理. 閉じたか戻るが押されたらレイヤーを外す.
+		/// 排他レイヤーの毎フレーム処理. 閉じたか戻るが押されたらレイヤーを外し, 下に残した窓があればそこへ戻す.
 		/// </summary>
 		public void proceedExclusiveLayer(float oneFrameSpeed)
 		{
@@ -157,6 +157,7 @@ namespace misaRex
 			if (!open && m_exclusiveLayer == layer)
 			{
 				closeExclusiveLayer();
+				returnIntactLayer();
 			}
 		}
 	}

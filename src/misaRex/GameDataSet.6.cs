@@ -113,20 +113,37 @@ namespace misaRex
 			changeExclusiveLayer(m_itemWindow, CTRLMODE_ITEM_WINDOW, true, param);
 		}
 
-		// 持ち物ウィンドウから開く窓 (店, 受取所)
+		// 持ち物ウィンドウから開く窓 (店, 受取所, 有料アイテム屋). 持ち物ウィンドウが intact なら閉じずに下に残し,
+		// 開いた窓が閉じるとそこへ戻す (returnIntactLayer)
 		private CItemShopWindow m_itemShopWindow;
+		private IExclusiveLayer m_intactLayer;
 
 		public void openDeliveryBoxWindow() { openItemShopWindow(CItemShopWindow.MODE_DELIVERY, 0, CTRLMODE_DELIVERYBOX_WINDOW); }
 		public void openItemVendorWindow() { openItemShopWindow(CItemShopWindow.MODE_VENDOR, CItemShopWindow.ITEM_VENDOR_ID, CTRLMODE_VENDOR_WINDOW); }
 		public void openRepairWindowFromItemWindow() { openOther("repair"); }
 		public void selectRepairWindowItem(ItemDataSet item) { Utilwl3d.log(2, "repair item " + (item == null ? -1 : item.lItemId)); }
-		public void openPayItemVendorWindowEx(int type, int mode, int tab, int vendorId) { openOther("pay item vendor " + vendorId + " mode " + mode); }
+		public void openPayItemVendorWindowEx(int type, int mode, int tab, int vendorId) { openItemShopWindow(CItemShopWindow.MODE_PAYITEM_VENDOR, vendorId, CTRLMODE_VENDOR_WINDOW); }
 
 		private void openItemShopWindow(int mode, int vendorId, int ctrlMode)
 		{
 			if (m_itemShopWindow == null) m_itemShopWindow = new CItemShopWindow();
+			m_intactLayer = null;
+			if (m_exclusiveLayer == m_itemWindow && m_itemWindow.isIntactMode())
+			{
+				m_intactLayer = m_itemWindow;
+				m_exclusiveLayer = null;
+			}
 			m_itemShopWindow.setVendorId(vendorId);
 			changeExclusiveLayer(m_itemShopWindow, ctrlMode, true, mode);
+		}
+
+		private void returnIntactLayer()
+		{
+			if (m_intactLayer == null || m_exclusiveLayer != null) return;
+			m_exclusiveLayer = m_intactLayer;
+			m_controlMode = CTRLMODE_ITEM_WINDOW;
+			m_itemWindow.setIntactMode(false);
+			m_intactLayer = null;
 		}
 
 		private void openOther(string name)

@@ -1,6 +1,7 @@
-// The stand-in's shops on the account: its money, the item vendor (vendor 0, which also buys the player's items)
-// and the delivery box with items waiting. Each command checks the account (money, free slots, stacks), changes it,
-// sends the inventory (SV_SYNC_ITEMDATA_LIST_NOTIFY) and answers with its result code and text.
+// The stand-in's shops on the account: its money, the item vendor (vendor 0, which also buys the player's items),
+// the paid-item vendors 900001/900002 (the dress-up stones, sold for paid points only) and the delivery box with items
+// waiting. Each command checks the account (money, paid points, free slots, stacks), changes it, sends the inventory
+// (SV_SYNC_ITEMDATA_LIST_NOTIFY) and answers with its result code and text.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -8,11 +9,11 @@ namespace GameServer
 	public class ShopService
 	{
 		public const int CL_VENDOR_COMMAND_NOTIFY = 0x00020E40, SV_VENDOR_DATA_NOTIFY = 0x00020E41, SV_VENDOR_COMMAND_RESULT = 0x00020E42;
-		public const int CL_DELIVERY_ITEMLIST_REQUEST = 0x00020EB0, SV_DELIVERY_ITEMLIST_RESULT = 0x00020EB1;
+		public const int SV_VENDOR_PAYITEM_DATA_NOTIFY = 0x00020E43, CL_DELIVERY_ITEMLIST_REQUEST = 0x00020EB0, SV_DELIVERY_ITEMLIST_RESULT = 0x00020EB1;
 		public const int CL_DELIVERY_ITEM_COMMAND_REQUEST = 0x00020EB2, SV_DELIVERY_ITEM_COMMAND_RESULT = 0x00020EB3;
 		// Vendor commands and the delivery box's one command (as the client's CItemShopWindow).
 		public const int LIST = 0, BUY = 1, SELL = 2, TAKE = 0;
-		public const int ITEM_VENDOR = 0;
+		public const int ITEM_VENDOR = 0, COMP_KIT_VENDOR = 900001, SEP_KIT_VENDOR = 900002;
 
 		private static readonly Dictionary<Server, ShopService> s_services = new Dictionary<Server, ShopService>();
 		private readonly Account m_account;
@@ -48,9 +49,17 @@ namespace GameServer
 				new ItemService.Item { src = 203, category = ItemService.CATEGORY_EQUIP, pointBits = 1, name = "ロングソード", comment = "長い剣", dmg = 20, delay = 40, durability = 60, durabilityMax = 60, buyPrice = 500, sellPrice = 100 },
 				new ItemService.Item { src = 204, category = ItemService.CATEGORY_EQUIP, pointBits = 2, name = "木の盾", comment = "軽い盾", def = 3, durability = 30, durabilityMax = 30, buyPrice = 50, sellPrice = 10 },
 			};
+			m_vendors[COMP_KIT_VENDOR] = new List<ItemService.Item> {
+				new ItemService.Item { src = 401, category = ItemService.CATEGORY_USE, maxStack = 10, name = "コンプライ輝石", useFlag = ItemService.USE_FLAG_DU_COMP_KIT, buyPrice = 100 },
+			};
+			m_vendors[SEP_KIT_VENDOR] = new List<ItemService.Item> {
+				new ItemService.Item { src = 402, category = ItemService.CATEGORY_USE, maxStack = 10, name = "セパレート輝石", useFlag = ItemService.USE_FLAG_DU_SEP_KIT, buyPrice = 100 },
+			};
 			deliveryBox.Add(new ItemService.Item { id = m_nextBoxId++, src = 103, category = ItemService.CATEGORY_USE, stack = 3, maxStack = 99, name = "エーテル", comment = "MPを回復する", useTarget = 3, healMp = 30, sellPrice = 10 });
 			deliveryBox.Add(new ItemService.Item { id = m_nextBoxId++, src = 601, category = ItemService.CATEGORY_EQUIP, pointBits = 0x80, name = "記念の指輪", comment = "おくりもの", def = 2 });
 		}
+
+		private static bool isPaid(int vendorId) { return vendorId != ITEM_VENDOR; }
 
 		private WireWriter writeItems(WireWriter w, List<ItemService.Item> items)
 		{
@@ -59,17 +68,19 @@ namespace GameServer
 			return w;
 		}
 
-		/// <summary>List: vendor id, the money, whether it buys, the goods. Buy src x num; sell item id x num.</summary>
+		/// <summary>List: vendor id, the money (paid points at a paid vendor), whether it buys, the goods. Buy src x num; sell item id x num.</summary>
 		private void vendor(Session s, int command, int vendorId, int src, long itemId, int num)
 		{
 			List<ItemService.Item> goods;
 			if (!m_vendors.TryGetValue(vendorId, out goods)) { vendorResult(s, -1, "この店はありません"); return; }
+			bool paid = isPaid(vendorId);
 			if (command == LIST)
 			{
-				s.send(SV_VENDOR_DATA_NOTIFY, writeItems(new WireWriter().writeInt32(vendorId).writeInt32(money).writeBool(true), goods));
+				WireWriter w = new WireWriter().writeInt32(vendorId).writeInt32(paid ? m_account.getPaidPoints() : money).writeBool(!paid);
+				s.send(paid ? SV_VENDOR_PAYITEM_DATA_NOTIFY : SV_VENDOR_DATA_NOTIFY, writeItems(w, goods));
 				return;
 			}
-			if (command == SELL)
+			if (command == SELL && !paid)
 			{
 				ItemService.Item item = m_inv.find(itemId);
 				if (item == null || num <= 0 || num > item.stack * item.num || item.equipPoint != 0) { vendorResult(s, -2, "売れません"); return; }
@@ -83,17 +94,19 @@ namespace GameServer
 			int price = g == null ? 0 : g.buyPrice * num;
 			string error = null;
 			if (command != BUY || g == null || num <= 0) error = "その品は売っていません";
-			else if (money < price) error = "ロンドが足りません";
+			else if (paid && m_account.getPaidPoints() < price) error = "EKOポイントが足りません";
+			else if (!paid && money < price) error = "ロンドが足りません";
 			else if (!receive(g, num * g.stack)) error = "持ち物がいっぱいです";
 			if (error != null) { vendorResult(s, -3, error); return; }
-			money -= price;
+			if (paid) m_account.setPaidPoints(m_account.getPaidPoints() - price);
+			else money -= price;
 			s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_inv.listBody());
 			vendorResult(s, 0, g.name + "を" + num + "個買いました");
 		}
 
 		private void vendorResult(Session s, int result, string text)
 		{
-			s.send(SV_VENDOR_COMMAND_RESULT, new WireWriter().writeInt32(result).writeString(text).writeInt32(money));
+			s.send(SV_VENDOR_COMMAND_RESULT, new WireWriter().writeInt32(result).writeString(text).writeInt32(money).writeInt32(m_account.getPaidPoints()));
 		}
 
 		// Units of the item out of the inventory (the rest stays as one stack).

@@ -1,4 +1,4 @@
-// The windows that the item window hands off to (item vendor, delivery box), reached through
+// The windows that the item window hands off to (item vendor, delivery box, paid-item vendor), reached through
 // the item window's own buttons and rows and answered by the game server stand-in; the set-up and helpers are ItemTests'.
 using System;
 using misaRex;
@@ -55,6 +55,35 @@ namespace Game.Tests
 			Assert.True(t.run(() => t.item("記念の指輪") != null), "taken");
 			t.seen("記念の指輪を受け取りました");
 			Assert.Single(GameServer.ShopService.of(t.m_server).deliveryBox);
+		}
+
+		[Fact]
+		public void StonesFromTheShopPromptAreBoughtOnlyWithPaidPoints()
+		{
+			GameServer.Account account = t.m_server.getAccount();
+			lock (account) account.items.items.RemoveAll(i => i.name == "コンプライ輝石");
+			((SendMessage)InstanceManager.getInstance().getInstance(INSTANCEID.SENDMESSAGE)).clientItemListRequest();
+			t.open();
+			Assert.True(t.run(() => t.item("コンプライ輝石") == null), "no kits");
+			t.openCategory(3);
+			t.command(0, 0);
+			t.key(KeyCode.Return);
+			t.key(KeyCode.Return);
+			t.seen("アイテム屋で購入しますか？");
+			t.key(KeyCode.LeftArrow);
+			t.key(KeyCode.Return);
+			Assert.True(t.run(() => t.shows("コンプライ輝石")), "stone vendor");
+			pick(0);
+			Assert.True(t.run(() => t.shows("EKOポイントが足りません")), "refused");
+			Assert.Null(t.item("コンプライ輝石"));
+			t.key(KeyCode.Return);
+			account.setPaidPoints(300);
+			pick(0);
+			Assert.True(t.run(() => t.item("コンプライ輝石") != null), "bought");
+			Assert.Equal(200, account.getPaidPoints());
+			t.key(KeyCode.Return);
+			t.tap(350, 20);
+			Assert.True(t.run(() => t.m_gds.getExclusiveLayer() == t.m_gds.m_itemWindow), "back to the item window");
 		}
 	}
 }
