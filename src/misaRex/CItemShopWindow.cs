@@ -6,19 +6,19 @@ namespace misaRex
 	using util;
 
 	/// <summary>
-	/// 持ち物ウィンドウから開く窓: アイテム屋 (買う・売る), 受取所, 有料アイテム屋.
+	/// 持ち物ウィンドウから開く窓: アイテム屋 (買う・売る), 受取所, 有料アイテム屋, 修理.
 	/// 店と受取所は UI_ItemListDialog をその一覧の種類で持ち, 毎フレーム Proceed, keyTouchDecido, Draw で回す.
-	/// 一覧はサーバーに求め, 決めたことを送り, 答えを知らせる.
+	/// 一覧はサーバーに求め, 決めたことを送り, 答えを知らせる. 修理は選んだ品の修理費を見せて, 修理を送る.
 	/// </summary>
 	public class CItemShopWindow : IExclusiveLayer
 	{
-		public const int MODE_NONE = 0, MODE_VENDOR = 1, MODE_DELIVERY = 2, MODE_PAYITEM_VENDOR = 3;
-		// 店・受取所の要求の命令
+		public const int MODE_NONE = 0, MODE_VENDOR = 1, MODE_DELIVERY = 2, MODE_PAYITEM_VENDOR = 3, MODE_REPAIR = 4;
+		// 店・受取所・修理の要求の命令
 		public const int VENDOR_COMMAND_LIST = 0, VENDOR_COMMAND_BUY = 1, VENDOR_COMMAND_SELL = 2;
-		public const int DELIVERY_COMMAND_TAKE = 0;
+		public const int DELIVERY_COMMAND_TAKE = 0, REPAIR_COMMAND_COSTRATE = 0, REPAIR_COMMAND_EXEC = 1;
 		// 持ち物ウィンドウの店ボタンで開くアイテム屋
 		public const int ITEM_VENDOR_ID = 0;
-		private const int MSG_MONEY = 9909;
+		private const int MSG_MONEY = 9909, MSG_REPAIR_CONFIRM = 9910;
 		private const int DRAW_PRI = 100;
 
 		InstanceManager m_im = InstanceManager.getInstance();
@@ -30,10 +30,13 @@ namespace misaRex
 		bool m_returnMenu;
 		bool m_waitResult;		// 送った命令の答えを待っている
 		bool m_canSell;			// この店は持ち物を買い取る
+		bool m_repairConfirm;	// 今の知らせは修理の確認 (はい / いいえ)
 		int m_mode;
 		int m_vendorId;
 		int m_listMode;
+		int m_costRate = -1;
 		ItemDataSet[] m_goods;
+		ItemDataSet m_repairItem;
 		UI_ItemListDialog m_listDialog = new UI_ItemListDialog();
 		UI_MessageDialog m_msgDialog = new UI_MessageDialog();
 		// 買う / 売る の切り替え
@@ -46,13 +49,23 @@ namespace misaRex
 			m_recvMessage = (RecvMessage)m_im.getInstance(INSTANCEID.RECV_MESSAGE);
 			m_waitResult = false;
 			m_canSell = false;
+			m_repairConfirm = false;
+			m_costRate = -1;
 			m_goods = null;
+			m_repairItem = null;
 		}
 
 		/// <summary>開く前に: 店の番号 (アイテム屋は ITEM_VENDOR_ID, 有料アイテム屋はその番号).</summary>
 		public void setVendorId(int vendorId)
 		{
 			m_vendorId = vendorId;
+		}
+
+		/// <summary>修理する品 (修理の窓を開いた後に選ぶ).</summary>
+		public void selectRepairItem(ItemDataSet item)
+		{
+			m_repairItem = item;
+			if (m_costRate >= 0) openRepairConfirm();
 		}
 
 		public wrap.String getTypeName() { return new wrap.String("CItemShopWindow"); }
@@ -78,6 +91,9 @@ namespace misaRex
 				openList(UI_ItemListDialog.LIST_MODE_DELI);
 				m_sendMessage.clientDeliveryItemListRequest();
 				break;
+			case MODE_REPAIR:
+				m_sendMessage.clientRepairItemCommandRequest(REPAIR_COMMAND_COSTRATE, -1L);
+				break;
 			}
 			return true;
 		}
@@ -101,7 +117,8 @@ namespace misaRex
 			if (m_msgDialog.IsOpen())
 			{
 				m_msgDialog.KeyInput(mkeyInput);
-				return true;
+				if (!m_msgDialog.IsOpen()) onMessageClosed();
+				return m_bOpenFlag;
 			}
 			if (m_waitResult || !m_listDialog.IsOpen()) return true;
 			// 一覧の閉じるボタン (RETURN) と受取所の確認の「はい」(INVENTORY) は Draw の中で決まる
@@ -206,17 +223,48 @@ namespace misaRex
 			m_waitResult = true;
 		}
 
-		private void openMessage(wrap.String st)
+		private void openMessage(wrap.String st, bool yesNo)
 		{
 			m_msgDialog.Clear((int)UI_MessageDialog.Attribute.PLAIN);
 			m_msgDialog.SetString(st);
 			m_msgDialog.SetCustomSelect(true);
-			m_msgDialog.SetButtonNum(1);
-			m_msgDialog.SetButtonText(0, Util.getGameMessage(20));
+			if (!yesNo)
+			{
+				m_msgDialog.SetButtonNum(1);
+				m_msgDialog.SetButtonText(0, Util.getGameMessage(20));
+			}
 			m_msgDialog.SetSelectIndex(0);
 			m_msgDialog.SetCalcSize(null, 0, 0);
 			m_msgDialog.setCenterPos();
 			m_msgDialog.Open();
+			m_repairConfirm = yesNo;
+		}
+
+		// 修理費 = 費率 x 戻す耐久値
+		private void openRepairConfirm()
+		{
+			if (m_repairItem == null)
+			{
+				m_bOpenFlag = false;
+				return;
+			}
+			wrap.String st = wl3d.Utilwl3d.replaceString(Util.getGameMessage(MSG_REPAIR_CONFIRM), "<ITEM>", m_repairItem.getName());
+			st = wl3d.Utilwl3d.replaceString(st, "<PRICE>", "" + m_costRate * (m_repairItem.getDurabilityMax() - m_repairItem.getDurability()));
+			openMessage(st, true);
+		}
+
+		// 修理の確認の「はい」で修理を送る. 修理は答え (か「いいえ」) を閉じると窓も閉じる
+		private void onMessageClosed()
+		{
+			if (m_repairConfirm && m_msgDialog.GetSelectIndex() == 0)
+			{
+				m_sendMessage.clientRepairItemCommandRequest(REPAIR_COMMAND_EXEC, m_repairItem.lItemId);
+				m_waitResult = true;
+			}
+			else if (m_mode == MODE_REPAIR)
+			{
+				m_bOpenFlag = false;
+			}
 		}
 
 		private void setHandlers(bool on)
@@ -226,6 +274,8 @@ namespace misaRex
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_VENDOR_COMMAND_RESULT, on ? recvVendorResult : null);
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_DELIVERY_ITEMLIST_RESULT, on ? recvDeliveryList : null);
 			m_recvMessage.setHandler(PROTOCOL_ID.SV_DELIVERY_ITEM_COMMAND_RESULT, on ? recvDeliveryResult : null);
+			m_recvMessage.setHandler(PROTOCOL_ID.SV_REPAIR_ITEM_COSTRATE_NOTIFY, on ? recvRepairCostRate : null);
+			m_recvMessage.setHandler(PROTOCOL_ID.SV_REPAIR_ITEM_COMMAND_RESULT, on ? recvRepairResult : null);
 		}
 
 		private static ItemDataSet[] readItems(BinaryAdapter ba)
@@ -258,7 +308,7 @@ namespace misaRex
 			m_iGDS.m_myStatus.SetAccountPoint(ba.readInt32());
 			m_waitResult = false;
 			showList(m_listMode, true);
-			openMessage(st);
+			openMessage(st, false);
 		}
 
 		private void recvDeliveryList(byte[] data, int size)
@@ -272,7 +322,24 @@ namespace misaRex
 			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
 			ba.readInt32();
 			m_waitResult = false;
-			openMessage(ba.readString());
+			openMessage(ba.readString(), false);
+		}
+
+		private void recvRepairCostRate(byte[] data, int size)
+		{
+			m_costRate = new BinaryAdapter(data, 0, size).readInt32();
+			openRepairConfirm();
+		}
+
+		// 修理の答え: 結果, 文 (修理費を含む), 所持金
+		private void recvRepairResult(byte[] data, int size)
+		{
+			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
+			ba.readInt32();
+			wrap.String st = ba.readString();
+			m_iGDS.m_myStatus.m_money = ba.readInt32();
+			m_waitResult = false;
+			openMessage(st, false);
 		}
 	}
 }

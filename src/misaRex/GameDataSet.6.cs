@@ -113,15 +113,15 @@ namespace misaRex
 			changeExclusiveLayer(m_itemWindow, CTRLMODE_ITEM_WINDOW, true, param);
 		}
 
-		// 持ち物ウィンドウから開く窓 (店, 受取所, 有料アイテム屋). 持ち物ウィンドウが intact なら閉じずに下に残し,
+		// 持ち物ウィンドウから開く窓 (店, 受取所, 有料アイテム屋, 修理). 持ち物ウィンドウが intact なら閉じずに下に残し,
 		// 開いた窓が閉じるとそこへ戻す (returnIntactLayer)
 		private CItemShopWindow m_itemShopWindow;
 		private IExclusiveLayer m_intactLayer;
 
 		public void openDeliveryBoxWindow() { openItemShopWindow(CItemShopWindow.MODE_DELIVERY, 0, CTRLMODE_DELIVERYBOX_WINDOW); }
 		public void openItemVendorWindow() { openItemShopWindow(CItemShopWindow.MODE_VENDOR, CItemShopWindow.ITEM_VENDOR_ID, CTRLMODE_VENDOR_WINDOW); }
-		public void openRepairWindowFromItemWindow() { openOther("repair"); }
-		public void selectRepairWindowItem(ItemDataSet item) { Utilwl3d.log(2, "repair item " + (item == null ? -1 : item.lItemId)); }
+		public void openRepairWindowFromItemWindow() { openItemShopWindow(CItemShopWindow.MODE_REPAIR, 0, CTRLMODE_REPAIRWINDOW); }
+		public void selectRepairWindowItem(ItemDataSet item) { m_itemShopWindow.selectRepairItem(item); }
 		public void openPayItemVendorWindowEx(int type, int mode, int tab, int vendorId) { openItemShopWindow(CItemShopWindow.MODE_PAYITEM_VENDOR, vendorId, CTRLMODE_VENDOR_WINDOW); }
 
 		private void openItemShopWindow(int mode, int vendorId, int ctrlMode)
@@ -144,11 +144,6 @@ namespace misaRex
 			m_controlMode = CTRLMODE_ITEM_WINDOW;
 			m_itemWindow.setIntactMode(false);
 			m_intactLayer = null;
-		}
-
-		private void openOther(string name)
-		{
-			Utilwl3d.log(2, "open " + name + " window: not in this build");
 		}
 	}
 }

@@ -207,6 +207,15 @@ namespace misaRex
 			return end(t, "clientDeliveryItemCommandRequest(" + command + ")");
 		}
 
+		/// <summary>修理の命令: 修理費率を求める, 持ち物 itemId を修理する.</summary>
+		public bool clientRepairItemCommandRequest(int command, long itemId)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_REPAIR_ITEM_COMMAND_REQUEST);
+			t.writeInt32(command);
+			writeLong(t, itemId);
+			return end(t, "clientRepairItemCommandRequest(" + command + ")");
+		}
+
 		public bool clientMyStatusRequest()
 		{
 			return end(begin(PROTOCOL_ID.CL_MY_PLSTATUS_REQUEST), "clientMyStatusRequest");

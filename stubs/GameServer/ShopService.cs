@@ -1,7 +1,8 @@
 // The stand-in's shops on the account: its money, the item vendor (vendor 0, which also buys the player's items),
-// the paid-item vendors 900001/900002 (the dress-up stones, sold for paid points only) and the delivery box with items
-// waiting. Each command checks the account (money, paid points, free slots, stacks), changes it, sends the inventory
-// (SV_SYNC_ITEMDATA_LIST_NOTIFY) and answers with its result code and text.
+// the paid-item vendors 900001/900002 (the dress-up stones, sold for paid points only), the delivery box with items
+// waiting, and the repair of an item's durability at a cost per point. Each command checks the account (money, paid
+// points, free slots, stacks), changes it, sends the inventory (SV_SYNC_ITEMDATA_LIST_NOTIFY) and answers with its
+// result code and text.
 using System.Collections.Generic;
 
 namespace GameServer
@@ -11,8 +12,9 @@ namespace GameServer
 		public const int CL_VENDOR_COMMAND_NOTIFY = 0x00020E40, SV_VENDOR_DATA_NOTIFY = 0x00020E41, SV_VENDOR_COMMAND_RESULT = 0x00020E42;
 		public const int SV_VENDOR_PAYITEM_DATA_NOTIFY = 0x00020E43, CL_DELIVERY_ITEMLIST_REQUEST = 0x00020EB0, SV_DELIVERY_ITEMLIST_RESULT = 0x00020EB1;
 		public const int CL_DELIVERY_ITEM_COMMAND_REQUEST = 0x00020EB2, SV_DELIVERY_ITEM_COMMAND_RESULT = 0x00020EB3;
-		// Vendor commands and the delivery box's one command (as the client's CItemShopWindow).
-		public const int LIST = 0, BUY = 1, SELL = 2, TAKE = 0;
+		public const int CL_REPAIR_ITEM_COMMAND_REQUEST = 0x00031000, SV_REPAIR_ITEM_COMMAND_RESULT = 0x00031001, SV_REPAIR_ITEM_COSTRATE_NOTIFY = 0x00031002;
+		// Vendor commands, the delivery box's one command, repair commands (as the client's CItemShopWindow).
+		public const int LIST = 0, BUY = 1, SELL = 2, TAKE = 0, COSTRATE = 0, REPAIR = 1;
 		public const int ITEM_VENDOR = 0, COMP_KIT_VENDOR = 900001, SEP_KIT_VENDOR = 900002;
 
 		private static readonly Dictionary<Server, ShopService> s_services = new Dictionary<Server, ShopService>();
@@ -20,7 +22,7 @@ namespace GameServer
 		private readonly ItemService m_inv;
 		private readonly Dictionary<int, List<ItemService.Item>> m_vendors = new Dictionary<int, List<ItemService.Item>>();
 		public readonly List<ItemService.Item> deliveryBox = new List<ItemService.Item>();
-		public int money = 1000;
+		public int money = 1000, repairCostRate = 5;
 		private long m_nextBoxId = 8001;
 
 		public static void register(Server s)
@@ -31,6 +33,7 @@ namespace GameServer
 			s.setCommand(CL_VENDOR_COMMAND_NOTIFY, (session, r) => shop.vendor(session, r.readInt32(), r.readInt32(), r.readInt32(), r.readLong(), r.readInt32()));
 			s.setCommand(CL_DELIVERY_ITEMLIST_REQUEST, (session, r) => session.send(SV_DELIVERY_ITEMLIST_RESULT, shop.writeItems(new WireWriter(), shop.deliveryBox)));
 			s.setCommand(CL_DELIVERY_ITEM_COMMAND_REQUEST, (session, r) => shop.delivery(session, r.readInt32(), r.readLong(), r.readInt32()));
+			s.setCommand(CL_REPAIR_ITEM_COMMAND_REQUEST, (session, r) => shop.repair(session, r.readInt32(), r.readLong()));
 		}
 
 		/// <summary>The shops of that server (a test may look at the account's money or the box).</summary>
@@ -149,6 +152,25 @@ namespace GameServer
 			}
 			s.send(SV_DELIVERY_ITEMLIST_RESULT, writeItems(new WireWriter(), deliveryBox));
 			s.send(SV_DELIVERY_ITEM_COMMAND_RESULT, new WireWriter().writeInt32(error == null ? 0 : -1).writeString(error ?? item.name + "を受け取りました"));
+		}
+
+		/// <summary>The cost per durability point; or the repair of the item to its full durability for that cost times the points restored.</summary>
+		private void repair(Session s, int command, long itemId)
+		{
+			if (command == COSTRATE) { s.send(SV_REPAIR_ITEM_COSTRATE_NOTIFY, new WireWriter().writeInt32(repairCostRate)); return; }
+			ItemService.Item item = m_inv.find(itemId);
+			int cost = item == null ? 0 : repairCostRate * (item.durabilityMax - item.durability);
+			string error = null;
+			if (command != REPAIR || item == null || item.durability < 0 || item.durability >= item.durabilityMax) error = "修理できません";
+			else if (money < cost) error = "ロンドが足りません";
+			if (error == null)
+			{
+				money -= cost;
+				item.durability = item.durabilityMax;
+				s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_inv.listBody());
+			}
+			s.send(SV_REPAIR_ITEM_COMMAND_RESULT, new WireWriter().writeInt32(error == null ? 0 : -1)
+				.writeString(error ?? item.name + "を修理しました (修理費 " + cost + "ロンド)").writeInt32(money));
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// The windows that the item window hands off to (item vendor, delivery box, paid-item vendor), reached through
+// The windows that the item window hands off to (item vendor, delivery box, paid-item vendor, repair), reached through
 // the item window's own buttons and rows and answered by the game server stand-in; the set-up and helpers are ItemTests'.
 using System;
 using misaRex;
@@ -84,6 +84,20 @@ namespace Game.Tests
 			t.key(KeyCode.Return);
 			t.tap(350, 20);
 			Assert.True(t.run(() => t.m_gds.getExclusiveLayer() == t.m_gds.m_itemWindow), "back to the item window");
+		}
+
+		[Fact]
+		public void RepairShowsTheCostAndRepairsTheItem()
+		{
+			t.open();
+			t.openCategory(4);
+			t.command(0, 3);
+			Assert.True(t.run(() => t.shows("修理費: 50ロンド")), "cost");
+			t.key(KeyCode.Return);
+			Assert.True(t.run(() => t.item("ショートソード").getDurability() == 50), "repaired");
+			t.seen("ショートソードを修理しました (修理費 50ロンド)");
+			t.key(KeyCode.Return);
+			Assert.Same(t.m_gds.m_itemWindow, t.m_gds.getExclusiveLayer());
 		}
 	}
 }
