@@ -303,6 +303,8 @@ namespace drawLib
 			m_itemDialog.SetString(message);
 			m_itemDialog.SetCustomSelect(true);
 			m_itemDialog.SetSelectIndex(0);
+			m_itemDialog.SetCalcSize(null, 0, 0);
+			m_itemDialog.setCenterPos();
 			m_itemDialog.Open();
 		}
 
