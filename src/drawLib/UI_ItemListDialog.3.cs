@@ -44,6 +44,8 @@ namespace drawLib
 		}
 
 		public int getSelectNum() { return m_selectNum; }
+		/// <summary>IsDecide の時の決定 (DECIDE_PARAM_*): 受取所の「はい」は INVENTORY, 一覧の閉じるボタンは RETURN.</summary>
+		public int getDecideParam() { return m_decideParam; }
 
 		// ---- 一覧 ----
 
@@ -301,6 +303,8 @@ namespace drawLib
 			m_itemDialog.SetString(message);
 			m_itemDialog.SetCustomSelect(true);
 			m_itemDialog.SetSelectIndex(0);
+			m_itemDialog.SetCalcSize(null, 0, 0);
+			m_itemDialog.setCenterPos();
 			m_itemDialog.Open();
 		}
 
@@ -311,6 +315,7 @@ namespace drawLib
 			m_infoDialogType = INFO_DIALOG_ERROR;
 			m_msInfoDialog.Clear(0);
 			m_msInfoDialog.SetString(message);
+			m_msInfoDialog.SetCustomSelect(true);
 			m_msInfoDialog.SetButtonNum(1);
 			m_msInfoDialog.SetButtonText(0, Util.getGameMessage(20));
 			m_msInfoDialog.Open();
@@ -321,6 +326,7 @@ namespace drawLib
 			m_infoDialogType = INFO_DIALOG_BULK_DELI;
 			m_msInfoDialog.Clear(0);
 			m_msInfoDialog.SetString(message);
+			m_msInfoDialog.SetCustomSelect(true);
 			m_msInfoDialog.SetDefaultYesNoButton();
 			m_msInfoDialog.Open();
 		}
@@ -417,6 +423,9 @@ namespace drawLib
 				baseObject.world(out bx, out by, out sx, out sy);
 				if (TouchRect.hitState(bx + x * sx, by + y * sy, w * sx, h * sy) == 4) tapped = i;
 			}
+			// 閉じるボタンは持ち主へ「戻る」の決定 (RETURN) を返す
+			m_CButton[0].draw(1);
+			if (tapped < 0 && !m_numSelectDialog.isOpen() && !m_msInfoDialog.IsOpen() && m_CButton[0].pushCheck()) setDecide(true, DECIDE_PARAM_RETURN);
 			if (tapped < 0 || m_numSelectDialog.isOpen() || m_msInfoDialog.IsOpen()) return;
 			if (category)
 			{
@@ -438,6 +447,15 @@ namespace drawLib
 			}
 		}
 
+		// 知らせ・確認の答え: 受取の確認の「はい」で決定 (INVENTORY). 持ち主は IsDecide で受け取って送る
+		private void infoDialogPlay()
+		{
+			m_msInfoDialog.KeyInput(GuiManager.keyInput());
+			if (m_msInfoDialog.IsOpen()) return;
+			if (m_infoDialogType == INFO_DIALOG_BULK_DELI && m_msInfoDialog.GetSelectIndex() == 0) setDecide(true, DECIDE_PARAM_INVENTORY);
+			m_infoDialogType = INFO_DIALOG_NONE;
+		}
+
 		// 選んだ品: 情報, 決定ボタン (m_buttonDecide[2]), 戻る (閉じるボタン 1) と確認の小ダイアログ
 		private void drawItemSelect_unity(Graphics g)
 		{
@@ -451,6 +469,7 @@ namespace drawLib
 			decide.msgDraw(Util.getGameMessage(isBuyListMode() ? 9906 : isListModeSell() ? 9907 : 20), Graphics.getColorOfRGB(255, 255, 255), 20, 20, 2);
 			m_CButton[1].draw(1);
 			if (m_itemDialog != null && m_itemDialog.IsOpen()) m_itemDialog.Draw(g, false, Utilwl3d.DISPLAY_COFS_X, Utilwl3d.DISPLAY_COFS_Y);
+			else if (m_msInfoDialog.IsOpen()) infoDialogPlay();
 			else if (!m_numSelectDialog.isOpen() && m_CButton[1].pushCheck()) changeDispMode(DISP_MODE_ITEM_LIST, true, true);
 		}
 	}

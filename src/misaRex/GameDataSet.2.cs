@@ -143,7 +143,7 @@ namespace misaRex
 		}
 
 		/// <summary>
-		/// 排他レイヤーの毎フレーム処理. 閉じたか戻るが押されたらレイヤーを外す.
+		/// 排他レイヤーの毎フレーム処理. 閉じたか戻るが押されたらレイヤーを外し, 下に残した窓があればそこへ戻す.
 		/// </summary>
 		public void proceedExclusiveLayer(float oneFrameSpeed)
 		{
@@ -152,9 +152,12 @@ namespace misaRex
 			{
 				return;
 			}
-			if (!layer.keyEventProceed(m_multiKeyInput) || !layer.proceed(oneFrameSpeed) || layer.isReturnMenu() || !layer.isOpenLayer())
+			// keyEventProceed が別のレイヤーを開いたら (持ち物ウィンドウから店へ) それは閉じない
+			bool open = layer.keyEventProceed(m_multiKeyInput) && (m_exclusiveLayer != layer || layer.proceed(oneFrameSpeed) && !layer.isReturnMenu() && layer.isOpenLayer());
+			if (!open && m_exclusiveLayer == layer)
 			{
 				closeExclusiveLayer();
+				returnIntactLayer();
 			}
 		}
 	}

@@ -180,6 +180,42 @@ namespace misaRex
 			return end(t, "clientItemExchangeNotify");
 		}
 
+		/// <summary>店の命令 (CItemShopWindow.VENDOR_COMMAND_*): 一覧, 元番号 srcId の品を num 個買う, 持ち物 itemId を num 個売る.</summary>
+		public bool clientVendorCommandNotify(int command, int vendorId, int srcId, long itemId, int num)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_VENDOR_COMMAND_NOTIFY);
+			t.writeInt32(command);
+			t.writeInt32(vendorId);
+			t.writeInt32(srcId);
+			writeLong(t, itemId);
+			t.writeInt32(num);
+			return end(t, "clientVendorCommandNotify(" + command + ")");
+		}
+
+		public bool clientDeliveryItemListRequest()
+		{
+			return end(begin(PROTOCOL_ID.CL_DELIVERY_ITEMLIST_REQUEST), "clientDeliveryItemListRequest");
+		}
+
+		/// <summary>受取所の品 itemId を num 件受け取る.</summary>
+		public bool clientDeliveryItemCommandRequest(int command, long itemId, int num)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_DELIVERY_ITEM_COMMAND_REQUEST);
+			t.writeInt32(command);
+			writeLong(t, itemId);
+			t.writeInt32(num);
+			return end(t, "clientDeliveryItemCommandRequest(" + command + ")");
+		}
+
+		/// <summary>修理の命令: 修理費率を求める, 持ち物 itemId を修理する.</summary>
+		public bool clientRepairItemCommandRequest(int command, long itemId)
+		{
+			ITJL t = begin(PROTOCOL_ID.CL_REPAIR_ITEM_COMMAND_REQUEST);
+			t.writeInt32(command);
+			writeLong(t, itemId);
+			return end(t, "clientRepairItemCommandRequest(" + command + ")");
+		}
+
 		public bool clientMyStatusRequest()
 		{
 			return end(begin(PROTOCOL_ID.CL_MY_PLSTATUS_REQUEST), "clientMyStatusRequest");

@@ -73,6 +73,7 @@ namespace GameServer
 			GameMainCommands.register(this);
 			GachaService.register(this);
 			GuildFinderService.register(this);
+			ShopService.register(this);
 		}
 
 		public Account getAccount() { return m_account; }
