@@ -37,6 +37,16 @@ namespace misaRex
 			recv.setHandler(PROTOCOL_ID.SV_PARTY_MATCHING_AREA_LIST_RESULT, m_finderWindow.recvContentsFromByte);
 			recv.setHandler(PROTOCOL_ID.SV_PARTY_MATCHING_JOIN_RESULT, m_finderWindow.recvMatchingResultfromByte);
 			recv.setHandler(PROTOCOL_ID.SV_PARTY_MATCHING_WITHDRAW_RESULT, m_finderWindow.recvMatchingCancelFromByte);
+			recv.setHandler(PROTOCOL_ID.SV_PARTY_MATCHING_STATUS_NOTIFY, recvFinderStatus);
+		}
+
+		/// <summary>SV_PARTY_MATCHING_STATUS_NOTIFY: int32 状態. 1 は救援要請がマッチングした知らせで, ファインダーのお知らせを出す.</summary>
+		public void recvFinderStatus(byte[] bytes, int size)
+		{
+			if (new BinaryAdapter(bytes, 0, size).readInt32() == 1)
+			{
+				m_finderWindow.requestFinder(-2);
+			}
 		}
 
 		/// <summary>SV_SNS_GUILD_LIST_NOTIFY: 一覧を置き換え, 開いているギルドリスト窓を作り直す.</summary>

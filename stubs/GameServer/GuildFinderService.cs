@@ -2,8 +2,8 @@
 // at once; their list (SV_SNS_GUILD_LIST_NOTIFY) follows a successful login. The finder holds a few offers: open ones,
 // a full one and a closed one, listed as the client's CFinderWindow reads them. A join is accepted for an open offer
 // while the account is not registered for another; a withdraw only while it is registered. The matching puts a joined
-// character at once into the offer's party: the party list and each member's status are sent then and on each status
-// request, an empty list on withdraw.
+// character at once into the offer's party: the matching status notice, the party list and each member's status are
+// sent then, the party also on each status request, an empty list on withdraw.
 using System;
 using System.Collections.Generic;
 
@@ -13,11 +13,13 @@ namespace GameServer
 	{
 		public const int SV_GUILD_LIST = 0x0003B000;
 		public const int CL_AREA_LIST = 0x00029201, SV_AREA_LIST = 0x00029202, CL_JOIN = 0x00029203, SV_JOIN = 0x00029204;
-		public const int CL_WITHDRAW = 0x00029205, SV_WITHDRAW = 0x00029206;
+		public const int CL_WITHDRAW = 0x00029205, SV_WITHDRAW = 0x00029206, SV_MATCHING_STATUS = 0x00029207;
 		// Offer states: 1 open, 2 full, 0 closed. Join and withdraw answers: 0 done, below 0 refused.
 		public const int CLOSED = 0, OPEN = 1, FULL = 2;
 		public const int SV_PARTYLIST = 0x00020D00, SV_PARTY_STATUS = 0x00020E01;
 		public const int ERROR = -1, ERROR_REGISTERED = -2;
+		// The matching status notice: 1 the request is matched (the character is in the offer's party).
+		public const int MATCHED = 1;
 
 		public class Guild
 		{
@@ -141,7 +143,10 @@ namespace GameServer
 				registeredId = id;
 			s.send(SV_JOIN, new WireWriter().writeInt32(res));
 			if (res == 0)
+			{
+				s.send(SV_MATCHING_STATUS, new WireWriter().writeInt32(MATCHED));
 				sendParty(s);
+			}
 		}
 
 		private void withdraw(Session s, WireReader r)

@@ -260,7 +260,7 @@ namespace Game.Tests
 			boot();
 			openFinderList();
 			selectAndJoin("古代遺跡の探索");
-			Assert.True(run(() => m_gds.getExclusiveLayer() == null), "join not answered");
+			closeMatchedNotice();
 			Assert.Equal(2, m_gds.m_finderInfo.id);
 			Assert.True(find("MessageBox4") == null);
 			Assert.InRange(wrap.JavaSystem.currentTimeMillisStatic() - m_gds.m_finderMatchingElapsedTime, 0, 5000);
@@ -282,7 +282,7 @@ namespace Game.Tests
 			boot();
 			openFinderList();
 			selectAndJoin("森の巨人討伐");
-			Assert.True(run(() => m_gds.getExclusiveLayer() == null));
+			closeMatchedNotice();
 
 			// The status window shows the registered offer and the time since the request.
 			m_gds.m_finderWindow.requestFinder(1);
@@ -334,14 +334,13 @@ namespace Game.Tests
 			Assert.Equal(-1, m_gds.m_finderInfo.id);
 		}
 
-		[Fact]
-		public void FinderNoticeShowsUntilOk()
+		// The matching's notice follows an accepted join; OK closes it.
+		private void closeMatchedNotice()
 		{
-			boot();
-			m_gds.m_finderWindow.requestFinder(-2);
+			Assert.True(run(() => find("MessageBox3(Clone)") != null), "no matching notice");
 			EngineHost.Step(FRAME);
 			Assert.Equal(msg(1937), label("MessageBox3(Clone)/Message"));
-			Assert.NotNull(m_gds.getExclusiveLayer());
+			Assert.True(find("FinderWindow(Clone)") == null);
 			click(find("MessageBox3(Clone)/BtnOK"));
 			Assert.Null(m_gds.getExclusiveLayer());
 		}
