@@ -306,7 +306,11 @@ namespace misaRex
 			}
 			else if (m_menuId == MID_CTG_BOOST_ITEM_WND)
 			{
+				// 付けた印は作り直した一覧でも同じ品 (id) に残す
+				BoostListItem[] old = m_selectItemCheckBox ?? new BoostListItem[0];
 				makeBoostItemList();
+				foreach (BoostListItem b in m_selectItemCheckBox)
+					b.m_check = Array.Exists(old, o => o.m_check && o.m_itemDataSet.lItemId == b.m_itemDataSet.lItemId);
 				itemWindowSetUp(ITEMSCREEN_CASE_BOOSTLIST);
 			}
 		}

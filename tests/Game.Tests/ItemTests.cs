@@ -31,7 +31,8 @@ namespace Game.Tests
 			AutoConnect ac = (AutoConnect)InstanceManager.getInstance().getInstance(INSTANCEID.AUTO_CONNECT);
 			Assert.True(run(ac.isConnected), "login: " + ac.getLastErrorState());
 			m_gds.setGameMode(GameDataSet.GAMEMODE.MAIN, "test");
-			Assert.True(run(() => m_gds.m_MainUI != null), "game main");
+			// The game main with the list its mode asks for on entry: no list answer is still on its way when a test starts.
+			Assert.True(run(() => m_gds.m_MainUI != null && m_gds.m_itemList != null), "game main");
 		}
 
 
@@ -79,6 +80,14 @@ namespace Game.Tests
 		private GameServer.ItemService.Item served(string name)
 		{
 			lock (m_server.getAccount()) return m_inv.items.Find(i => i.name == name);
+		}
+
+		// Asks the stand-in for the item list again and waits for its answer, as the server's list update comes.
+		private void relist()
+		{
+			ItemDataSet[] was = m_gds.m_itemList;
+			((SendMessage)InstanceManager.getInstance().getInstance(INSTANCEID.SENDMESSAGE)).clientItemListRequest();
+			Assert.True(run(() => m_gds.m_itemList != was), "item list");
 		}
 
 		// Opens the window with the game menu's item button and waits for the stand-in's list.
@@ -192,6 +201,7 @@ namespace Game.Tests
 			m_gds.openItemWindow(7);
 			Assert.True(run(() => m_gds.m_itemList != null && shows("ブーストの実")), "boost list");
 			tap(100, 95);
+			relist();		// a list update after the tap keeps the check
 			key(KeyCode.Return);
 			seen("使用しますか？");
 			key(KeyCode.Return);
@@ -278,8 +288,7 @@ namespace Game.Tests
 
 		private UI_ItemListDialog listDialog(int mode, ItemDataSet[] items, ItemDataSet[] storage, int storageSlots)
 		{
-			((SendMessage)InstanceManager.getInstance().getInstance(INSTANCEID.SENDMESSAGE)).clientItemListRequest();
-			Assert.True(run(() => m_gds.m_itemList != null), "item list");
+			relist();
 			UI_ItemListDialog d = new UI_ItemListDialog();
 			d.Clear();
 			d.setListMode(mode, items, storage, storageSlots);
