@@ -144,18 +144,24 @@ namespace Game.Tests
 			waitList("リク");
 		}
 
-		[Fact]
-		public void AMemberStartsWithTheCharacterJustCreatedOverTheList()
+		// From the list, the first free slot's create screen, its name row and the name typed.
+		private void enterNewName(string name)
 		{
-			lock (m_account)
-				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
 			boot();
 			waitList("リオ");
 			tap(630, 324);
 			tap(640, 438);
 			key(KeyCode.DownArrow, 5);
 			key(KeyCode.Return);
-			EngineHost.SetKeyboardText("リク", true, false);
+			EngineHost.SetKeyboardText(name, true, false);
+		}
+
+		[Fact]
+		public void AMemberStartsWithTheCharacterJustCreatedOverTheList()
+		{
+			lock (m_account)
+				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
+			enterNewName("リク");
 			Assert.True(shown("名前 : リク"));
 			key(KeyCode.DownArrow, 2);
 			key(KeyCode.Return, 2);
@@ -168,13 +174,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALongNameIsCutWithoutSplittingACharacter()
 		{
-			boot();
-			waitList("リオ");
-			tap(630, 324);
-			tap(640, 438);
-			key(KeyCode.DownArrow, 5);
-			key(KeyCode.Return);
-			EngineHost.SetKeyboardText("あいうえおかき😀", true, false);
+			enterNewName("あいうえおかき😀");
 			Assert.True(shown("名前 : あいうえおかき"));
 		}
 
