@@ -46,6 +46,7 @@ namespace mainMode
 			rm.setHandler(PROTOCOL_ID.SV_SKILLLIST_NOTIFY, recvSkillList);
 			rm.setHandler(PROTOCOL_ID.SV_STATUSUP_PL_NOTIFY, (data, size) => { foreach (IModeGameMainObserver o in m_observer) o.onStatusUp(); });
 			rm.setHandler(PROTOCOL_ID.SV_USEDSKILLINFO_NOTIFY, recvUsedSkillInfo);
+			rm.setHandler(PROTOCOL_ID.SV_SKILLSTATUS_NOTIFY, m_iGDS.recvSkillStatus);
 			rm.setHandler(PROTOCOL_ID.SV_PARTYLIST_NOTIFY, m_iGDS.recvPartyList);
 			rm.setHandler(PROTOCOL_ID.SV_PARTY_STATUS_NOTIFY, m_iGDS.recvPartyStatus);
 			SendMessage sm = (SendMessage)im.getInstance(INSTANCEID.SENDMESSAGE);

@@ -248,6 +248,18 @@ namespace misaRex
 			p.m_elementalCharge = ba.readInt32();
 		}
 
+		// SV_SKILLSTATUS_NOTIFY: 数, 系統ごとに 系統 id, 系統の待ち, 使ったものの待ち, 残り (ms, 送った時の値)
+		public void recvSkillStatus(byte[] data, int size)
+		{
+			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
+			SkillStatusSet[] list = new SkillStatusSet[ba.readInt32()];
+			long now = wrap.JavaSystem.currentTimeMillisStatic();
+			for (int i = 0; i < list.Length; i++) {
+				list[i] = new SkillStatusSet { m_lineId = ba.readInt32(), m_baseDownTime = ba.readInt32(), m_downTime = ba.readInt32(), m_updateTime = ba.readInt32(), m_recvTime = now };
+			}
+			m_skillStatus = list;
+		}
+
 		// SV_SKILLLIST_NOTIFY: 数, スキルごとに id, 名前, アイコン, 対象, 副対象, 距離, 詠唱, MP, HP, 待ち, 効果種別, 系統, チャージ要, 説明.
 		// 前の一覧に無かった (新しく持った) スキルの id を返す
 		public List<int> recvSkillList(byte[] data, int size)

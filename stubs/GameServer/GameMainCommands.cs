@@ -1,6 +1,7 @@
 // The stand-in's game-main commands: the own character's status and skills (for the last selected character,
 // from its class and level), and the action commands, which it keeps in the account's log; a skill use of a known
-// skill is answered with the used-skill notice.
+// skill whose line is not waiting is answered with the used-skill notice and the lines' waits (skill status notice).
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -13,6 +14,7 @@ namespace GameServer
 		public const int SV_MY_PLSTATUS_NOTIFY = 0x00020E08;
 		public const int SV_SKILLLIST_NOTIFY = 0x00020E80;
 		public const int SV_USEDSKILLINFO_NOTIFY = 0x00020E86;
+		public const int SV_SKILLSTATUS_NOTIFY = 0x00020E81;
 		public const int COMMAND_USE_SKILL = 0x10006;
 
 		/// <summary>One action command as the client sent it (ex: the extended one, with its action type and params).</summary>
@@ -42,6 +44,8 @@ namespace GameServer
 		public static void register(Server s)
 		{
 			Account a = s.getAccount();
+			// each line's wait: its skill and when it ends (ms)
+			Dictionary<int, (Skill skill, long end)> waits = new Dictionary<int, (Skill, long)>();
 			s.setCommand(CL_MY_PLSTATUS_REQUEST, (session, r) => status(session, a));
 			s.setCommand(CL_ACTION_COMMAND_NOTIFY, (session, r) => {
 				Action act = new Action();
@@ -52,7 +56,7 @@ namespace GameServer
 				a.actionCommands.Add(act);
 				Character c = a.find(a.lastPlayedCharacterId);
 				if (act.command == COMMAND_USE_SKILL && c != null && knows(c, act.param1))
-					session.send(SV_USEDSKILLINFO_NOTIFY, new WireWriter().writeInt32(act.param1));
+					useSkill(session, waits, act.param1, act.param1 - 100 * (c.classId + 1));
 			});
 			s.setCommand(CL_ACTION_COMMAND_EX_NOTIFY, (session, r) => {
 				Action act = new Action { ex = true };
@@ -69,6 +73,28 @@ namespace GameServer
 				act.memo = r.readString();
 				a.actionCommands.Add(act);
 			});
+		}
+
+		/// <summary>Skill id, the class's skill n (its line is n): refused while its line waits; else its wait starts, and the notices follow: the used
+		/// skill, then each waiting line (count; line, line's wait left, the skill's wait, left).</summary>
+		private static void useSkill(Session session, Dictionary<int, (Skill skill, long end)> waits, int id, int n)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			if (waits.TryGetValue(n, out var wait) && wait.end > now)
+				return;
+			waits[n] = (s_skills[n - 1], now + s_skills[n - 1].down);
+			session.send(SV_USEDSKILLINFO_NOTIFY, new WireWriter().writeInt32(id));
+			List<int> lines = new List<int>();
+			foreach (KeyValuePair<int, (Skill skill, long end)> e in waits)
+				if (e.Value.end > now)
+					lines.Add(e.Key);
+			WireWriter w = new WireWriter().writeInt32(lines.Count);
+			foreach (int line in lines)
+			{
+				int left = (int)(waits[line].end - now);
+				w.writeInt32(line).writeInt32(left).writeInt32(waits[line].skill.down).writeInt32(left);
+			}
+			session.send(SV_SKILLSTATUS_NOTIFY, w);
 		}
 
 		// Position (x, y, z), jump counter, command.

@@ -224,7 +224,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TappingASkillSlotSendsTheActionCommandAndTheAnswerStartsTheUseEffect()
+		public void TappingASkillSlotSendsTheActionCommandAndTheAnswerStartsTheUseEffectAndTheRecast()
 		{
 			enterGame();
 			EngineHost.Step(FRAME);
@@ -235,6 +235,8 @@ namespace Game.Tests
 			Assert.Equal(m_gds.getSkillDataSetFromAll(SLASH).m_targetType, use.param2);
 			Assert.Equal("スラッシュ", use.memo);
 			Assert.True(run(() => drawn("SHORTCUT_ANIM_ZOOM_ICON1")));
+			// The server's skill status keeps the skill's line waiting: the slot draws its recast bar (40x8).
+			Assert.True(run(() => EngineHost.DrawList.Any(c => c.kind == "fill" && c.w == 5 * c.h)), "no recast bar");
 		}
 
 		[Fact]
