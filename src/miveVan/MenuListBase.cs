@@ -166,6 +166,8 @@ namespace miveVan
 				m_speed = 0f;
 			}
 			layoutRows();
+			// 派生クラスの表示 (ボタン・矢印) を今の状態に合わせる
+			SetDisp();
 		}
 
 		private void touchInput()

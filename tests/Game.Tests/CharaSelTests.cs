@@ -1,5 +1,6 @@
 // The character select screen (mainMode.ModeCharaSel2) through GameMain against the game server stand-in: the list,
-// creating, deleting and renaming a character, choosing a server, starting the game and a refused login.
+// creating, deleting and renaming a character, choosing a server, starting the game and a refused login;
+// the scrolling lists' state (the server list's back button, the guild list's arrows after the start).
 using System;
 using System.IO;
 using System.Linq;
@@ -296,6 +297,28 @@ namespace Game.Tests
 			Assert.Equal("s01", PlayerPrefs.GetString("option.lastServerSelected"));
 			lock (m_account)
 				Assert.Contains(m_account.actions, a => a.type == GameDataSet.ACCOUNT_ACTION_TYPE_SERVER_SELECT);
+		}
+
+		[Fact]
+		public void TheServerListClosesWithNoRowChosenAndTheGuildListsArrowsFollowItsScroll()
+		{
+			lock (m_account)
+				m_account.setCourseFlags(GameDataSet.COURSE_FLAG_315);
+			boot();
+			waitList("ワールド2");
+			tap(630, 98);
+			Assert.True(shown("ワールド1"));
+			for (int i = 0; i < 10; i++)
+				EngineHost.Step(FRAME);		// the window's opening (0.25 s)
+			tap(400, 333);
+			waitList("ワールド2");
+			key(KeyCode.Return);
+			Assert.True(run(() => m_gds.getGameMode() == GameDataSet.GAMEMODE.MAIN && drawn("アイテム")));
+			tap(690, 76);
+			Assert.True(shown("星降る騎士団"));
+			Assert.True(drawn("MAIN_ARROW_DOWN") && !drawn("MAIN_ARROW_UP"));
+			key(KeyCode.DownArrow, 12);
+			Assert.True(drawn("MAIN_ARROW_UP") && !drawn("MAIN_ARROW_DOWN"));
 		}
 
 		[Fact]
