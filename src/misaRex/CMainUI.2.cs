@@ -157,6 +157,8 @@ public partial class CMainUI
 	public void draw(Graphics g)
 	{
 		DrawData d = m_drawData;
+		m_ExpBaseObj.setPosition(m_ExpBarObj.x, m_ExpBarObj.y);
+		m_ExpBaseObj.setScale(m_ExpBarObj.scale_x, m_ExpBarObj.scale_y);
 		if (d.m_myExpMax > 0) {
 			SpriteObject bar = (SpriteObject)m_ExpBaseObj.GetChild(BAR_SPRITE_NAME_TBL[0]);
 			bar.w = (int)((long)Mathf.Clamp(d.m_myExp, 0, d.m_myExpMax) * (GuiImage.getW(BAR_IMAGE_TBL[0]) - 5) / d.m_myExpMax);
