@@ -131,6 +131,8 @@ public partial class CMainUI
 		DrawData d = m_drawData;
 		d.m_myExp = m_iGDS.m_myExp;
 		d.m_myExpMax = m_iGDS.m_myExpMax;
+		d.m_mySkillExp = m_iGDS.m_mySkillExp;
+		d.m_mySkillExpMax = m_iGDS.m_mySkillExpMax;
 		d.m_bossExpNow = m_iGDS.m_bossExpNow;
 		d.m_bossExpMax = m_iGDS.m_bossExpMax;
 		d.m_myElementalCharge = m_iGDS.getElementalCharge();

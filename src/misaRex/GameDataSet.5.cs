@@ -25,7 +25,7 @@ namespace misaRex
 		public CSkillShortCutWindow m_skillShortCutWindow = new CSkillShortCutWindow();
 		public CItemShortCutWindow m_itemShortCutWindow = new CItemShortCutWindow();
 		public UserActionLog m_userActionLog;
-		public int m_myHp, m_myHpMax, m_myMana, m_myManaMax, m_myExp, m_myExpMax;
+		public int m_myHp, m_myHpMax, m_myMana, m_myManaMax, m_myExp, m_myExpMax, m_mySkillExp, m_mySkillExpMax;
 		private HashSet<int> m_menuLimit = new HashSet<int>();
 		private float m_cameraRotateX, m_cameraRotate;
 		private int m_softKey1Label = -1;
@@ -198,7 +198,7 @@ namespace misaRex
 			return mkey != null && mkey.oneCheckKey(InputManager.KeyCode.SOFT1);
 		}
 
-		// SV_MY_PLSTATUS_NOTIFY: キャラ id, 職, 性別, レベル, HP, 最大 HP, MP, 最大 MP, 経験値, 次までの経験値, エレメンタルチャージ
+		// SV_MY_PLSTATUS_NOTIFY: キャラ id, 職, 性別, レベル, HP, 最大 HP, MP, 最大 MP, 経験値, 次までの経験値, エレメンタルチャージ, スキル経験値, 次までのスキル経験値, 所持金
 		public void recvMyStatus(byte[] data, int size)
 		{
 			BinaryAdapter ba = new BinaryAdapter(data, 0, size);
@@ -215,6 +215,9 @@ namespace misaRex
 			m_myExp = ba.readInt32();
 			m_myExpMax = ba.readInt32();
 			m_elementalCharge = ba.readInt32();
+			m_mySkillExp = ba.readInt32();
+			m_mySkillExpMax = ba.readInt32();
+			m_myStatus.m_money = ba.readInt32();
 		}
 
 		// SV_PARTYLIST_NOTIFY: 人数, 一人ごとに キャラ id, 名前, リーダーか. 自キャラを除いて持つ (0 人はパーティ無し)

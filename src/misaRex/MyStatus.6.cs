@@ -1,6 +1,6 @@
 namespace misaRex
 {
-	// 自分のキャラの性別 (SV_MY_PLSTATUS_NOTIFY で入る)・所持金・エレメンタルパワー (持ち物の表示と装備の制限で読む).
+	// 自分のキャラの性別と所持金 (SV_MY_PLSTATUS_NOTIFY で入る)・エレメンタルパワー (持ち物の表示と装備の制限で読む).
 	public partial class MyStatus
 	{
 		public int m_sexId;

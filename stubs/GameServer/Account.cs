@@ -27,11 +27,15 @@ namespace GameServer
 		public readonly ItemService items = new ItemService();
 		public readonly List<GameMainCommands.Action> actionCommands = new List<GameMainCommands.Action>();
 		public int lastPlayedCharacterId = -1;
+		/// <summary>The account's money (ロンド): the status notice sends it, the shops change it.</summary>
+		public int money = 1000;
 		public bool lastPlayChallengeMapMode;
 
 		public Account()
 		{
-			addCharacter("リオ", 0, 0, 0, 0, 0, 2);
+			Character rio = addCharacter("リオ", 0, 0, 0, 0, 0, 2);
+			rio.exp = 60;
+			rio.skillExp = 20;
 			// one the server asks to rename (list flag 1): selecting it leads through the rename
 			addCharacter("ミナ", 1, 2, 1, 1, 1, 2).needChangeName = 1;
 		}

@@ -9,6 +9,7 @@ namespace GameServer
 		public int classId;
 		public int level = 1;
 		public int exp;
+		public int skillExp;
 		public int sex;
 		public int face;
 		public int hairType;

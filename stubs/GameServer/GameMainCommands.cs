@@ -110,6 +110,9 @@ namespace GameServer
 		/// <summary>A character's full HP and MP at a level (the own character's and a party member's).</summary>
 		public static int hpMax(int level) { return 80 + 20 * level; }
 		public static int mpMax(int level) { return 30 + 10 * level; }
+		/// <summary>The exp and the skill exp a level needs to the next.</summary>
+		public static int expMax(int level) { return 100 * level; }
+		public static int skillExpMax(int level) { return 50 * level; }
 
 		private static bool knows(Character c, int skillId)
 		{
@@ -117,7 +120,7 @@ namespace GameServer
 			return n >= 1 && n <= s_skills.Length && c.level >= 2 * n - 3;
 		}
 
-		/// <summary>Status (id, class, sex, level, HP, max, MP, max, exp, exp to next, charge), then the known skills.</summary>
+		/// <summary>Status (id, class, sex, level, HP, max, MP, max, exp, exp to next, charge, skill exp, skill exp to next, the account's money), then the known skills.</summary>
 		private static void status(Session session, Account a)
 		{
 			Character c = a.find(a.lastPlayedCharacterId);
@@ -128,7 +131,8 @@ namespace GameServer
 			}
 			int hp = hpMax(c.level), mp = mpMax(c.level);
 			session.send(SV_MY_PLSTATUS_NOTIFY, new WireWriter().writeInt32(c.id).writeInt32(c.classId).writeInt32(c.sex).writeInt32(c.level)
-				.writeInt32(hp).writeInt32(hp).writeInt32(mp).writeInt32(mp).writeInt32(c.exp).writeInt32(100 * c.level).writeInt32(0));
+				.writeInt32(hp).writeInt32(hp).writeInt32(mp).writeInt32(mp).writeInt32(c.exp).writeInt32(expMax(c.level)).writeInt32(0)
+				.writeInt32(c.skillExp).writeInt32(skillExpMax(c.level)).writeInt32(a.money));
 			List<int> known = new List<int>();
 			for (int n = 1; n <= s_skills.Length; n++)
 				if (knows(c, 100 * (c.classId + 1) + n))

@@ -22,7 +22,7 @@ namespace GameServer
 		private readonly ItemService m_inv;
 		private readonly Dictionary<int, List<ItemService.Item>> m_vendors = new Dictionary<int, List<ItemService.Item>>();
 		public readonly List<ItemService.Item> deliveryBox = new List<ItemService.Item>();
-		public int money = 1000, repairCostRate = 5;
+		public int repairCostRate = 5;
 		private long m_nextBoxId = 8001;
 
 		public static void register(Server s)
@@ -36,7 +36,7 @@ namespace GameServer
 			s.setCommand(CL_REPAIR_ITEM_COMMAND_REQUEST, (session, r) => shop.repair(session, r.readInt32(), r.readLong()));
 		}
 
-		/// <summary>The shops of that server (a test may look at the account's money or the box).</summary>
+		/// <summary>The shops of that server (a test may look at the box).</summary>
 		public static ShopService of(Server s)
 		{
 			lock (s_services)
@@ -79,7 +79,7 @@ namespace GameServer
 			bool paid = isPaid(vendorId);
 			if (command == LIST)
 			{
-				WireWriter w = new WireWriter().writeInt32(vendorId).writeInt32(paid ? m_account.getPaidPoints() : money).writeBool(!paid);
+				WireWriter w = new WireWriter().writeInt32(vendorId).writeInt32(paid ? m_account.getPaidPoints() : m_account.money).writeBool(!paid);
 				s.send(paid ? SV_VENDOR_PAYITEM_DATA_NOTIFY : SV_VENDOR_DATA_NOTIFY, writeItems(w, goods));
 				return;
 			}
@@ -88,7 +88,7 @@ namespace GameServer
 				ItemService.Item item = m_inv.find(itemId);
 				if (item == null || num <= 0 || num > item.stack * item.num || item.equipPoint != 0) { vendorResult(s, -2, "売れません"); return; }
 				take(item, num);
-				money += item.sellPrice * num;
+				m_account.money += item.sellPrice * num;
 				s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_inv.listBody());
 				vendorResult(s, 0, item.name + "を" + num + "個売りました");
 				return;
@@ -98,18 +98,18 @@ namespace GameServer
 			string error = null;
 			if (command != BUY || g == null || num <= 0) error = "その品は売っていません";
 			else if (paid && m_account.getPaidPoints() < price) error = "EKOポイントが足りません";
-			else if (!paid && money < price) error = "ロンドが足りません";
+			else if (!paid && m_account.money < price) error = "ロンドが足りません";
 			else if (!receive(g, num * g.stack)) error = "持ち物がいっぱいです";
 			if (error != null) { vendorResult(s, -3, error); return; }
 			if (paid) m_account.setPaidPoints(m_account.getPaidPoints() - price);
-			else money -= price;
+			else m_account.money -= price;
 			s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_inv.listBody());
 			vendorResult(s, 0, g.name + "を" + num + "個買いました");
 		}
 
 		private void vendorResult(Session s, int result, string text)
 		{
-			s.send(SV_VENDOR_COMMAND_RESULT, new WireWriter().writeInt32(result).writeString(text).writeInt32(money).writeInt32(m_account.getPaidPoints()));
+			s.send(SV_VENDOR_COMMAND_RESULT, new WireWriter().writeInt32(result).writeString(text).writeInt32(m_account.money).writeInt32(m_account.getPaidPoints()));
 		}
 
 		// Units of the item out of the inventory (the rest stays as one stack).
@@ -162,15 +162,15 @@ namespace GameServer
 			int cost = item == null ? 0 : repairCostRate * (item.durabilityMax - item.durability);
 			string error = null;
 			if (command != REPAIR || item == null || item.durability < 0 || item.durability >= item.durabilityMax) error = "修理できません";
-			else if (money < cost) error = "ロンドが足りません";
+			else if (m_account.money < cost) error = "ロンドが足りません";
 			if (error == null)
 			{
-				money -= cost;
+				m_account.money -= cost;
 				item.durability = item.durabilityMax;
 				s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_inv.listBody());
 			}
 			s.send(SV_REPAIR_ITEM_COMMAND_RESULT, new WireWriter().writeInt32(error == null ? 0 : -1)
-				.writeString(error ?? item.name + "を修理しました (修理費 " + cost + "ロンド)").writeInt32(money));
+				.writeString(error ?? item.name + "を修理しました (修理費 " + cost + "ロンド)").writeInt32(m_account.money));
 		}
 	}
 }

@@ -312,6 +312,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheStatusNoticeFillsBothExpBarsInTheirFramesAndGivesTheItemWindowTheAccountsMoney()
+		{
+			int barW = GuiImage.getW(GuiImageIndex.IMAGE_NO.MAINUI_HEIGHT_COL_BAR_G) - 5, expW, skillW;
+			lock (m_account)
+			{
+				m_account.money = 1234;
+				GameServer.Character c = m_account.characters[0];
+				expW = c.exp * barW / GameServer.GameMainCommands.expMax(c.level);
+				skillW = c.skillExp * barW / GameServer.GameMainCommands.skillExpMax(c.level);
+			}
+			enterGame();
+			EngineHost.Step(FRAME);
+			// The black frames of the exp and skill exp bars, each holding its fill from the left.
+			DrawCommand[] frames = EngineHost.DrawList.FindAll(c => c.kind == "fill" && c.w == barW + 5 && c.h == 8).ToArray();
+			DrawCommand exp = EngineHost.DrawList.Find(c => c.name == "MAINUI_HEIGHT_COL_BAR_G"), skill = EngineHost.DrawList.Find(c => c.name == "MAINUI_HEIGHT_COL_BAR_R");
+			Assert.Equal((frames[0].x + 4, frames[0].y, (float)expW), (exp.x, exp.y, exp.w));
+			Assert.Equal((frames[1].x + 4, frames[1].y, (float)skillW), (skill.x, skill.y, skill.w));
+			// The item window's money on its first open, the digits beside its label.
+			tapAt(LayoutObject.VirtualScrWidth - 210, 12);
+			DrawCommand label = EngineHost.DrawList.Find(c => c.name == "SHOP_HAVERONDO");
+			Assert.Equal("1234", string.Concat(EngineHost.DrawList.Where(c => c.name?.StartsWith("NUM_PLATE_") == true && c.y == label.y + 4).OrderBy(c => c.x).Select(c => c.name.Substring(10))));
+		}
+
+		[Fact]
 		public void StatusUpEffectDrawsItsLettersWhileTheAnimationPlays()
 		{
 			lock (m_account)
@@ -336,6 +360,8 @@ namespace Game.Tests
 		[Fact]
 		public void StatusUpEffectDrawsNothingWithoutExp()
 		{
+			lock (m_account)
+				m_account.characters[0].exp = 0;
 			enterGame();
 			m_gds.m_MainUI.startStatusUpEffect();
 			EngineHost.Step(FRAME);
