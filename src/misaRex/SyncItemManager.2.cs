@@ -48,7 +48,14 @@ namespace misaRex
 				int i = list.FindIndex(d => d != null && d.lItemId == id);
 				if (i < 0) list.Add(item); else list[i] = item;
 			}
-			g.setItemList(list.ToArray(), g.getItemSlotMax(), g.getItemDressUpCompKitCountTotal(), g.getItemDressUpSepKitCountTotal());
+			// 操作通知には輝石の数が無いので, 持ち物から数え直す (捨てる・使うの後も一覧通知と合う)
+			int comp = 0, sep = 0;
+			foreach (ItemDataSet d in list)
+			{
+				if ((d.nUseFlag & GameDataSet.ITEM_USE_FLAG_BIT_DU_COMP_KIT) != 0) comp += d.nStackCnt * d.nItemNum;
+				if ((d.nUseFlag & GameDataSet.ITEM_USE_FLAG_BIT_DU_SEP_KIT) != 0) sep += d.nStackCnt * d.nItemNum;
+			}
+			g.setItemList(list.ToArray(), g.getItemSlotMax(), comp, sep);
 			g.updateHealItemSrcId();
 			foreach (observer.ISyncItemManagerObserver o in m_observers.ToArray()) o.onSyncItemOperation(op, id);
 		}

@@ -61,10 +61,15 @@ namespace Game.Tests
 		public void StonesFromTheShopPromptAreBoughtOnlyWithPaidPoints()
 		{
 			GameServer.Account account = t.m_server.getAccount();
-			lock (account) account.items.items.RemoveAll(i => i.name == "コンプライ輝石");
-			((SendMessage)InstanceManager.getInstance().getInstance(INSTANCEID.SENDMESSAGE)).clientItemListRequest();
 			t.open();
-			Assert.True(t.run(() => t.item("コンプライ輝石") == null), "no kits");
+			t.openCategory(2);
+			t.command(0, 0);
+			t.key(KeyCode.UpArrow);
+			t.key(KeyCode.UpArrow);
+			t.key(KeyCode.Return);
+			t.key(KeyCode.Return);
+			Assert.True(t.run(() => t.item("コンプライ輝石") == null), "all three kits dropped");
+			t.open();
 			t.openCategory(3);
 			t.command(0, 0);
 			t.key(KeyCode.Return);
@@ -84,6 +89,10 @@ namespace Game.Tests
 			t.key(KeyCode.Return);
 			t.tap(350, 20);
 			Assert.True(t.run(() => t.m_gds.getExclusiveLayer() == t.m_gds.m_itemWindow), "back to the item window");
+			t.key(KeyCode.Return);
+			t.key(KeyCode.LeftArrow);
+			t.key(KeyCode.Return);
+			Assert.True(t.run(() => t.item("レザーアーマー").getDressUpItemName().ToString() == "ドレスローブ"), "combined");
 		}
 
 		[Fact]
