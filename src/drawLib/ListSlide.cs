@@ -37,6 +37,7 @@ namespace drawLib
 		private float m_lastY;
 		private int m_select = -1;
 		private int m_frame = -1;
+		public bool m_touchLock;	// 上に持ち主の知らせがある間はタッチを見ない (選択もスクロールも変えない)
 
 		// タップとみなす動きの幅と、描画の priority
 		public void clickSet(int range, int pri)
@@ -116,7 +117,7 @@ namespace drawLib
 			m_frame = InputUnity.Frame;
 			float px, py, sx, sy;
 			world(out px, out py, out sx, out sy);
-			int st = TouchRect.hitState(px + m_ax * sx, py + m_ay * sy, m_aw * sx, m_ah * sy);
+			int st = m_touchLock ? 0 : TouchRect.hitState(px + m_ax * sx, py + m_ay * sy, m_aw * sx, m_ah * sy);
 			float ty = (LayoutObject.toVirtualY(InputUnity.PointY) - py) / sy;
 			float dt = Time.deltaTime;
 			if (st == 1) {

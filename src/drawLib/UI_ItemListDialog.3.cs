@@ -27,6 +27,9 @@ namespace drawLib
 		public enum PRICE_UNIT { NONE, MONEY, ACCOUNT_POINT, MEDAL }
 
 		private bool m_limitDialogOpen;
+		// 持ち主の窓の知らせが開いている (このフレームに閉じたものも含む) 間, 一覧はタップを取らない
+		private bool m_ownerDialogOpen;
+		public void setOwnerDialogOpen(bool open) { m_ownerDialogOpen = open; }
 
 		/// <summary>一覧の種類 (LIST_MODE_*) と並べる品. 倉庫なら storage に倉庫の中身.</summary>
 		public void setListMode(int listMode, ItemDataSet[] items, ItemDataSet[] storage, int storageSlotMax)
@@ -407,6 +410,7 @@ namespace drawLib
 				m_listSlider.areaSet(LIST_X, LIST_Y, LIST_W, ROW_H * LIST_ROWS, LIST_W, ROW_H);
 				m_listSliderInitFlag = false;
 			}
+			m_listSlider.m_touchLock = m_ownerDialogOpen;
 			int tapped = -1;
 			for (int i = m_listSlider.m_listSliderUD.counter; i < m_listSlider.m_listSliderUD.disp_end && i < count; i++)
 			{
@@ -425,6 +429,7 @@ namespace drawLib
 			}
 			// 閉じるボタンは持ち主へ「戻る」の決定 (RETURN) を返す
 			m_CButton[0].draw(1);
+			if (m_ownerDialogOpen) return;
 			if (tapped < 0 && !m_numSelectDialog.isOpen() && !m_msInfoDialog.IsOpen() && m_CButton[0].pushCheck()) setDecide(true, DECIDE_PARAM_RETURN);
 			if (tapped < 0 || m_numSelectDialog.isOpen() || m_msInfoDialog.IsOpen()) return;
 			if (category)

@@ -114,6 +114,7 @@ namespace misaRex
 		public bool keyEventProceed(MultiKeyInput mkeyInput)
 		{
 			if (!m_bOpenFlag) return false;
+			m_listDialog.setOwnerDialogOpen(m_msgDialog.IsOpen());
 			if (m_msgDialog.IsOpen())
 			{
 				m_msgDialog.KeyInput(mkeyInput);

@@ -40,6 +40,9 @@ namespace Game.Tests
 			t.key(KeyCode.Return);
 			Assert.True(t.run(() => t.item("ポーション").nStackCnt == 5), "sold");
 			t.seen("所持金: 975ロンド");
+			// OK of the result message lies over the sixth row: the list stays, ポーション (row 0) still selected
+			t.tap(240, 407);
+			Assert.Equal(100f, EngineHost.DrawList.Find(c => c.name == "SHOP_ITEM_BACKGROUND").y);
 		}
 
 		[Fact]
