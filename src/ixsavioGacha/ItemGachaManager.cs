@@ -191,7 +191,7 @@ namespace ixsavioGacha {
 			return st(type).m_loadState;
 		}
 
-		// 一度読み込むまでは null. 読み直し中は前のデータ.
+		// 一度読み込むまでは null (おしゃれガチャは他の種類が読んだ一覧だけを持つことがある). 読み直し中は前のデータ.
 		public ItemGachaDataSet getItemGachaDataSet(GachaType type) {
 			return st(type).m_dataSet;
 		}
@@ -319,6 +319,15 @@ namespace ixsavioGacha {
 				ds.m_otherGachaInfoList[i] = g;
 			}
 			ds.m_otherGachaInfoCacheExpireDate = DateTime.UtcNow.AddMinutes(10);
+			// 他のガチャの一覧はおしゃれガチャのデータセットから読まれるので, どの種類の一覧もそこにも置く
+			TypeState d = st(GachaType.DRESSUP);
+			if(d != s) {
+				if(d.m_dataSet == null) {
+					d.m_dataSet = new ItemGachaDataSet();
+				}
+				d.m_dataSet.m_otherGachaInfoList = ds.m_otherGachaInfoList;
+				d.m_dataSet.m_otherGachaInfoCacheExpireDate = ds.m_otherGachaInfoCacheExpireDate;
+			}
 			finishLoad(s);
 		}
 

@@ -338,10 +338,15 @@ namespace Game.Tests
 		[Fact]
 		public void LotteryPlaysTheStonesAndRecommendsAGacha()
 		{
-			open(false, 0);
-			Assert.True(run(() => showing("Top")));
+			// The first gacha opened: its own load brings the other gachas' list.
 			open(true, 0);
 			Assert.True(run(() => showing("Top")));
+			tap("Top/OtherButton");
+			GameObject grid = view("Other/InfoList/Grid");
+			Assert.True(run(() => grid.GetComponentsInChildren<GachaInfoElement>().Length == 3));
+			EngineHost.Step(1f / 30f);
+			Assert.Equal(new[] { "101", "102", "free_ticket_1" }, Array.ConvertAll(grid.GetComponentsInChildren<GachaInfoElement>(), i => i.m_gachaId));
+			tap("Other/Return");
 			Assert.True(run(() => text("Top/WindowTitle/Label") == "宝具召喚"));
 			Assert.False(view("Top/Gift").activeSelf);
 			Assert.True(run(() => text("Top/PlayButton/L1") == "宝具召喚[3回]"));
