@@ -1,7 +1,8 @@
 // The stand-in's item gachas: two dress-up gachas and two ticket lotteries, each with a prize table and the
 // account's own state (first free play, free tickets or summon stones, silver stars, collected prizes). A play is
 // computed from that state: a paid play is charged from the account's paid points and refused (ERROR_POINT) when
-// they are short; free plays, tickets and stones are used up; each prize is a weighted random draw.
+// they are short; free plays, tickets and stones are used up; each prize is a weighted random draw. A prize drawn or
+// received goes into the account's items (the delivery box when no slot is free) and the inventory is sent.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -88,11 +89,11 @@ namespace GameServer
 			};
 			Gacha stone = new Gacha {
 				type = LOTTERY, id = "free_ticket_0", name = "宝具召喚", description = "召喚石で宝具を呼ぶ", publicTo = now.AddYears(2), tickets = 3,
-				prizes = new[] { prize("l0_1", "銅の剣", 6001, NORMAL, 60, 1, 9201, 0), prize("l0_2", "銀の盾", 6002, NORMAL, 40, 2, 9202, 0) },
+				prizes = new[] { prize("l0_1", "銅の剣", 6001, NORMAL, 60, 1, 9201, 1), prize("l0_2", "銀の盾", 6002, NORMAL, 40, 2, 9202, 2) },
 			};
 			Gacha rare = new Gacha {
 				type = LOTTERY, id = "free_ticket_1", name = "レア宝具召喚", description = "レア召喚石で宝具を呼ぶ", publicTo = now.AddYears(2), tickets = 1,
-				prizes = new[] { prize("l1_1", "金の剣", 6101, NORMAL, 70, 3, 9301, 0), prize("l1_2", "竜の盾", 6102, NORMAL, 30, 4, 9302, 0) },
+				prizes = new[] { prize("l1_1", "金の剣", 6101, NORMAL, 70, 3, 9301, 1), prize("l1_2", "竜の盾", 6102, NORMAL, 30, 4, 9302, 2) },
 			};
 			m_gachas.AddRange(new[] { spring, summer, stone, rare });
 		}
@@ -242,6 +243,13 @@ namespace GameServer
 			bool isNew = !g.collected.Contains(p.id);
 			if (isNew)
 				g.collected.Add(p.id);
+			// The prize as an item: equipment for its place, a dress-up piece from a dress-up gacha.
+			ItemService.Item item = new ItemService.Item { src = p.itemSrcId, category = ItemService.CATEGORY_EQUIP, pointBits = 1 << (p.equipPoint - 1),
+				name = p.name, comment = p.description, dressUpFlag = g.type == DRESSUP ? ItemService.DU_COMP : 0 };
+			if (m_account.items.items.Count < m_account.items.slotMax)
+				m_account.items.add(item);
+			else
+				ShopService.of(m_server).deliver(item);
 			w.writeString(p.id).writeInt32(p.payItemId).writeInt32(1).writeBool(isNew);
 		}
 
@@ -276,6 +284,7 @@ namespace GameServer
 				writeItem(w, g, p);
 			writeUser(w, g);
 			w.writeInt32(m_account.getPaidPoints()).writeInt32(prevStars).writeInt32(0);
+			s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_account.items.listBody());
 			s.send(SV_PLAY_RESPONSE, w);
 		}
 
@@ -295,6 +304,7 @@ namespace GameServer
 			writeItem(w, g, p);
 			writeUser(w, g);
 			w.writeInt32(m_account.getPaidPoints());
+			s.send(ItemService.SV_SYNC_ITEMDATA_LIST_NOTIFY, m_account.items.listBody());
 			s.send(SV_BONUS_RESPONSE, w);
 		}
 

@@ -62,6 +62,13 @@ namespace GameServer
 			deliveryBox.Add(new ItemService.Item { id = m_nextBoxId++, src = 601, category = ItemService.CATEGORY_EQUIP, pointBits = 0x80, name = "記念の指輪", comment = "おくりもの", def = 2 });
 		}
 
+		/// <summary>Puts an item into the delivery box (an item the inventory has no slot for).</summary>
+		public void deliver(ItemService.Item item)
+		{
+			item.id = m_nextBoxId++;
+			deliveryBox.Add(item);
+		}
+
 		private static bool isPaid(int vendorId) { return vendorId != ITEM_VENDOR; }
 
 		private WireWriter writeItems(WireWriter w, List<ItemService.Item> items)

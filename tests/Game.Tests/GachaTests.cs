@@ -97,6 +97,9 @@ namespace Game.Tests
 
 		private ItemGachaManager.PlayState PlayState() { return m_man.getPlayState(ItemGachaManager.GachaType.DRESSUP); }
 
+		/// <summary>How many of the client's items the item window lists under that category (0x1FF dress-up, 0x1nn equipment place nn).</summary>
+		private int listed(int category) { return m_gds.m_itemList == null ? 0 : Array.FindAll(m_gds.m_itemList, d => m_gds.isItemInCategory(d, category)).Length; }
+
 		[Fact]
 		public void TopViewFillsFromTheStandInsData()
 		{
@@ -212,6 +215,8 @@ namespace Game.Tests
 			Assert.Equal(0, gacha("101").tickets);
 			Assert.Equal(2, m_man.getItemGachaDataSet(ItemGachaManager.GachaType.DRESSUP).m_userData.m_silverStarNum);
 			Assert.Equal(0, m_server.getAccount().getPaidPoints());
+			// Both prizes reach the item window's dress-up list, beside the account's two dress-up pieces.
+			Assert.True(run(() => listed(0x1FF) == 4));
 		}
 
 		[Fact]
@@ -240,6 +245,9 @@ namespace Game.Tests
 			Assert.Equal(2000, m_server.getAccount().getPaidPoints());
 			Assert.True(view("PlayResult/GetItems/Grid").GetComponentsInChildren<GachaGetItemElement>().Length >= 11);
 			Assert.Equal("所持ポイント: 2000 EKOpt", text("PlayResult/Point"));
+			// More prizes than the 10 free slots: the inventory fills up and the rest wait in the delivery box.
+			Assert.Equal(20, m_server.getAccount().items.items.Count);
+			Assert.True(GameServer.ShopService.of(m_server).deliveryBox.Count > 2);
 		}
 
 		[Fact]
@@ -266,6 +274,7 @@ namespace Game.Tests
 			Assert.Equal("銀のスター所持数(0個)", text("BonusResult/Stars/Top"));
 			Assert.Equal(0, gacha("101").silverStars);
 			Assert.Contains("g101_s2", gacha("101").collected);
+			Assert.True(run(() => m_gds.m_itemList != null && Array.Exists(m_gds.m_itemList, d => d.getName().ToString() == "花びらの羽")));
 		}
 
 		[Fact]
@@ -355,6 +364,8 @@ namespace Game.Tests
 			Assert.True(run(() => showing("PlayResult")));
 			Assert.Equal(3, view("PlayResult/GetItems/Grid").GetComponentsInChildren<GachaGetItemElement>().Length);
 			Assert.Equal(0, gacha("free_ticket_0").tickets);
+			// The swords go to the right hand's list, the shields to the left hand's, beside the account's two swords.
+			Assert.True(run(() => listed(0x101) + listed(0x102) == 5));
 			Assert.True(view("PlayResult/Random").activeSelf);
 			Assert.Equal("おすすめガチャ！", text("PlayResult/Random/Recommend"));
 			// No stones left: the play button says so instead of asking.
