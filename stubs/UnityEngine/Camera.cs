@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine, written for this project: a camera; nothing is rendered, its settings are kept.
+// Stand-in for the Unity engine, written for this project: a camera; nothing is rendered, its settings are kept (a render into a
+// texture is listed in the draw list with the camera's turn).
 namespace UnityEngine
 {
 	public enum CameraClearFlags
@@ -49,7 +50,14 @@ namespace UnityEngine
 
 		public void ResetAspect() { m_aspect = -1f; }
 
-		// There is no renderer: a render draws nothing.
-		public void Render() { }
+		// There is no renderer: a render into a texture is listed with the camera's turn (yaw and pitch in degrees).
+		public void Render()
+		{
+			if (targetTexture == null)
+				return;
+			Vector3 e = transform.eulerAngles;
+			EngineHost.Record(new DrawCommand { kind = "view", name = targetTexture.name,
+				text = "yaw " + Mathf.RoundToInt(e.y) % 360 + " pitch " + Mathf.RoundToInt(e.x) % 360 });
+		}
 	}
 }
