@@ -411,6 +411,8 @@ namespace drawLib
 				m_listSliderInitFlag = false;
 			}
 			m_listSlider.m_touchLock = m_ownerDialogOpen;
+			// 一覧には決定ボタンが無い: 選択画面で置いた矩形を外す (keyTouchDecido はどの表示でも当たりを見る)
+			m_buttonDecide[2].setPos(0, 0, 0, 0);
 			int tapped = -1;
 			for (int i = m_listSlider.m_listSliderUD.counter; i < m_listSlider.m_listSliderUD.disp_end && i < count; i++)
 			{

@@ -46,6 +46,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BackFromTheItemViewTheListHasNoDecideButton()
+		{
+			t.open();
+			t.openCategory(0);
+			t.tap(410, 40);
+			Assert.True(t.run(() => t.shows("ロングソード")), "vendor goods");
+			t.tap(140, 128);
+			t.seen("HPを回復する");
+			t.tap(350, 20);
+			Assert.True(t.run(() => !t.shows("HPを回復する")), "list view");
+			// where the item view's decide button was: no number picker opens
+			t.tap(240, 670);
+			Assert.False(t.shows("個数を選んでください"));
+		}
+
+		[Fact]
 		public void DeliveryRowOpensTheBoxAndTakingMovesTheItemToTheInventory()
 		{
 			t.open();
