@@ -76,16 +76,16 @@ namespace GameServer
 				price = 300, bulkAmount = 11, bulkDiscount = 300, publicTo = now.AddDays(20), freeStatus = FIRST_FREE_STATUS, tickets = 1,
 				appExt = new[] { "s:0 face:1 hair:2 i:5001 i:5002", "s:1 hair:3 i:5003" },
 				prizes = new[] {
-					prize("g101_1", "さくらのドレス", 5001, NORMAL, 30, 1, 9001, 2), prize("g101_2", "若葉のぼうし", 5002, NORMAL, 30, 1, 9002, 1),
-					prize("g101_3", "春風のくつ", 5003, NORMAL, 25, 2, 9003, 4), prize("g101_4", "花のかみかざり", 5004, NORMAL, 15, 3, 9004, 1),
-					prize("g101_c", "春のティアラ", 5005, COMPLETE, 0, 4, 9005, 1),
-					prize("g101_s1", "桜吹雪のマント", 5006, STAR_REL, 0, 4, 9006, 3), prize("g101_s2", "花びらの羽", 5007, STAR_REL, 0, 4, 9007, 5),
+					prize("g101_1", "さくらのドレス", 5001, NORMAL, 30, 1, 9001, 4), prize("g101_2", "若葉のぼうし", 5002, NORMAL, 30, 1, 9002, 3),
+					prize("g101_3", "春風のくつ", 5003, NORMAL, 25, 2, 9003, 5), prize("g101_4", "花のかみかざり", 5004, NORMAL, 15, 3, 9004, 3),
+					prize("g101_c", "春のティアラ", 5005, COMPLETE, 0, 4, 9005, 3),
+					prize("g101_s1", "桜吹雪のマント", 5006, STAR_REL, 0, 4, 9006, 6), prize("g101_s2", "花びらの羽", 5007, STAR_REL, 0, 4, 9007, 6),
 				},
 			};
 			Gacha summer = new Gacha {
 				type = DRESSUP, id = "102", name = "夏のおしゃれガチャ", gift = "", description = "夏の装いのガチャ",
 				price = 500, publicTo = now.AddDays(2),
-				prizes = new[] { prize("g102_1", "海辺のシャツ", 5101, NORMAL, 50, 1, 9101, 2), prize("g102_2", "麦わらぼうし", 5102, NORMAL, 50, 2, 9102, 1) },
+				prizes = new[] { prize("g102_1", "海辺のシャツ", 5101, NORMAL, 50, 1, 9101, 4), prize("g102_2", "麦わらぼうし", 5102, NORMAL, 50, 2, 9102, 3) },
 			};
 			Gacha stone = new Gacha {
 				type = LOTTERY, id = "free_ticket_0", name = "宝具召喚", description = "召喚石で宝具を呼ぶ", publicTo = now.AddYears(2), tickets = 3,
@@ -98,6 +98,7 @@ namespace GameServer
 			m_gachas.AddRange(new[] { spring, summer, stone, rare });
 		}
 
+		// equipPoint: the client's equip slot (1 right hand, 2 left hand, 3 head, 4 body, 5 leg, 6 back); pieces of one slot swap in the try-on
 		private static Prize prize(string id, string name, int payItemId, int type, int weight, int rare, int itemSrcId, int equipPoint)
 		{
 			return new Prize {

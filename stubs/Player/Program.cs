@@ -144,6 +144,11 @@ namespace Player
 			}
 			s_nextFrame = Math.Max(s_nextFrame, s_clock.Elapsed.TotalSeconds) + FRAME;
 			EngineHost.Step(FRAME);
+			// as the engine does, the program ends after the frame in which the game asked to quit
+			if (EngineHost.QuitRequested)
+			{
+				Environment.Exit(0);
+			}
 		}
 
 		private static void printScreen()

@@ -217,6 +217,9 @@ namespace Game.Tests
 			Assert.Equal(0, m_server.getAccount().getPaidPoints());
 			// Both prizes reach the item window's dress-up list, beside the account's two dress-up pieces.
 			Assert.True(run(() => listed(0x1FF) == 4));
+			// ...and under their own places (head, body, leg), not under the hands with the account's two swords.
+			Assert.Equal(4, listed(0x103) + listed(0x104) + listed(0x105));
+			Assert.Equal(2, listed(0x101) + listed(0x102));
 		}
 
 		[Fact]
