@@ -21,13 +21,19 @@ namespace Game.Tests
 			t.key(KeyCode.Return);
 		}
 
-		[Fact]
-		public void ShopButtonOpensTheVendorThatSellsAndBuys()
+		// The item window's 回復薬 list, then its shop button: the item vendor.
+		private void openVendor()
 		{
 			t.open();
 			t.openCategory(0);
 			t.tap(410, 40);
 			Assert.True(t.run(() => t.shows("ロングソード")), "vendor goods");
+		}
+
+		[Fact]
+		public void ShopButtonOpensTheVendorThatSellsAndBuys()
+		{
+			openVendor();
 			t.seen("所持金: 1000ロンド");
 			pick(0);
 			t.key(KeyCode.Return);
@@ -48,10 +54,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackFromTheItemViewTheListHasNoDecideButton()
 		{
-			t.open();
-			t.openCategory(0);
-			t.tap(410, 40);
-			Assert.True(t.run(() => t.shows("ロングソード")), "vendor goods");
+			openVendor();
 			t.tap(140, 128);
 			t.seen("HPを回復する");
 			t.tap(350, 20);
