@@ -121,7 +121,9 @@ public class CharaViewRender : MonoBehaviour {
 	public bool CreateModel(int modelType,string label)		// 外部から参照せず、作ったキャラ。
 	{
 		if( m_viewModel != null ){
-			m_viewModel.destroy();
+			if (m_created) {
+				m_viewModel.destroy();
+			}
 			m_viewModel = null;
 			Utilwl3d.systemGC("CCharacterView.createModel");
 		}
@@ -350,6 +352,7 @@ public class CharaViewRender : MonoBehaviour {
 		while((texH < h || texW < w) && texW < 2048)		// サンプリングしていくためにもっとでかいテクスチャ見るんか.
 		{
 			texW *= 2;
+			texH *= 2;
 		}
 		
 		texH = texW;
