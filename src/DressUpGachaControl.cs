@@ -1820,7 +1820,7 @@ public class DressUpGachaControl : MonoBehaviour
 			return;
 		}
 
-		int idx = 1;
+		int idx = 0;
 		
 		List<ItemGachaDataSet.PrizeData>  completeList = new List<ItemGachaDataSet.PrizeData>();
 		List<ItemGachaDataSet.PrizeData>  starList = new List<ItemGachaDataSet.PrizeData>();
@@ -1883,7 +1883,7 @@ public class DressUpGachaControl : MonoBehaviour
 
 		int x, y;
 		
-		// idx starts at 1, so the first icon goes in column 1 of row 0, not column 0. With 5 per
+		// idx starts at 0, so the first icon goes in column 0 of row 0. With 5 per
 		// row, idx 5 wraps to row 1, column 0.
 		for (int i = 0; i < completeList.Count; i ++)
 		{

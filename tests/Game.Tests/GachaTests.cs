@@ -311,7 +311,7 @@ namespace Game.Tests
 			open(false, 0);
 			Assert.True(run(() => showing("Top") && view("Top/Collection/Grid").transform.childCount == 6));
 			GachaCollectionElement[] icons = view("Top/Collection/Grid").GetComponentsInChildren<GachaCollectionElement>();
-			Assert.Equal(new[] { "Collection 001", "Collection 002", "Collection 003", "Collection 004", "Collection 005", "Collection 006" },
+			Assert.Equal(new[] { "Collection 000", "Collection 001", "Collection 002", "Collection 003", "Collection 004", "Collection 005" },
 				Array.ConvertAll(icons, i => i.name));
 			Color grey = new Color(0.5f, 0.5f, 0.5f);
 			Func<int, Color> tint = i => icons[i].transform.Find("Texture").GetComponent<UITexture>().color;
