@@ -442,7 +442,7 @@ namespace drawLib
             //--------------------------------
             // ３Ｄ人物着せ替え描画(装備アイテムの場合)
             //--------------------------------
-            if( m_showCharacter3D && m_itemData.isCategoryEquip() )
+            if( m_showCharacter3D && m_itemData != null && m_itemData.isCategoryEquip() )
             {
                 // キャラ３D表示する場合
                 draw3DCharaFrame( g, ox + m_limitW - 10 - 123, oy + 65, pri + 5 );
@@ -485,7 +485,7 @@ namespace drawLib
                     if (m_showCharacter3D)
                     {
                         int itemnumOffsetX = 0;
-                        if (m_itemData.isCategoryEquip())
+                        if (m_itemData != null && m_itemData.isCategoryEquip())
                         {
                             itemnumOffsetX = -20;
                         }
@@ -559,7 +559,7 @@ namespace drawLib
 			bool isNextLoop = false;		// ループ継続状態
 
 			// ３Ｄ人物着せ替え描画(装備アイテムの場合)
-			if (m_uiCharacter3D != null && m_showCharacter3D && m_itemData.isCategoryEquip())
+			if (m_uiCharacter3D != null && m_showCharacter3D && m_itemData != null && m_itemData.isCategoryEquip())
 			{
 				if (m_uiCharacter3D.keyEventProceed(mkeyInput))
 				{
