@@ -893,7 +893,7 @@ namespace mainMode
                 {
                     for (int i = 0; i < m_charaSelData.m_charaSelList.Length; i++)
                     {
-                        if ((m_charaSelData.m_charaSelList)[i].m_characterId == selectCharacterId)
+                        if ((m_charaSelData.m_charaSelList)[i] != null && (m_charaSelData.m_charaSelList)[i].m_characterId == selectCharacterId)
                         {
                             selectItem = i;
                         }
