@@ -34,7 +34,7 @@ namespace misaRex
 		}
 
 		public int getType() {
-			return 62;
+			return GameDataSet.CTRLMODE_DRESSUP_GACHA_WINDOW;
 		}
 
 		public wrap.String getTypeName() {

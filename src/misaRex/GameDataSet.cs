@@ -770,7 +770,7 @@ namespace misaRex
 		public const int CTRLMODE_TRADE_WINDOW = 60;
 		public const int CTRLMODE_DEGREE_WINDOW = 0x3d;
 		public const int CTRLMODE_FINDER_WINDOW = 0x3e;
-		public const int CTRLMODE_DRESSUP_GACHA_WINDOW = 0x3e;
+		public const int CTRLMODE_DRESSUP_GACHA_WINDOW = 0x41;
 		public const int CTRLMODE_SPECIAL_GACHA_WINDOW = 0x3f;
 		public const int CTRLMODE_LOTTERY_GACHA_WINDOW = 0x40;
 		public long m_finderMatchingElapsedTime;
