@@ -210,7 +210,9 @@ namespace misaRex
 				// report fire once and makes any later reply get dropped.
 				if ((m_waitTime + TIMEOUT) < wrap.JavaSystem.currentTimeMillisStatic()) {	// タイムアウト判定
 					m_requestFlag = false;
-					fcon.setListMessage(util.Util.getGameMessage(1936).ToString(), false);
+					if (fcon != null) {
+						fcon.setListMessage(util.Util.getGameMessage(1936).ToString(), false);
+					}
 				}
 			}
 				
