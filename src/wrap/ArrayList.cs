@@ -1,6 +1,6 @@
 namespace wrap
 {
-	// ModeCharaSel2.4.cs の別名指定でのみ参照される (メンバーの使用なし)
+	// ModeCharaSel2.DrawAndResults.cs の別名指定でのみ参照される (メンバーの使用なし)
 	public class ArrayList
 	{
 	}
