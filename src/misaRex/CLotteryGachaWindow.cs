@@ -72,7 +72,7 @@ namespace misaRex
 		/// <returns>The type.</returns>
 		public int getType()
 		{
-			return(64);
+			return(GameDataSet.CTRLMODE_LOTTERY_GACHA_WINDOW);
 		}
 		
 		/// <summary>

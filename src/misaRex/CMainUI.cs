@@ -475,9 +475,9 @@ public partial class CMainUI:ITouchCheckMessage, IBattleEffectObserver, IModeGam
 			return true;
 		}
 
-		// Buttons are hit-tested only in control mode 17; in any other mode, this returns false
+		// Buttons are hit-tested only in the sub-target window's control mode; in any other mode, this returns false
 		// unless a press is in progress.
-		if (m_iGDS.getControlMode() == 17) {
+		if (m_iGDS.getControlMode() == GameDataSet.CTRLMODE_SUBTARGET_WINDOW) {
 			if (m_targetButton != null && m_targetButton.hitCheck() == 1) {
 				return true;
 			}

@@ -94,10 +94,10 @@ namespace misaRex
 			// Mode 0 sends a fresh contents request and starts the timeout clock; the layer switch
 			// always happens and passes mode on to openLayer. Only the other modes clean up first,
 			// so the pending request survives the switch.
-			this.m_iGDS.changeExclusiveLayer(this, 62, mode != 0, mode);	// 拡張レイヤー切り替え
+			this.m_iGDS.changeExclusiveLayer(this, GameDataSet.CTRLMODE_FINDER_WINDOW, mode != 0, mode);	// 拡張レイヤー切り替え
 		}
 		public int getType() {
-			return 62;
+			return GameDataSet.CTRLMODE_FINDER_WINDOW;
 		}
 		
 		public wrap.String getTypeName() {

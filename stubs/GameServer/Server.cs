@@ -1,7 +1,7 @@
 // A plain stand-in for the game server, written for this project. It listens on a loopback port, reads the client's
 // requests in the TJL wire format ([int32 code][int32 body length][body] frames over TCP, or the same frames in HTTP
 // POST bodies), keeps one in-memory account and computes each answer from what it was sent. GET /serverlist gives
-// the server list. Later issues add their commands (items, guilds, finder, gacha) with setCommand.
+// the server list. The services add their commands (items, guilds, finder, gacha) with setCommand.
 using System;
 using System.Collections.Generic;
 using System.IO;
