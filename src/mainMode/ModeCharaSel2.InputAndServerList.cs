@@ -15,56 +15,56 @@ namespace mainMode
             // Raises the base draw priority by 3 before anything on this screen is drawn.
             priAdd();
             GuiManager.setColor(drawLib.Graphics.getColorOfRGB(55, 35, 8));
-            int num = miveVan.LayoutObject.ScreenWidth;
-			int num2 = miveVan.LayoutObject.ScreenHeight;
+            int screenWidth = miveVan.LayoutObject.ScreenWidth;
+			int screenHeight = miveVan.LayoutObject.ScreenHeight;
             wrap.Image image = null;
-            int num3 = 0;
-            if (image == null && m_bgImage[num3] != null)
+            int bgIndex = 0;
+            if (image == null && m_bgImage[bgIndex] != null)
             {
-                image = m_bgImage[num3].getImage();
+                image = m_bgImage[bgIndex].getImage();
             }
             if (image != null)
             {
                 int width = image.getWidth();
                 int height = image.getHeight();
-                int num4 = num;
-                int num5 = num2;
-                float num6 = 1f;
+                int drawWidth = screenWidth;
+                int drawHeight = screenHeight;
+                float scale = 1f;
                 // Cover-fit scale. Portrait screens scale by height only. Landscape screens scale
                 // by width, then switch to height if the scaled height would leave a gap. Example:
                 // a 1000x400 image on an 800x480 screen gives 0.8, so the height is 320. That is
                 // less than 480, so the scale becomes 1.2 and the image is 1200x480.
-                if (num4 < num5)
+                if (drawWidth < drawHeight)
                 {
-                    num6 = (float)num5 / (float)height;
+                    scale = (float)drawHeight / (float)height;
                 }
                 else
                 {
-                    num6 = (float)num4 / (float)width;
-                    int num8 = (int)Math.Ceiling((double)((float)height * num6));
-                    if (num8 < num5)
+                    scale = (float)drawWidth / (float)width;
+                    int fitHeight = (int)Math.Ceiling((double)((float)height * scale));
+                    if (fitHeight < drawHeight)
                     {
-                        num6 = (float)num5 / (float)height;
+                        scale = (float)drawHeight / (float)height;
                     }
                 }
                 // Rounding up makes sure truncation never leaves a one-pixel strip uncovered at
                 // the screen edge.
-                num4 = (int)Math.Ceiling((double)((float)width * num6));
-                num5 = (int)Math.Ceiling((double)((float)height * num6));
+                drawWidth = (int)Math.Ceiling((double)((float)width * scale));
+                drawHeight = (int)Math.Ceiling((double)((float)height * scale));
                 // Centre the scaled image. The offset is negative when the image is larger than
                 // the screen; in the example above it is (800 - 1200) / 2 = -200, so the overflow
                 // is cropped evenly on both sides.
-                int num9 = (num - num4) / 2;
-                int num10 = (num2 - num5) / 2;
-                miveVan.SpriteObject spriteObject = GuiManager.drawScaledImageDirect(image, num9, num10, num4, num5, 0, 0, image.getWidth(), image.getHeight(), 1);
+                int drawX = (screenWidth - drawWidth) / 2;
+                int drawY = (screenHeight - drawHeight) / 2;
+                miveVan.SpriteObject spriteObject = GuiManager.drawScaledImageDirect(image, drawX, drawY, drawWidth, drawHeight, 0, 0, image.getWidth(), image.getHeight(), 1);
                 spriteObject.col_r = 0.9f;
                 spriteObject.col_g = 0.9f;
                 spriteObject.col_b = 0.9f;
             }
             m_buttonEnter[ENTERBUTTON_SELECT_NEWGAME].setEnable(true);
             // The caption is centred on the button base image.
-            int num11 = getCenteringOffsetX(util.Util.getGameMessage(1869), GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE);
-            m_buttonEnter[ENTERBUTTON_SELECT_NEWGAME].msgDraw(util.Util.getGameMessage(1869), drawLib.Graphics.getColorOfRGB(255, 255, 128), num11, 15, 12);
+            int textOfsX = getCenteringOffsetX(util.Util.getGameMessage(1869), GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE);
+            m_buttonEnter[ENTERBUTTON_SELECT_NEWGAME].msgDraw(util.Util.getGameMessage(1869), drawLib.Graphics.getColorOfRGB(255, 255, 128), textOfsX, 15, 12);
             m_buttonEnter[ENTERBUTTON_SELECT_NEWGAME].imageDrawButton(GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE, 0, 0, 9);
             if (misaRex.CAccountDataTransferWindow.useAccountDataTransfer())
             {
@@ -73,14 +73,14 @@ namespace mainMode
                 if (m_iGDS.strMigrationURL != null && util.BootOption.getAppliLanguage().CompareTo("ja") == 0)
                 {
                     // データ引き継ぎボタン(日本語限定)
-                    num11 = getCenteringOffsetX(util.Util.getGameMessage(1862), GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE);
-                    m_buttonEnter[ENTERBUTTON_CASE_DATA_TRANSFER2].msgDraw(util.Util.getGameMessage(1862), drawLib.Graphics.getColorOfRGB(255, 255, 255), num11, 15, 12);
+                    textOfsX = getCenteringOffsetX(util.Util.getGameMessage(1862), GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE);
+                    m_buttonEnter[ENTERBUTTON_CASE_DATA_TRANSFER2].msgDraw(util.Util.getGameMessage(1862), drawLib.Graphics.getColorOfRGB(255, 255, 255), textOfsX, 15, 12);
                     m_buttonEnter[ENTERBUTTON_CASE_DATA_TRANSFER2].imageDrawButton(GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE, 0, 0, 9);
                     m_buttonEnter[ENTERBUTTON_CASE_DATA_TRANSFER2].setEnable(true);
                 }
                 //「おひさしぶり」ボタン
-                num11 = getCenteringOffsetX(util.Util.getGameMessage(1868), GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE);
-                m_buttonEnter[ENTERBUTTON_CASE_LOGIN].msgDraw(util.Util.getGameMessage(1868), drawLib.Graphics.getColorOfRGB(255, 255, 255), num11, 15, 12);
+                textOfsX = getCenteringOffsetX(util.Util.getGameMessage(1868), GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE);
+                m_buttonEnter[ENTERBUTTON_CASE_LOGIN].msgDraw(util.Util.getGameMessage(1868), drawLib.Graphics.getColorOfRGB(255, 255, 255), textOfsX, 15, 12);
                 m_buttonEnter[ENTERBUTTON_CASE_LOGIN].imageDrawButton(GuiImageIndex.IMAGE_NO.CHARAMAKE_BUTTON_BASE, 0, 0, 9);
                 m_buttonEnter[ENTERBUTTON_CASE_LOGIN].setEnable(true);
             }
@@ -92,20 +92,20 @@ namespace mainMode
 		private void drawMessageButton(int buttonNumber, int msgIdx)
 		{
 			drawLib.Font font = wl3d.Utilwl3d.FONT_TINY;
-			int num = 0;
-            int num2 = 0;
-			bool flag = false;
+			int drawX = 0;
+            int drawY = 0;
+			bool isOn = false;
             wrap.String msg = util.Util.getGameMessage(msgIdx);
-            int num3 = font.getBBoxWidth(msg);
+            int textWidth = font.getBBoxWidth(msg);
 			// The left cap sits just left of the origin. The stretched centre and the text start
 			// at 0, and the right cap follows after the text width.
-			num = -GuiImage.getW(GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT);
-			m_buttonEnter[buttonNumber].imageDraw(flag ? GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT_ON : GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT, num, num2, 17);
-			num += GuiImage.getW(GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT);
-			m_buttonEnter[buttonNumber].msgCenterDraw(msg, drawLib.Graphics.getColorOfRGB(255, 255, 255), num, num2, 18, 1f);
-			m_buttonEnter[buttonNumber].drawScaledImage(flag ? GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_CENTER_ON : GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_CENTER, num, num2, 17);
-			num += num3;
-			m_buttonEnter[buttonNumber].imageDraw(flag ? GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_RIGHT_ON : GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_RIGHT, num, num2, 17);
+			drawX = -GuiImage.getW(GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT);
+			m_buttonEnter[buttonNumber].imageDraw(isOn ? GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT_ON : GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT, drawX, drawY, 17);
+			drawX += GuiImage.getW(GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_LEFT);
+			m_buttonEnter[buttonNumber].msgCenterDraw(msg, drawLib.Graphics.getColorOfRGB(255, 255, 255), drawX, drawY, 18, 1f);
+			m_buttonEnter[buttonNumber].drawScaledImage(isOn ? GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_CENTER_ON : GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_CENTER, drawX, drawY, 17);
+			drawX += textWidth;
+			m_buttonEnter[buttonNumber].imageDraw(isOn ? GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_RIGHT_ON : GuiImageIndex.IMAGE_NO.BTN_CREATE_ACCOUNT_RIGHT, drawX, drawY, 17);
 		}
 
 		/// <summary>
@@ -200,12 +200,12 @@ namespace mainMode
 				// m_errorCommonIdSet is replaced on every call, so it lists only this batch's
 				// failures. The empty array means that every resource succeeded. datas must be at
 				// least as long as idList.
-				List<util.ResourceIdDataSet> list = new List<util.ResourceIdDataSet>();
+				List<util.ResourceIdDataSet> errorIdList = new List<util.ResourceIdDataSet>();
 				for (int i = 0; i < idList.Length; i++)
 				{
 					if (datas[i] == null)
 					{
-						list.Add(idList[i]);
+						errorIdList.Add(idList[i]);
 						wl3d.Utilwl3d.log(4, "download error " + idList[i].getId());
 					}
 					else
@@ -218,7 +218,7 @@ namespace mainMode
 							if (datas[i].isAssetBundle && datas[i].assetBundle == null)
 							{
 								wl3d.Utilwl3d.log(4, "ModeCharaSel2.resourcesReady: id=" + resourceIdDataSet.getId() + " assetBundle is null");
-                                list.Add(idList[i]);
+                                errorIdList.Add(idList[i]);
                             }
                             else
                             {
@@ -233,7 +233,7 @@ namespace mainMode
                         }
                         catch (Exception ex)
 						{
-							list.Add(idList[i]);
+							errorIdList.Add(idList[i]);
 							// A failure after registration removes the entry again, so no partly
 							// registered resource is left behind.
 							commonResourceManager.removeCommonResources(new util.ResourceIdDataSet[] { idList[i] }, "ModeCharaSel2.resourcesReady");
@@ -241,7 +241,7 @@ namespace mainMode
 						}
 					}
 				}
-				this.m_errorCommonIdSet = list.ToArray();
+				this.m_errorCommonIdSet = errorIdList.ToArray();
             }
 			else
 			{
@@ -271,8 +271,8 @@ namespace mainMode
 			int scrHF;
 
 			//（背景の）画面サイズを取得する
-			int num = miveVan.LayoutObject.ScreenWidth;
-			int num2 = miveVan.LayoutObject.ScreenHeight;
+			int screenWidth = miveVan.LayoutObject.ScreenWidth;
+			int screenHeight = miveVan.LayoutObject.ScreenHeight;
 			if (IsRotateScreenNormal())
 			{
 				fWinOfsY = 0;
@@ -298,69 +298,69 @@ namespace mainMode
 				}
 			}
 
-			int num5;
+			int bgIndex;
 			wrap.Image image = null;
 			if (m_iGDS.isChallengeMapMode())
 			{
 				// Challenge map mode always uses the second shared background and ignores
 				// per-character backgrounds.
-				num5 = 1;
+				bgIndex = 1;
 			}
 			else
 			{
-				num5 = 0;
+				bgIndex = 0;
 				// The background is chosen by the position of the current character in
 				// m_charaSelList, not by character id. If there is no match, the index stays -1
 				// and the shared background m_bgImage[0] is used.
-				int num6 = -1;
+				int charaIndex = -1;
 				if (m_charaSelData != null && m_charaSelData.m_charaSelList != null)
 				{
 					for (int j = 0; j < m_charaSelData.m_charaSelList.Length; j++)
 					{
 						if (m_currentSelCharaId == m_charaSelData.m_charaSelList[j].m_characterId)
 						{
-							num6 = j;
+							charaIndex = j;
 							break;
 						}
 					}
 				}
-				if (m_charaBgImage != null && (num6 >= 0 && num6 < m_charaBgImage.Length) && m_charaBgImage[num6] != null)
+				if (m_charaBgImage != null && (charaIndex >= 0 && charaIndex < m_charaBgImage.Length) && m_charaBgImage[charaIndex] != null)
 				{
-					image = m_charaBgImage[num6].getImage();
+					image = m_charaBgImage[charaIndex].getImage();
 				}
 			}
-			if (image == null && m_bgImage[num5] != null)
+			if (image == null && m_bgImage[bgIndex] != null)
 			{
-				image = m_bgImage[num5].getImage();
+				image = m_bgImage[bgIndex].getImage();
 			}
 			if (image != null)
 			{
 				
-				int num9 = image.getWidth();
-				int num10 = image.getHeight();
-				int num11 = num;
-				int num12 = num2;
+				int width = image.getWidth();
+				int height = image.getHeight();
+				int drawWidth = screenWidth;
+				int drawHeight = screenHeight;
 				// Same cover-fit as the new-game screen. Example: a 720x1280 image on a 1080x1920
 				// portrait screen scales by 1920/1280 = 1.5, giving 1080x1920 at offset 0,0.
-				float num13 = 1f;
-				if (num11 < num12)
+				float scale = 1f;
+				if (drawWidth < drawHeight)
 				{
-					num13 = (float)num12 / (float)num10;
+					scale = (float)drawHeight / (float)height;
 				}
 				else
 				{
-					num13 = (float)num11 / (float)num9;
-					int num8 = (int)Math.Ceiling((double)((float)num10 * num13));
-					if (num8 < num12)
+					scale = (float)drawWidth / (float)width;
+					int fitHeight = (int)Math.Ceiling((double)((float)height * scale));
+					if (fitHeight < drawHeight)
 					{
-						num13 = (float)num12 / (float)num10;
+						scale = (float)drawHeight / (float)height;
 					}
 				}
-				num11 = (int)Math.Ceiling((double)((float)num9 * num13));
-				num12 = (int)Math.Ceiling((double)((float)num10 * num13));
-				int num14 = (num - num11) / 2;
-				int num15 = (num2 - num12) / 2;
-				miveVan.SpriteObject spriteObject = GuiManager.drawScaledImageDirect(image, num14, num15, num11, num12, 0, 0, image.getWidth(), image.getHeight(), priorityOffset + 1);
+				drawWidth = (int)Math.Ceiling((double)((float)width * scale));
+				drawHeight = (int)Math.Ceiling((double)((float)height * scale));
+				int drawX = (screenWidth - drawWidth) / 2;
+				int drawY = (screenHeight - drawHeight) / 2;
+				miveVan.SpriteObject spriteObject = GuiManager.drawScaledImageDirect(image, drawX, drawY, drawWidth, drawHeight, 0, 0, image.getWidth(), image.getHeight(), priorityOffset + 1);
 				spriteObject.col_r = 0.9f;
 				spriteObject.col_g = 0.9f;
 				spriteObject.col_b = 0.9f;
@@ -475,44 +475,44 @@ namespace mainMode
 			{
 				return;
 			}
-			int num;
-			int num2;
-			int num3;
-			int num4;
+			int ofsX;
+			int ofsY;
+			int extraOfsY;
+			int rowSpacing;
 			if (IsRotateScreenNormal())
 			{
-				num = 0;
-				num2 = 0;
-				num3 = 0;
-				num4 = SLIDER_LIST_INTERVAL;
+				ofsX = 0;
+				ofsY = 0;
+				extraOfsY = 0;
+				rowSpacing = SLIDER_LIST_INTERVAL;
 			}
 			else
 			{
-				num = ENTERBUTTON_CASE_LOGIN;
-				num2 = -90;
-				num3 = -30;
-				num4 = 12;
+				ofsX = ENTERBUTTON_CASE_LOGIN;
+				ofsY = -90;
+				extraOfsY = -30;
+				rowSpacing = 12;
 			}
 			// Slider height is 290 plus the row spacing. For example, landscape gives 290 + 12 =
 			// 302.
-			int num5 = 290 + num4;
+			int sliderHeight = 290 + rowSpacing;
             if (this.m_newCharCase == 1)
 			{
 				// Cases 0 and 1 are shifted down by a further 100 and 82 respectively. Other cases
 				// use only the orientation offset.
-				m_listSlider.areaSet(m_windowPosX + num, m_windowPosY + SLIDER_OFFSET_Y + 82 + num2 + num3,
-                    CHARCREATEBUTTON_SIZE_X, num5, CHARCREATEBUTTON_SIZE_X, 50);
+				m_listSlider.areaSet(m_windowPosX + ofsX, m_windowPosY + SLIDER_OFFSET_Y + 82 + ofsY + extraOfsY,
+                    CHARCREATEBUTTON_SIZE_X, sliderHeight, CHARCREATEBUTTON_SIZE_X, 50);
                 m_listSlider.spaceSet(SLIDER_LIST_INTERVAL);
             }
 			else if (m_newCharCase == 0)
 			{
-				this.m_listSlider.areaSet(this.m_windowPosX + num, this.m_windowPosY + ModeCharaSel2.SLIDER_OFFSET_Y + 100 + num2 + num3, CHARCREATEBUTTON_SIZE_X, num5, CHARCREATEBUTTON_SIZE_X, 50);
+				this.m_listSlider.areaSet(this.m_windowPosX + ofsX, this.m_windowPosY + ModeCharaSel2.SLIDER_OFFSET_Y + 100 + ofsY + extraOfsY, CHARCREATEBUTTON_SIZE_X, sliderHeight, CHARCREATEBUTTON_SIZE_X, 50);
                 this.m_listSlider.spaceSet(SLIDER_LIST_INTERVAL);
             }
             else
 			{
-				m_listSlider.areaSet(m_windowPosX + num, m_windowPosY + SLIDER_OFFSET_Y + num2, CHARCREATEBUTTON_SIZE_X, num5, CHARCREATEBUTTON_SIZE_X, 50);
-                m_listSlider.spaceSet(num4);
+				m_listSlider.areaSet(m_windowPosX + ofsX, m_windowPosY + SLIDER_OFFSET_Y + ofsY, CHARCREATEBUTTON_SIZE_X, sliderHeight, CHARCREATEBUTTON_SIZE_X, 50);
+                m_listSlider.spaceSet(rowSpacing);
             }
 		}
 
@@ -592,12 +592,12 @@ namespace mainMode
 			{
 				return 0f;
 			}
-			float num = 0f;
+			float sum = 0f;
 			for (int i = 0; i < src.Length; i++)
 			{
-				num += src[i];
+				sum += src[i];
 			}
-			return num / (float)src.Length;
+			return sum / (float)src.Length;
 		}
 
 		/// <summary>
@@ -678,13 +678,13 @@ namespace mainMode
 		public int getCenteringOffsetX(wrap.String str, GuiImageIndex.IMAGE_NO imgNum)
 		{
 			drawLib.Font font = wl3d.Utilwl3d.FONT_TINY;
-			int num = 0;
-            num = GuiImage.getW(imgNum);
-			int num2 = font.getBBoxWidth(str);
+			int offsetX = 0;
+            offsetX = GuiImage.getW(imgNum);
+			int textWidth = font.getBBoxWidth(str);
 			// Half the spare width. It is negative when the text is wider than the image. Example:
 			// a 200-pixel image with 120-pixel text gives 40.
-			num = (num - num2) / 2;
-			return num;
+			offsetX = (offsetX - textWidth) / 2;
+			return offsetX;
 		}
 
 		/// <summary>
@@ -712,7 +712,7 @@ namespace mainMode
 		{
 			int x = 0;
 			int y = 0;
-			float num = 1f;
+			float scale = 1f;
 			if (IsRotateScreenNormal())
 			{
 				// Portrait layouts centre on 480x800 and landscape on 800x480. The scale is always
@@ -728,12 +728,12 @@ namespace mainMode
 			}
 			if (this.m_baseObject != null)
 			{
-				this.m_baseObject.setScale(num, num);
+				this.m_baseObject.setScale(scale, scale);
 				this.m_baseObject.setPosition(x, y);
             }
 			if (this.m_baseSlideObject != null)
 			{
-				this.m_baseSlideObject.setScale(num, num);
+				this.m_baseSlideObject.setScale(scale, scale);
 				this.m_baseSlideObject.setPosition(x, y);
 			}
 			this.ButtonCharaSetPotion();
@@ -788,86 +788,86 @@ namespace mainMode
 		{
 			// Counts servers per chat mode 0 to 3. For each mode, the hint of the first server
 			// found is kept as its description.
-			int[] array = new int[4];
-			wrap.String[] array2 = new wrap.String[4];
+			int[] chatModeCounts = new int[4];
+			wrap.String[] chatModeHints = new wrap.String[4];
 			misaRex.ServerStateGetter serverStateGetter = this.m_iGDS.getServerStateGetter();
 			if (serverStateGetter != null)
 			{
 				for (int i = 0; i < serverStateGetter.getServerTotal(); i++)
 				{
 					misaRex.ServerStateGetter.ServerInfo serverInfo = serverStateGetter.getServerInfo(i);
-					if (serverInfo != null && serverInfo.m_chatMode >= 0 && serverInfo.m_chatMode < array.Length)
+					if (serverInfo != null && serverInfo.m_chatMode >= 0 && serverInfo.m_chatMode < chatModeCounts.Length)
 					{
-						array[serverInfo.m_chatMode]++;
-						if (array2[serverInfo.m_chatMode] == null)
+						chatModeCounts[serverInfo.m_chatMode]++;
+						if (chatModeHints[serverInfo.m_chatMode] == null)
 						{
-							array2[serverInfo.m_chatMode] = serverInfo.m_hint;
+							chatModeHints[serverInfo.m_chatMode] = serverInfo.m_hint;
 						}
 					}
 				}
 			}
-			int num = 0;
-			for (int j = 0; j < array.Length; j++)
+			int rowCount = 0;
+			for (int j = 0; j < chatModeCounts.Length; j++)
 			{
-				if (array[j] > 0)
+				if (chatModeCounts[j] > 0)
 				{
-					num++;
+					rowCount++;
 				}
 			}
-			if (num > 0)
+			if (rowCount > 0)
 			{
 				// One extra row for the server-select entry, added only when at least one mode has
 				// servers. Visible rows are capped at 4 and the rest scroll.
-				num++;
+				rowCount++;
 			}
-			int num2 = num;
-			if (num2 > 4)
+			int visibleRows = rowCount;
+			if (visibleRows > 4)
 			{
-				num2 = 4;
+				visibleRows = 4;
 			}
-			this.m_subWindowMenu = new ModeCharaSel2.ListMenuParam[num];
+			this.m_subWindowMenu = new ModeCharaSel2.ListMenuParam[rowCount];
 			float scaleX = miveVan.ResolutionSetting.ROTATE_SCALE_DEF;
 			float scaleY = miveVan.ResolutionSetting.ROTATE_SCALE_DEF;
 			this.releaseSubWindow();
-			this.m_subWindow = new ModeCharaSel2.SubWindow(this.m_menuBaseObj, num2, scaleX, scaleY);
+			this.m_subWindow = new ModeCharaSel2.SubWindow(this.m_menuBaseObj, visibleRows, scaleX, scaleY);
 			// 右側設定のサブウィンドウを横持ちにした場合の中心を取る
 			m_menuBaseObj.setPosition(miveVan.LayoutObject.VirtualScrWidth / 2, miveVan.LayoutObject.VirtualScrHeight / 2);
 			this.m_subWindowSelectedIndex = -1;
-			int num3 = 0;
+			int rowIndex = 0;
 			for (int k = 0; k < this.m_chatType.Length; k++)
 			{
-				int num4 = this.m_chatType[k];
-				if (num4 < 0 || num4 >= this.m_convertToChatMode.Length)
+				int chatSelMode = this.m_chatType[k];
+				if (chatSelMode < 0 || chatSelMode >= this.m_convertToChatMode.Length)
 				{
-					wl3d.Utilwl3d.log(4, "unknown chatSelMode=" + num4);
+					wl3d.Utilwl3d.log(4, "unknown chatSelMode=" + chatSelMode);
 				}
 				else
 				{
-					int num5 = this.m_convertToChatMode[num4];
+					int chatMode = this.m_convertToChatMode[chatSelMode];
 					// A chat type is listed only if at least one server uses its mode. The mapped
 					// mode indexes the four-element count array, so m_convertToChatMode must yield
 					// 0 to 3.
-					if (array[num5] > 0)
+					if (chatModeCounts[chatMode] > 0)
 					{
-						this.m_subWindowMenu[num3] = new ModeCharaSel2.ListMenuParam(util.Util.getGameMessage(this.m_ChatTypeName[k]), num5, array2[num5]);
-						this.m_subWindow.Add(this.m_subWindowMenu[num3].m_name.ToString(), 0, -1);
-						num3++;
+						this.m_subWindowMenu[rowIndex] = new ModeCharaSel2.ListMenuParam(util.Util.getGameMessage(this.m_ChatTypeName[k]), chatMode, chatModeHints[chatMode]);
+						this.m_subWindow.Add(this.m_subWindowMenu[rowIndex].m_name.ToString(), 0, -1);
+						rowIndex++;
 					}
 				}
 			}
-			if (num > 0)
+			if (rowCount > 0)
 			{
 				for (int l = 0; l < this.m_chatType.Length; l++)
 				{
-					int num6 = this.m_chatType[l];
+					int chatSelMode = this.m_chatType[l];
 					// The server-select entry carries param 3, which chatTypeSelectProceed treats
 					// as "open the server list".
-					if (num6 == 3)
+					if (chatSelMode == 3)
 					{
 						// "サーバー選択で"
-						this.m_subWindowMenu[num3] = new ModeCharaSel2.ListMenuParam(util.Util.getGameMessage(this.m_ChatTypeName[l]), 3, util.Util.getGameMessage(232));
-						this.m_subWindow.Add(this.m_subWindowMenu[num3].m_name.ToString(), 0, -1);
-						num3++;
+						this.m_subWindowMenu[rowIndex] = new ModeCharaSel2.ListMenuParam(util.Util.getGameMessage(this.m_ChatTypeName[l]), 3, util.Util.getGameMessage(232));
+						this.m_subWindow.Add(this.m_subWindowMenu[rowIndex].m_name.ToString(), 0, -1);
+						rowIndex++;
 					}
 				}
 			}
@@ -956,20 +956,20 @@ namespace mainMode
 						this.m_lastSelServerID = svId;
 					}
 				}
-				bool flag = false;
+				bool settingsChanged = false;
 				// Settings are saved only when the server type or the last server actually
 				// changes.
 				if (this.m_gods.getGameServerSelectType() != newServChatMode)
 				{
 					this.m_gods.setGameServerSelectType((byte)newServChatMode);
-					flag = true;
+					settingsChanged = true;
 				}
 				if (this.m_lastSelServerID != null && !this.m_lastSelServerID.equals(this.m_gods.getLastServerSeleted()))
 				{
 					this.m_gods.setLastServerSelected(this.m_lastSelServerID);
-					flag = true;
+					settingsChanged = true;
 				}
-				if (flag)
+				if (settingsChanged)
 				{
 					this.m_gods.save();
 				}
@@ -983,7 +983,7 @@ namespace mainMode
 		/// </summary>
         private void makeServerListWindow()
 		{
-			int num = 0;
+			int serverCount = 0;
 			misaRex.ServerStateGetter serverStateGetter = this.m_iGDS.getServerStateGetter();
 			if (serverStateGetter != null)
 			{
@@ -992,21 +992,21 @@ namespace mainMode
 					misaRex.ServerStateGetter.ServerInfo serverInfo = serverStateGetter.getServerInfo(i);
 					if (serverInfo != null)
 					{
-						num++;
+						serverCount++;
 					}
 				}
 			}
-			int num2 = num;
-			if (num2 > 4)
+			int visibleRows = serverCount;
+			if (visibleRows > 4)
 			{
-				num2 = 4;
+				visibleRows = 4;
 			}
-			this.m_subWindowMenu = new ModeCharaSel2.ListMenuParam[num];
+			this.m_subWindowMenu = new ModeCharaSel2.ListMenuParam[serverCount];
 			float scaleX = miveVan.ResolutionSetting.ROTATE_SCALE_DEF;
 			float scaleY = miveVan.ResolutionSetting.ROTATE_SCALE_DEF;
 			this.releaseSubWindow();
-            this.m_subWindow = new ModeCharaSel2.SubWindow(this.m_menuBaseObj, num2, scaleX, scaleY);
-			int num3 = 0;
+            this.m_subWindow = new ModeCharaSel2.SubWindow(this.m_menuBaseObj, visibleRows, scaleX, scaleY);
+			int rowIndex = 0;
 			this.m_serverSelectedIndex = -1;
 			if (serverStateGetter != null)
 			{
@@ -1018,15 +1018,15 @@ namespace mainMode
 						// param holds the server's index in ServerStateGetter, not the row index,
 						// because null servers are skipped. serverSelectListProceed relies on this
 						// when it looks the server up again.
-						this.m_subWindowMenu[num3] = new ModeCharaSel2.ListMenuParam(serverInfo.m_serverName, j, serverInfo.m_hint);
+						this.m_subWindowMenu[rowIndex] = new ModeCharaSel2.ListMenuParam(serverInfo.m_serverName, j, serverInfo.m_hint);
 						this.m_subWindow.Add(serverInfo.m_serverName.ToString(), serverInfo.m_ppct, serverInfo.m_state);
 						// Preselects the row of the last chosen server. It stays -1 when that
 						// server is no longer listed.
 						if (serverInfo.m_serverId.compareTo(this.m_lastSelServerID) == 0)
 						{
-							m_serverSelectedIndex = num3;
+							m_serverSelectedIndex = rowIndex;
 						}
-						num3++;
+						rowIndex++;
 					}
 				}
 			}
@@ -1044,31 +1044,31 @@ namespace mainMode
 			}
 			// The scroll speed per arrow press is five times the line value, limited to plus or
 			// minus 300. The arrow is reset so that one press gives one push.
-			int num = this.m_subWindow.lineGet() * 5;
+			int scrollSpeed = this.m_subWindow.lineGet() * 5;
 			if (this.m_subWindow.m_ArrowUp.isSelected())
 			{
-				this.m_subWindow.speedSet(Mathf.Clamp(-num, -300, 300));
+				this.m_subWindow.speedSet(Mathf.Clamp(-scrollSpeed, -300, 300));
 				this.m_subWindow.m_ArrowUp.reset();
 			}
 			if (this.m_subWindow.m_ArrowDown.isSelected())
 			{
-				this.m_subWindow.speedSet(Mathf.Clamp(num, -300, 300));
+				this.m_subWindow.speedSet(Mathf.Clamp(scrollSpeed, -300, 300));
 				this.m_subWindow.m_ArrowDown.reset();
 			}
 			this.m_subWindow.enable = true;
 			this.m_subWindow.Run();
 			int decideItem = this.m_subWindow.GetDecideItem();
-			string text = util.Util.getGameMessage(1571).ToString();
+			string guideText = util.Util.getGameMessage(1571).ToString();
 			// 選択されたボタンに対して説明文を表示する。
 			this.m_serverSelectedIndex = ((decideItem < 0) ? this.m_subWindow.GetSelectingItem() : decideItem);
 			if (this.m_serverSelectedIndex < 0)
 			{
-				this.m_subWindow.SetText(text);
+				this.m_subWindow.SetText(guideText);
    
             }
             else
             {
-				this.m_subWindow.SetText(text);
+				this.m_subWindow.SetText(guideText);
 				this.m_subWindow.SetDisp();
 			}
 			if (this.m_subWindow.IsPushedBackButton())
@@ -1111,9 +1111,9 @@ namespace mainMode
             misaRex.ServerStateGetter serverStateGetter = m_iGDS.getServerStateGetter();
 			if (serverStateGetter != null)
 			{
-				for (int num = 0; num < serverStateGetter.getServerTotal(); num++)
+				for (int i = 0; i < serverStateGetter.getServerTotal(); i++)
 				{
-					misaRex.ServerStateGetter.ServerInfo serverInfo = serverStateGetter.getServerInfo(num);
+					misaRex.ServerStateGetter.ServerInfo serverInfo = serverStateGetter.getServerInfo(i);
 					if ((serverInfo != null) && serverInfo.m_serverId.equals(svId))
 					{
 						m_iGDS.setChatMode(serverInfo.m_chatMode);
