@@ -36,21 +36,21 @@ namespace mainMode
                 // less than 480, so the scale becomes 1.2 and the image is 1200x480.
                 if (drawWidth < drawHeight)
                 {
-                    scale = (float)drawHeight / (float)height;
+                    scale = (float)drawHeight / height;
                 }
                 else
                 {
-                    scale = (float)drawWidth / (float)width;
-                    int fitHeight = (int)Math.Ceiling((double)((float)height * scale));
+                    scale = (float)drawWidth / width;
+                    int fitHeight = (int)Math.Ceiling(height * scale);
                     if (fitHeight < drawHeight)
                     {
-                        scale = (float)drawHeight / (float)height;
+                        scale = (float)drawHeight / height;
                     }
                 }
                 // Rounding up makes sure truncation never leaves a one-pixel strip uncovered at
                 // the screen edge.
-                drawWidth = (int)Math.Ceiling((double)((float)width * scale));
-                drawHeight = (int)Math.Ceiling((double)((float)height * scale));
+                drawWidth = (int)Math.Ceiling(width * scale);
+                drawHeight = (int)Math.Ceiling(height * scale);
                 // Centre the scaled image. The offset is negative when the image is larger than
                 // the screen; in the example above it is (800 - 1200) / 2 = -200, so the overflow
                 // is cropped evenly on both sides.
@@ -345,19 +345,19 @@ namespace mainMode
 				float scale = 1f;
 				if (drawWidth < drawHeight)
 				{
-					scale = (float)drawHeight / (float)height;
+					scale = (float)drawHeight / height;
 				}
 				else
 				{
-					scale = (float)drawWidth / (float)width;
-					int fitHeight = (int)Math.Ceiling((double)((float)height * scale));
+					scale = (float)drawWidth / width;
+					int fitHeight = (int)Math.Ceiling(height * scale);
 					if (fitHeight < drawHeight)
 					{
-						scale = (float)drawHeight / (float)height;
+						scale = (float)drawHeight / height;
 					}
 				}
-				drawWidth = (int)Math.Ceiling((double)((float)width * scale));
-				drawHeight = (int)Math.Ceiling((double)((float)height * scale));
+				drawWidth = (int)Math.Ceiling(width * scale);
+				drawHeight = (int)Math.Ceiling(height * scale);
 				int drawX = (screenWidth - drawWidth) / 2;
 				int drawY = (screenHeight - drawHeight) / 2;
 				miveVan.SpriteObject spriteObject = GuiManager.drawScaledImageDirect(image, drawX, drawY, drawWidth, drawHeight, 0, 0, image.getWidth(), image.getHeight(), priorityOffset + 1);
@@ -597,7 +597,7 @@ namespace mainMode
 			{
 				sum += src[i];
 			}
-			return sum / (float)src.Length;
+			return sum / src.Length;
 		}
 
 		/// <summary>
