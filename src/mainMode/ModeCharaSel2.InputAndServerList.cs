@@ -194,8 +194,7 @@ namespace mainMode
 		public void resourcesReady(int id, util.ResourceIdDataSet[] idList, miveVan.IDownloadResource[] datas)
 		{
 			util.CommonResourceManager commonResourceManager = util.CommonResourceManager.getInstance();
-			int num = id;
-			if (num == DLREQID_COMMON)
+			if (id == DLREQID_COMMON)
 			{
 				// m_errorCommonIdSet is replaced on every call, so it lists only this batch's
 				// failures. The empty array means that every resource succeeded. datas must be at
