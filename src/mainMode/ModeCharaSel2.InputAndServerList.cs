@@ -450,7 +450,7 @@ namespace mainMode
 			this.m_newCharCase = 1;
 			this.listSliderSetPotion();
 			this.m_listSlider.clickSet(40, ENTERBUTTON_CASE_LOGIN);
-            m_listSlider.setup(m_baseSlideObject, m_menuCreateData[1].Length, 2);
+            m_listSlider.setup(m_baseSlideObject, m_menuCreateData[MCID_SEX].Length, 2);
         }
 
         /// <summary>
@@ -787,8 +787,8 @@ namespace mainMode
 		{
 			// Counts servers per chat mode 0 to 3. For each mode, the hint of the first server
 			// found is kept as its description.
-			int[] chatModeCounts = new int[4];
-			wrap.String[] chatModeHints = new wrap.String[4];
+			int[] chatModeCounts = new int[misaRex.GameDataSet.CHAT_MODE_MAX];
+			wrap.String[] chatModeHints = new wrap.String[misaRex.GameDataSet.CHAT_MODE_MAX];
 			misaRex.ServerStateGetter serverStateGetter = this.m_iGDS.getServerStateGetter();
 			if (serverStateGetter != null)
 			{
@@ -879,22 +879,22 @@ namespace mainMode
 		/// <returns></returns>
 		private int convertToServerType(int selChatMode)
 		{
-			int result = 0;
+			int result = misaRex.GameDataSet.SERVER_SELECT_TYPE_NONE;
 			switch (selChatMode)
 			{
 			// Selections 0, 1, 2 and 4 map to server types 1, 2, 3 and 5. Anything else, including
 			// 3, is logged and gives 0.
 			case 0:
-				result = 1;
+				result = misaRex.GameDataSet.SERVER_SELECT_TYPE_FIXED_CHAT;
 				break;
 			case 2:
-				result = 3;
+				result = misaRex.GameDataSet.SERVER_SELECT_TYPE_NO_CHAT;
 				break;
 			case 1:
-				result = 2;
+				result = misaRex.GameDataSet.SERVER_SELECT_TYPE_FREE_CHAT;
 				break;
 			case 4:
-				result = 5;
+				result = misaRex.GameDataSet.SERVER_SELECT_TYPE_BEGINNER;
 				break;
 			default:
 				wl3d.Utilwl3d.log(4, "チャット選択でありえない選択がされた selChatMode=" + selChatMode);
