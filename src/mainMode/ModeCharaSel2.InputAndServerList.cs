@@ -258,7 +258,7 @@ namespace mainMode
 		}
 
 		/// <summary>
-		/// UWA16373: unity側から呼ばれた時に使用するドローしなきゃいけない順序が変わるので専用にパラメータとか調整して作っています
+		/// unity側から呼ばれた時に使用するドローしなきゃいけない順序が変わるので専用にパラメータとか調整して作っています
 		/// </summary>
 		private void unity_drawBG(drawLib.Graphics g, GuiImageIndex.IMAGE_NO title, int baseOfsX, int baseOfsY, bool back)
 		{
