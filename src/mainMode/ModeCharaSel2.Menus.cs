@@ -224,9 +224,9 @@ namespace mainMode
         /// </summary>
         private void setModeChrsel(ModeCharaSel2.CHRSEL_MODE mode, bool connectedConnectFailTrapMode)
         {
-            ModeCharaSel2.CHRSEL_MODE chrsel_MODE = this.m_mode;
+            ModeCharaSel2.CHRSEL_MODE prevMode = this.m_mode;
             this.m_mode = mode;
-            wl3d.Utilwl3d.log(2, "ModeCharaSel2.SetMode: " + chrsel_MODE + " -> " + mode + " connectedConnectFailTrapMode=" + connectedConnectFailTrapMode);
+            wl3d.Utilwl3d.log(2, "ModeCharaSel2.SetMode: " + prevMode + " -> " + mode + " connectedConnectFailTrapMode=" + connectedConnectFailTrapMode);
             if (connectedConnectFailTrapMode)
             {
                 this.m_ac.setConnectedConnectFailTrapMode(connectedConnectFailTrapMode);
@@ -251,12 +251,12 @@ namespace mainMode
             // included, disables them.
             if (this.m_buttonChar != null)
             {
-                bool flag = (this.m_mode == ModeCharaSel2.CHRSEL_MODE.SELECT) ? true : false;
+                bool selectEnabled = (this.m_mode == ModeCharaSel2.CHRSEL_MODE.SELECT) ? true : false;
                 for (int i = 0; i < this.m_buttonChar.Length; i++)
                 {
                     if (this.m_buttonChar[i] != null)
                     {
-                        this.m_buttonChar[i].setEnable(flag);
+                        this.m_buttonChar[i].setEnable(selectEnabled);
                     }
                 }
             }
@@ -283,16 +283,16 @@ namespace mainMode
             int num = binaryAdapter.readInt32();
             this.endWaitDialog();
             this.setModeChrsel(ModeCharaSel2.CHRSEL_MODE.CHANGE_NAME_RESULT);
-            wrap.String text;
+            wrap.String resultMessage;
             if (this.m_resultCode >= 0)
             {
-                text = util.Util.getGameMessage(1523) + this.m_createCharacterName + util.Util.getGameMessage(1524);
+                resultMessage = util.Util.getGameMessage(1523) + this.m_createCharacterName + util.Util.getGameMessage(1524);
             }
             else
             {
-                text = util.Util.getGameMessage(1525);
+                resultMessage = util.Util.getGameMessage(1525);
             }
-            this.startDialogMenuOkWide(text);
+            this.startDialogMenuOkWide(resultMessage);
         }
 
         private void openMenu(int menuId, string from)
@@ -379,30 +379,30 @@ namespace mainMode
                 // Entry count is characters + empty slots + one separator (if either exists) + the
                 // delete entry (characters present and not a free member) + back to title.
                 // Example: 2 characters and m_slotMax 4 give 2 + 2 + 1 + 1 + 1 = 7.
-                int num = 0;
-                int num2 = 0;
+                int menuCount = 0;
+                int charaCount = 0;
                 if (this.m_charaSelData.m_charaSelList != null)
                 {
-                    num2 = this.m_charaSelData.m_charaSelList.Length;
-                    num += num2;
+                    charaCount = this.m_charaSelData.m_charaSelList.Length;
+                    menuCount += charaCount;
                 }
-                int num3 = 0;
+                int emptySlotCount = 0;
                 // Empty slots are only counted while characters are fewer than m_slotMax; a larger
                 // list adds no create entries.
-                if (num2 < this.m_charaSelData.m_slotMax)
+                if (charaCount < this.m_charaSelData.m_slotMax)
                 {
-                    num3 = this.m_charaSelData.m_slotMax - num2;
-                    num += num3;
+                    emptySlotCount = this.m_charaSelData.m_slotMax - charaCount;
+                    menuCount += emptySlotCount;
                 }
-                if (num2 > 0 || num3 > 0)
+                if (charaCount > 0 || emptySlotCount > 0)
                 {
-                    num++;
+                    menuCount++;
                 }
-                if (num2 > 0 && !this.m_iGDS.isWLFreeMember())
+                if (charaCount > 0 && !this.m_iGDS.isWLFreeMember())
                 {
-                    num++;
+                    menuCount++;
                 }
-                num++;
+                menuCount++;
                 this.m_Button = null;
                 // One draw button is made per slot, whatever the number of characters.
                 this.m_Button = new ModeCharaSel2.DrawButton[this.m_charaSelData.m_slotMax];
@@ -410,23 +410,23 @@ namespace mainMode
                 {
                     this.m_Button[i] = new ModeCharaSel2.DrawButton();
                 }
-                this.m_menuData = new ModeCharaSel2.MenuData[num];
+                this.m_menuData = new ModeCharaSel2.MenuData[menuCount];
                 // Characters are always added first, so a character's menu index, its list index
                 // and its model index are the same. onChangeSelect and setLastSelectMenuPos rely
                 // on this.
-                int num4 = 0;
+                int menuIndex = 0;
                 if (this.m_charaSelData.m_charaSelList != null)
                 {
                     this.cleanUpModelCharaSelect();
-                    this.m_modelCharaSelect = new elriRix.IXSAVIOPlayerCharacter[num2];
-                    for (int j = 0; j < num2; j++)
+                    this.m_modelCharaSelect = new elriRix.IXSAVIOPlayerCharacter[charaCount];
+                    for (int j = 0; j < charaCount; j++)
                     {
                         int characterId = this.m_charaSelData.m_charaSelList[j].m_characterId;
                         if (characterId == this.m_lastSelectCharacterId)
                         {
-                            this.m_menuPos = num4;
+                            this.m_menuPos = menuIndex;
                         }
-                        this.m_menuData[num4++] = new ModeCharaSel2.MenuData(this.m_charaSelData.m_charaSelList[j].m_name, 200, characterId);
+                        this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData(this.m_charaSelData.m_charaSelList[j].m_name, 200, characterId);
                         this.m_modelCharaSelect[j] = new elriRix.IXSAVIOPlayerCharacter();
                         this.m_modelCharaSelect[j].setSaveCache(true);
                         this.renewCharaViewModel(this.m_modelCharaSelect[j], this.m_charaSelData.m_charaSelList[j].m_sex, this.m_charaSelData.m_charaSelList[j].m_classId, this.m_charaSelData.m_charaSelList[j].m_face, this.m_charaSelData.m_charaSelList[j].m_hairType, this.m_charaSelData.m_charaSelList[j].m_hairColor, this.m_charaSelData.m_charaSelList[j].m_equip);
@@ -435,22 +435,22 @@ namespace mainMode
                         wl3d.Utilwl3d.systemGC("ModeCharaSel:2");
                     }
                 }
-                if (num3 > 0)
+                if (emptySlotCount > 0)
                 {
-                    for (int k = 0; k < num3; k++)
+                    for (int k = 0; k < emptySlotCount; k++)
                     {
-                        this.m_menuData[num4++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1574), 400, -1);
+                        this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1574), 400, -1);
                     }
                 }
-                if (num2 > 0 || num3 > 0)
+                if (charaCount > 0 || emptySlotCount > 0)
                 {
-                    this.m_menuData[num4++] = new ModeCharaSel2.MenuData("--------", -3, -1);
+                    this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData("--------", -3, -1);
                 }
-                if (num2 > 0 && !this.m_iGDS.isWLFreeMember())
+                if (charaCount > 0 && !this.m_iGDS.isWLFreeMember())
                 {
-                    this.m_menuData[num4++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1527), 300, -1);
+                    this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1527), 300, -1);
                 }
-                this.m_menuData[num4++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1528), 2, -1);
+                this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1528), 2, -1);
                 // The remembered id is used once to place the cursor, then cleared so later
                 // rebuilds do not jump back to it.
                 this.m_lastSelectCharacterId = -1;
@@ -605,21 +605,21 @@ namespace mainMode
             this.m_charaSelectData.m_selectCharacterId = this.m_selParam;
             this.m_iGDS.m_selectMyCharId = this.m_charaSelectData.m_selectCharacterId;
             this.m_tipsDrawFlag = false;
-            wrap.String text = new wrap.String(string.Empty);
-            int num = 0;
-            int num2 = 0;
-            int num3 = -1;
-            int num4 = 0;
-            wrap.String text2 = new wrap.String(string.Empty);
-            wrap.String text3 = new wrap.String(string.Empty);
+            wrap.String charaName = new wrap.String(string.Empty);
+            int classId = 0;
+            int level = 0;
+            int zoneId = -1;
+            int zoneImageId = 0;
+            wrap.String mapName = new wrap.String(string.Empty);
+            wrap.String progressLabel = new wrap.String(string.Empty);
             // A character created in this session is not yet in the list, so its name and class
             // come from creation data and its level counts as 1. The zone stays -1 and no map
             // label is set.
             if (this.m_isCharacterCreated)
             {
-                text = this.m_createCharacterName;
-                num = this.m_createCharacterClassId;
-                num2 = 1;
+                charaName = this.m_createCharacterName;
+                classId = this.m_createCharacterClassId;
+                level = 1;
             }
             else
             {
@@ -627,27 +627,27 @@ namespace mainMode
                 {
                     if (this.m_charaSelData.m_charaSelList[i].m_characterId == this.m_selParam)
                     {
-                        text = this.m_charaSelData.m_charaSelList[i].m_name;
-                        num = this.m_charaSelData.m_charaSelList[i].m_classId;
-                        num2 = this.m_charaSelData.m_charaSelList[i].m_level;
+                        charaName = this.m_charaSelData.m_charaSelList[i].m_name;
+                        classId = this.m_charaSelData.m_charaSelList[i].m_classId;
+                        level = this.m_charaSelData.m_charaSelList[i].m_level;
                         // The zone, name and image come from the challenge-map set or the normal
                         // set, to match the current mode.
                         if (this.m_iGDS.isChallengeMapMode())
                         {
-                            num3 = this.m_charaSelData.m_charaSelList[i].m_zoneIdCM;
-                            text2 = this.m_charaSelData.m_charaSelList[i].m_zoneNameCM;
-                            num4 = this.m_charaSelData.m_charaSelList[i].m_zoneImageIdCM;
+                            zoneId = this.m_charaSelData.m_charaSelList[i].m_zoneIdCM;
+                            mapName = this.m_charaSelData.m_charaSelList[i].m_zoneNameCM;
+                            zoneImageId = this.m_charaSelData.m_charaSelList[i].m_zoneImageIdCM;
                         }
                         else
                         {
-                            num3 = this.m_charaSelData.m_charaSelList[i].m_zoneId;
-                            text2 = this.m_charaSelData.m_charaSelList[i].m_zoneName;
-                            num4 = this.m_charaSelData.m_charaSelList[i].m_zoneImageId;
+                            zoneId = this.m_charaSelData.m_charaSelList[i].m_zoneId;
+                            mapName = this.m_charaSelData.m_charaSelList[i].m_zoneName;
+                            zoneImageId = this.m_charaSelData.m_charaSelList[i].m_zoneImageId;
                         }
-                        if (text2 != null && text2.Length() > 0)
+                        if (mapName != null && mapName.Length() > 0)
                         {
-                            text3 = util.Util.getGameMessage(1636);
-                            text3 = wl3d.Utilwl3d.replaceString(text3, new wrap.String("<MAP_NAME>"), text2);
+                            progressLabel = util.Util.getGameMessage(1636);
+                            progressLabel = wl3d.Utilwl3d.replaceString(progressLabel, new wrap.String("<MAP_NAME>"), mapName);
                         }
                         break;
                     }
@@ -656,36 +656,36 @@ namespace mainMode
                 // failed attempt.
                 if (this.m_iGDS.m_serverErrorRetryFlagToZoneLogin)
                 {
-                    num3 = this.m_iGDS.m_toZoneId;
-                    text2 = this.m_iGDS.m_toMapName;
-                    num4 = this.m_iGDS.m_toZoneImageId;
-                    if (text2 != null && text2.Length() > 0)
+                    zoneId = this.m_iGDS.m_toZoneId;
+                    mapName = this.m_iGDS.m_toMapName;
+                    zoneImageId = this.m_iGDS.m_toZoneImageId;
+                    if (mapName != null && mapName.Length() > 0)
                     {
-                        text3 = util.Util.getGameMessage(1636);
-                        text3 = wl3d.Utilwl3d.replaceString(text3, new wrap.String("<MAP_NAME>"), text2);
+                        progressLabel = util.Util.getGameMessage(1636);
+                        progressLabel = wl3d.Utilwl3d.replaceString(progressLabel, new wrap.String("<MAP_NAME>"), mapName);
                     }
                 }
             }
             // Tips are shown during loading only for characters at level 5 or below.
-            if (num2 <= 5)
+            if (level <= 5)
             {
                 this.m_tipsDrawFlag = true;
             }
-            this.clientAccountActionNotify(1, this.m_selParam, text, 0, 0, 0, new wrap.String(), new wrap.String());
+            this.clientAccountActionNotify(1, this.m_selParam, charaName, 0, 0, 0, new wrap.String(), new wrap.String());
             // When the opening is enabled, the direct connect below happens only if this character
             // has not played it and either the class id is from 5 to 13 or the level is above 1.
             // Every other case first fetches opening resources.
             if (this.m_iGDS.m_opening.isOpeningEnable(this.m_iGDS.m_selectMyCharId))
             {
-                bool flag = this.m_iGDS.m_opening.isOpeningPlayedCharacter(this.m_iGDS.m_selectMyCharId);
-                if (!flag && (num >= 5 && num < 14 || num2 > 1))
+                bool openingPlayed = this.m_iGDS.m_opening.isOpeningPlayedCharacter(this.m_iGDS.m_selectMyCharId);
+                if (!openingPlayed && (classId >= 5 && classId < 14 || level > 1))
                 {
                     this.m_iGDS.m_opening.setOpeningPlayedCharacter(this.m_iGDS.m_selectMyCharId);
                     this.m_iGDS.m_opening.saveCharacterIds();
                     this.setModeChrsel(ModeCharaSel2.CHRSEL_MODE.SELECT_CONNECT);
-                    this.m_iGDS.m_toZoneId = num3;
-                    this.m_iGDS.m_toMapName = text2;
-                    this.m_iGDS.m_toZoneImageId = num4;
+                    this.m_iGDS.m_toZoneId = zoneId;
+                    this.m_iGDS.m_toMapName = mapName;
+                    this.m_iGDS.m_toZoneImageId = zoneImageId;
                     // A zone image id of 0 or less falls back to the zone id. For example, image 0
                     // with zone 120 loads image 120.
                     if (this.m_iGDS.m_toZoneImageId <= 0)
@@ -693,7 +693,7 @@ namespace mainMode
                         this.m_iGDS.m_toZoneImageId = this.m_iGDS.m_toZoneId;
                     }
                     this.m_iGDS.m_skipInitAutoGreeing = true;
-                    this.m_iGDS.m_progBar.setLabel(text3);
+                    this.m_iGDS.m_progBar.setLabel(progressLabel);
                     this.m_iGDS.recordPrevClientErrorLog(false);
                     this.m_iGDS.m_errLogFromZoneId = 0;
                     this.m_iGDS.m_errLogToZoneId = this.m_iGDS.m_toZoneId;
@@ -724,20 +724,20 @@ namespace mainMode
                 // The name is kept so the opening can use it once its resources arrive.
                 this.startWaitDialog(util.Util.getGameMessage(1534));
                 this.setModeChrsel(ModeCharaSel2.CHRSEL_MODE.OPENINGRESGET_CONNECT);
-                this.m_openingCharaName = text;
+                this.m_openingCharaName = charaName;
             }
             else
             {
                 this.setModeChrsel(ModeCharaSel2.CHRSEL_MODE.SELECT_CONNECT);
-                this.m_iGDS.m_toZoneId = num3;
-                this.m_iGDS.m_toMapName = text2;
-                this.m_iGDS.m_toZoneImageId = num4;
+                this.m_iGDS.m_toZoneId = zoneId;
+                this.m_iGDS.m_toMapName = mapName;
+                this.m_iGDS.m_toZoneImageId = zoneImageId;
                 if (this.m_iGDS.m_toZoneImageId <= 0)
                 {
                     this.m_iGDS.m_toZoneImageId = this.m_iGDS.m_toZoneId;
                 }
                 this.m_iGDS.m_skipInitAutoGreeing = true;
-                this.m_iGDS.m_progBar.setLabel(text3);
+                this.m_iGDS.m_progBar.setLabel(progressLabel);
                 this.m_iGDS.recordPrevClientErrorLog(false);
                 this.m_iGDS.m_errLogFromZoneId = 0;
                 this.m_iGDS.m_errLogToZoneId = this.m_iGDS.m_toZoneId;
@@ -845,30 +845,30 @@ namespace mainMode
                 // entry keeps the same index whatever the character count. Example: 3 characters
                 // and m_slotMax 5 give 3 names, 2 filler separators, a separator and back, 7 in
                 // all.
-                int num = 1;
-                int num2 = 0;
+                int menuCount = 1;
+                int charaCount = 0;
                 if (this.m_charaSelData.m_charaSelList != null)
                 {
-                    num2 = this.m_charaSelData.m_charaSelList.Length;
-                    num += this.m_charaSelData.m_slotMax;
+                    charaCount = this.m_charaSelData.m_charaSelList.Length;
+                    menuCount += this.m_charaSelData.m_slotMax;
                 }
-                num++;
-                this.m_menuData = new ModeCharaSel2.MenuData[num];
-                int num3 = 0;
+                menuCount++;
+                this.m_menuData = new ModeCharaSel2.MenuData[menuCount];
+                int menuIndex = 0;
                 if (this.m_charaSelData.m_charaSelList != null)
                 {
-                    for (int i = 0; i < num2; i++)
+                    for (int i = 0; i < charaCount; i++)
                     {
                         wrap.String name = this.m_charaSelData.m_charaSelList[i].m_name;
-                        this.m_menuData[num3++] = new ModeCharaSel2.MenuData(name, ModeCharaSel2.MID_DELETE_SELECT, this.m_charaSelData.m_charaSelList[i].m_characterId);
+                        this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData(name, ModeCharaSel2.MID_DELETE_SELECT, this.m_charaSelData.m_charaSelList[i].m_characterId);
                     }
                 }
-                for (int j = 0; j < this.m_charaSelData.m_slotMax - num2; j++)
+                for (int j = 0; j < this.m_charaSelData.m_slotMax - charaCount; j++)
                 {
-                    this.m_menuData[num3++] = new ModeCharaSel2.MenuData("--------", -3, -1);
+                    this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData("--------", -3, -1);
                 }
-                this.m_menuData[num3++] = new ModeCharaSel2.MenuData("--------", -3, -1);
-                this.m_menuData[num3++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1536), -1, -1);
+                this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData("--------", -3, -1);
+                this.m_menuData[menuIndex++] = new ModeCharaSel2.MenuData(util.Util.getGameMessage(1536), -1, -1);
                 this.onChangeSelect();
             }
             this.m_stTitle = util.Util.getGameMessage(1527);
@@ -911,12 +911,12 @@ namespace mainMode
             // A zone image id of 0 or less falls back to the zone id for the background.
             this.attachCharaViewModel(this.m_modelCharaSelect[this.m_menuPos]);
             int menuPos = this.m_menuPos;
-            int num = this.m_charaSelData.m_charaSelList[menuPos].m_zoneImageId;
-            if (num <= 0)
+            int bgZoneId = this.m_charaSelData.m_charaSelList[menuPos].m_zoneImageId;
+            if (bgZoneId <= 0)
             {
-                num = this.m_charaSelData.m_charaSelList[menuPos].m_zoneId;
+                bgZoneId = this.m_charaSelData.m_charaSelList[menuPos].m_zoneId;
             }
-            this.loadBgImage(menuPos, num);
+            this.loadBgImage(menuPos, bgZoneId);
             this.m_currentSelCharaId = this.m_charaSelData.m_charaSelList[menuPos].m_characterId;
             // An ended trial replaces the normal hint on both menus.
             if (this.m_charaSelData.m_charaSelList[this.m_menuPos].m_isEndTrial)
