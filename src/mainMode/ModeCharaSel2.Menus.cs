@@ -353,7 +353,7 @@ namespace mainMode
                 case 300:
                     this.makeDeleteListMenu();
                     break;
-                case 301:
+                case ModeCharaSel2.MID_DELETE_SELECT:
                     this.makeDeleteSelectMenu();
                     break;
                 case 400:
@@ -671,14 +671,14 @@ namespace mainMode
             {
                 this.m_tipsDrawFlag = true;
             }
-            this.clientAccountActionNotify(1, this.m_selParam, charaName, 0, 0, 0, new wrap.String(), new wrap.String());
+            this.clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_GAME_START, this.m_selParam, charaName, 0, 0, 0, new wrap.String(), new wrap.String());
             // When the opening is enabled, the direct connect below happens only if this character
             // has not played it and either the class id is from 5 to 13 or the level is above 1.
             // Every other case first fetches opening resources.
             if (this.m_iGDS.m_opening.isOpeningEnable(this.m_iGDS.m_selectMyCharId))
             {
                 bool openingPlayed = this.m_iGDS.m_opening.isOpeningPlayedCharacter(this.m_iGDS.m_selectMyCharId);
-                if (!openingPlayed && (classId >= 5 && classId < 14 || level > 1))
+                if (!openingPlayed && (classId >= misaRex.GameDataSet.CLASS_GUARDIAN && classId < misaRex.GameDataSet.CLASS_MAX || level > 1))
                 {
                     this.m_iGDS.m_opening.setOpeningPlayedCharacter(this.m_iGDS.m_selectMyCharId);
                     this.m_iGDS.m_opening.saveCharacterIds();
@@ -942,7 +942,7 @@ namespace mainMode
                 // the model holds weapon type 10.
                 if (this.m_charaView.m_viewModel != null)
                 {
-                    bool weaponType = this.m_charaView.m_viewModel.findWeaponType(10);
+                    bool weaponType = this.m_charaView.m_viewModel.findWeaponType(misaRex.GameDataSet.WEAPON_TYPE_GUN);
                     this.m_charaView.m_viewModel.setActionForm(false, false, true, false, false, false, false, weaponType, false);
                 }
                 this.m_charaView.proceed(this.m_iGDS.m_oneFlameSpeed);
