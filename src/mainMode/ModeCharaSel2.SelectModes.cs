@@ -919,19 +919,19 @@ namespace mainMode
                     m_menuCreateValue[MCID_CLASS] = m_selectedClassIndex;
                     Utilwl3d.log(2, "parts[1:class] = " + vIds[1]);
                     //	顔はランダム
-                    int num = random.nextInt(9);
-                    vIds[2] = m_menuCreateData[MCID_FACE][num].m_value;
-                    m_menuCreateValue[MCID_FACE] = num;
+                    int randomIndex = random.nextInt(9);
+                    vIds[2] = m_menuCreateData[MCID_FACE][randomIndex].m_value;
+                    m_menuCreateValue[MCID_FACE] = randomIndex;
                     Utilwl3d.log(2, "parts[2:face] = " + vIds[2]);
                     //	髪タイプはランダム
-                    num = random.nextInt(12);
-                    vIds[3] = m_menuCreateData[MCID_HAIRTYPE][num].m_value;
-                    m_menuCreateValue[MCID_HAIRTYPE] = num;
+                    randomIndex = random.nextInt(12);
+                    vIds[3] = m_menuCreateData[MCID_HAIRTYPE][randomIndex].m_value;
+                    m_menuCreateValue[MCID_HAIRTYPE] = randomIndex;
                     Utilwl3d.log(2, "parts[3:hair] = " + vIds[3]);
                     //	髪の毛の色はランダム
-                    num = random.nextInt(9);
-                    vIds[4] = m_menuCreateData[MCID_HAIRCOLOR][num].m_value;
-                    m_menuCreateValue[MCID_HAIRCOLOR] = num;
+                    randomIndex = random.nextInt(9);
+                    vIds[4] = m_menuCreateData[MCID_HAIRCOLOR][randomIndex].m_value;
+                    m_menuCreateValue[MCID_HAIRCOLOR] = randomIndex;
                     Utilwl3d.log(2, "parts[4:color] = " + vIds[4]);
                 }
             }
