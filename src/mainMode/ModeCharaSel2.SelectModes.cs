@@ -881,7 +881,7 @@ namespace mainMode
         {
             // Dialog modes from MCID_SEX up to 5 are the character part menus. Other modes are
             // confirmations handled below.
-            return (MCID_SEX <= infoDialogMode) && (infoDialogMode <= 5);
+            return (MCID_SEX <= infoDialogMode) && (infoDialogMode <= MCID_HAIRCOLOR);
         }
 
         private void onChangeCreate(int mcid, int idx)
@@ -941,7 +941,7 @@ namespace mainMode
                 // highlighted idx, and the others use their committed values. m_menuCreateValue is
                 // not changed here, so the highlight only affects the preview until the dialog
                 // closes.
-                for (int i = 1; i <= 5; i++)
+                for (int i = MCID_SEX; i <= MCID_HAIRCOLOR; i++)
                 {
                     if (i == mcid)
                     {
@@ -1072,7 +1072,7 @@ namespace mainMode
         {
             if ((m_charaView != null) && (m_charaView.m_viewModel != null))
             {
-                bool hasSwordWeapon = m_charaView.m_viewModel.findWeaponType(10);
+                bool hasSwordWeapon = m_charaView.m_viewModel.findWeaponType(GameDataSet.WEAPON_TYPE_GUN);
                 m_charaView.m_viewModel.setActionForm((m_animIndex == 0), false, (m_animIndex == 1), (m_animIndex == 2), (m_animIndex == 3), (m_animIndex == 4), (m_animIndex == 5), hasSwordWeapon, false);
             }
         }
