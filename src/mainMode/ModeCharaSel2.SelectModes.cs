@@ -245,7 +245,7 @@ namespace mainMode
             }
             else
             {
-                // REQ-H0050_REQ-H0060
+                // Common ids that failed to load are requested again, within the retry budget.
                 if (m_errorCommonIdSet != null && m_errorCommonIdSet.Length > 0)
                 {
                     ResourceIdDataSet[] ids = m_errorCommonIdSet;
@@ -850,7 +850,7 @@ namespace mainMode
                         // changes don't alter what was requested.
                         m_createCharacterClassId = m_menuCreateData[MCID_CLASS][m_menuCreateValue[MCID_CLASS]].m_value;
 
-                        // EREQ-_REQ-H0090_REQ-H0100 サーバー障害判定用変数初期化
+                        // サーバー障害判定用変数初期化
                         m_iGDS.m_preServerCheckTime = 0;
                     }
                     m_msInfoDialogMode = 0;
