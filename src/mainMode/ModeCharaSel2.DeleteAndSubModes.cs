@@ -19,7 +19,7 @@ namespace mainMode
 						wrap.String typeString = new wrap.String(string.Empty);
 						int level = 0;
 						int param = m_selParam;
-						int i = -1;
+						int foundIndex = -1;
 						// Looks up the character chosen for deletion by id in m_selParam. If the
 						// list is null or the id is no longer in it, the user goes back to
 						// selection instead of seeing the next dialog.
@@ -29,7 +29,7 @@ namespace mainMode
 							{
 								if (m_charaSelData.m_charaSelList[j].m_characterId == param)
 								{
-									i = j;
+									foundIndex = j;
 									pushString = m_charaSelData.m_charaSelList[j].m_name;
 									typeString = misaRex.GameDataSet.getClassName(m_charaSelData.m_charaSelList[j].m_classId, true);
 									level = m_charaSelData.m_charaSelList[j].m_level;
@@ -37,7 +37,7 @@ namespace mainMode
 								}
 							}
 						}
-						if (i < 0)
+						if (foundIndex < 0)
 						{
 							gotoModeSelect(false);
 							backMenu("proceedOfCharacterDeleteConfirm2Mode:YES");
@@ -76,14 +76,14 @@ namespace mainMode
 						wrap.String typeString = new wrap.String(string.Empty);
 						int level = 0;
 						int param = m_selParam;
-						int i = -1;
+						int foundIndex = -1;
 						if (m_charaSelData.m_charaSelList != null)
 						{
 							for (int j = 0; j < m_charaSelData.m_charaSelList.Length; j++)
 							{
 								if (m_charaSelData.m_charaSelList[j].m_characterId == param)
 								{
-									i = j;
+									foundIndex = j;
 									pushString = m_charaSelData.m_charaSelList[j].m_name;
 									typeString = misaRex.GameDataSet.getClassName(m_charaSelData.m_charaSelList[j].m_classId, true);
 									level = m_charaSelData.m_charaSelList[j].m_level;
@@ -91,7 +91,7 @@ namespace mainMode
 								}
 							}
 						}
-						if (i < 0)
+						if (foundIndex < 0)
 						{
 							gotoModeSelect(false);
 							backMenu("proceedOfCharacterDeleteConfirm3Mode:YES");
@@ -590,10 +590,10 @@ namespace mainMode
 				{
 					return;
 				}
-				int execId2 = m_menuData[m_menuPos].m_execId;
+				int execId = m_menuData[m_menuPos].m_execId;
 				m_selItem = m_menuPos;
 				m_selParam = m_menuData[m_menuPos].m_param;
-				openMenu(execId2, "keyEventCharacterSelect: KEY_SELECT");
+				openMenu(execId, "keyEventCharacterSelect: KEY_SELECT");
 			}
 			else
 			{
@@ -641,11 +641,11 @@ namespace mainMode
 							case 2:
 								// Moves the cursor to the entry with exec id 500 before that entry
 								// is run below. If none exists the current entry runs.
-								for (int num = 0; num < m_menuData.Length; num++)
+								for (int k = 0; k < m_menuData.Length; k++)
 								{
-									if (m_menuData[num].m_execId == 500)
+									if (m_menuData[k].m_execId == 500)
 									{
-										m_menuPos = num;
+										m_menuPos = k;
 										break;
 									}
 								}
@@ -686,8 +686,8 @@ namespace mainMode
 									{
 										// The app id is joined with "&", so strPopupURL is
 										// expected to already hold a query string.
-										wrap.String text = new wrap.String(m_iGDS.strPopupURL + "&connect_app_id=" + util.AppInfo.appId);
-										wrap.JavaNativeInterface.startPopup(text, util.AppInfo.appVersionEscape);
+										wrap.String popupUrl = new wrap.String(m_iGDS.strPopupURL + "&connect_app_id=" + util.AppInfo.appId);
+										wrap.JavaNativeInterface.startPopup(popupUrl, util.AppInfo.appVersionEscape);
 									}
 									miveVan.ResolutionSetting.RotateScreenCheck();
 								}
@@ -788,15 +788,15 @@ namespace mainMode
 				// exists.
 				if (m_iGDS.m_emuratorFlag && util.AppInfo.buildSetting == util.AppInfo.BUILD_TYPE.BUILD_UNITY_DEV && m_multiKeyInput != null && m_multiKeyInput.oneCheckKey(InputManager.KeyCode.ESCAPE) && m_mode == CHRSEL_MODE.SELECT)
 				{
-					for (int i2 = 0; i2 < m_menuData.Length; i2++)
+					for (int i = 0; i < m_menuData.Length; i++)
 					{
-						if (m_menuData[i2].m_execId == 2)
+						if (m_menuData[i].m_execId == 2)
 						{
-							m_menuPos = i2;
-							int execId3 = m_menuData[m_menuPos].m_execId;
+							m_menuPos = i;
+							int execId = m_menuData[m_menuPos].m_execId;
 							m_selItem = m_menuPos;
 							m_selParam = m_menuData[m_menuPos].m_param;
-							openMenu(execId3, "keyEventCharacterSelect: key=ESCAPE j=" + i2);
+							openMenu(execId, "keyEventCharacterSelect: key=ESCAPE j=" + i);
 							return;
 						}
 					}
