@@ -407,7 +407,7 @@ namespace mainMode
 			{
 				// The soft key id to check depends on the BGM state, 4 while on and 5 while off. A
 				// hit flips BGM and saves it. This runs only while no game is being continued.
-				int POP_UP_BUTTON_OFF = m_gods.isEnableBgm() ? 4 : 5;
+				int POP_UP_BUTTON_OFF = m_gods.isEnableBgm() ? misaRex.GameDataSet.SOFTKEY_LABEL_SOUNDON : misaRex.GameDataSet.SOFTKEY_LABEL_SOUNDOFF;
 				if (m_iGDS.checkAndSet_SoftKey2(m_multiKeyInput, POP_UP_BUTTON_OFF))
 				{
 					setEnableBgm(!m_gods.isEnableBgm());
@@ -657,7 +657,7 @@ namespace mainMode
 									changeModeFlag = false;
 									return;
 								}
-								clientAccountActionNotify(24, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_CHARACTER_DELETE_START, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_selItem = m_menuPos;
 								m_selParam = m_menuData[m_menuPos].m_param;
 								openMenu(MID_DELETE_SELECT, "keyEventCharacterSelect:ENTERBUTTON_CASE_DELETE");
@@ -705,7 +705,7 @@ namespace mainMode
 								changeModeFlag = false;
 								break;
 							case 14:
-								clientAccountActionNotify(25, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_SERVER_OPTIMUS, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (updateSelectServer(m_optimusServer))
 								{
 									m_animScaleTime = 0f;
@@ -738,12 +738,12 @@ namespace mainMode
 								changeModeFlag = false;
 								break;
 							case 15:
-								clientAccountActionNotify(26, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_GAME_LINK, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_iGDS.openWebIndex(42);
 								changeModeFlag = false;
 								break;
 							case 16:
-								clientAccountActionNotify(27, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_PAD_RECOMMENDETION, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_iGDS.openWebIndex(43);
 								changeModeFlag = false;
 								break;
@@ -755,7 +755,7 @@ namespace mainMode
 								}
 								break;
 							case 18:
-								clientAccountActionNotify(28, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_RECOMMEND_APP, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (m_iGDS.strRecommendAppURL != null)
 								{
 									wl3d.Utilwl3d.log(2, "RECOMMEND APP URL:" + m_iGDS.strRecommendAppURL);
