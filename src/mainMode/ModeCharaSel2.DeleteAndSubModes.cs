@@ -584,7 +584,7 @@ namespace mainMode
 				m_charTurn.EnableTouch = true;
 			}
 			charViewTurn();
-			if (m_multiKeyInput.oneCheckKey(ENTERBUTTON_CASE_LOGIN))
+			if (m_multiKeyInput.oneCheckKey(InputManager.KeyCode.SELECT))
 			{
 				if (checkStartNeedDownloadCharacter())
 				{
@@ -679,7 +679,7 @@ namespace mainMode
 									break;
 								}
 							case 9:
-								clientAccountActionNotify(ENTERBUTTON_CASE_DATA_TRANSFER2, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_INFORMATION, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (m_iGDS.strPopupURL != null)
 								{
 									if (util.AppInfo.buildSetting != util.AppInfo.BUILD_TYPE.BUILD_UNITY_DEV)
@@ -694,12 +694,12 @@ namespace mainMode
 								changeModeFlag = false;
 								break;
 							case 10:
-								clientAccountActionNotify(ENTERBUTTON_MAX, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_DRAGON_TOWER, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_iGDS.setChallengeMapMode(!m_iGDS.isChallengeMapMode());
 								changeModeFlag = false;
 								break;
 							case 11:
-								clientAccountActionNotify(ENTERBUTTON_CASE_LOGIN, 1, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_SERVER_SELECT, 1, 0, 0, new wrap.String(), new wrap.String());
 								makeServerListWindow();
 								setModeChrsel(CHRSEL_MODE.SERVER_LIST_SELECT);
 								changeModeFlag = false;
@@ -720,7 +720,7 @@ namespace mainMode
 								break;
 							case 12:
 								wl3d.Utilwl3d.log(2, "ENTERBUTTON_CASE_DATA_TRANSFER");
-								clientAccountActionNotify(ENTERBUTTON_SELECT_NEWGAME, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_DATA_TRANSFER, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (misaRex.CAccountDataTransferWindow.useAccountDataTransfer())
 								{
 									// The current mode is kept so the transfer window can return
@@ -839,7 +839,7 @@ namespace mainMode
 
 		private void dispatchKeyEventToMenu()
 		{
-			if (m_multiKeyInput.oneCheckKey(ENTERBUTTON_CASE_LOGIN))
+			if (m_multiKeyInput.oneCheckKey(InputManager.KeyCode.SELECT))
 			{
 				if (m_menuPos >= m_menuData.Length)
 				{
