@@ -630,7 +630,7 @@ namespace mainMode
 					// タイトル
 					m_TextObj = new miveVan.Text();
 					m_TextObj.parent		= m_ParentObj;
-					m_TextObj.priority		= ENTERBUTTON_CASE_LOGIN;
+					m_TextObj.priority		= 20;
 					m_TextObj.setPosition( -168 + 0, y1+yList );
 					m_TextObj.font			= GuiManager.defaultFont;
 					m_TextObj.setScale(0.8f, 0.8f);
@@ -653,7 +653,7 @@ namespace mainMode
 					GuiImageIndex.IMAGE_NO nImageNo;
 					miveVan.LayoutAnimation_Position posAnim;
 					nImageNo = GuiImageIndex.IMAGE_NO.MAIN_ARROW_UP;
-					m_ArrowUp = new GuiButton( nImageNo,nImageNo, 0, y1, string.Empty, ENTERBUTTON_CASE_LOGIN, true);
+					m_ArrowUp = new GuiButton( nImageNo,nImageNo, 0, y1, string.Empty, 20, true);
 					posAnim = new miveVan.LayoutAnimation_Position( 0.4f,
 						new UnityEngine.Vector2(0,y1+25), new UnityEngine.Vector2(0,y1+25-5));
 					posAnim.setLoop(-1);
@@ -664,7 +664,7 @@ namespace mainMode
 					int win_h = 60*nNum+45;// 選択肢の高さ
 					
 					nImageNo = GuiImageIndex.IMAGE_NO.MAIN_ARROW_DOWN;
-					m_ArrowDown = new GuiButton( nImageNo,nImageNo, 0, y1+win_h-10, string.Empty, ENTERBUTTON_CASE_LOGIN, true);
+					m_ArrowDown = new GuiButton( nImageNo,nImageNo, 0, y1+win_h-10, string.Empty, 20, true);
 					posAnim = new miveVan.LayoutAnimation_Position( 0.4f,
 						new UnityEngine.Vector2(0,y1+win_h-10), new UnityEngine.Vector2(0,y1+win_h-10+5));
 					posAnim.setLoop(-1);

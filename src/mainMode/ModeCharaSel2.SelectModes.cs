@@ -573,7 +573,7 @@ namespace mainMode
                     //	HTMLへ飛ぶ
                     long time1 = JavaSystem.currentTimeMillisStatic();
 
-                    m_iGDS.openWebString(IXSAVIO_url.getUrl(ENTERBUTTON_CASE_DATA_TRANSFER2));
+                    m_iGDS.openWebString(IXSAVIO_url.getUrl(21));
 
                     long time2 = JavaSystem.currentTimeMillisStatic();
                     long diffTime = time2 - time1;
