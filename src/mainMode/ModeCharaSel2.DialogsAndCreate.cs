@@ -263,12 +263,12 @@ namespace mainMode
 		/// </summary>
 		private void makeCreateMenuData()
 		{
-			int[] num = { 1, 2, 4, 9, 12, 9, 2 };
+			int[] choiceCounts = { 1, 2, 4, 9, 12, 9, 2 };
 			m_menuCreateData = new CreateMenuData[7][];
-			for (int i = 0; i < num.Length; i++)
+			for (int i = 0; i < choiceCounts.Length; i++)
 			{
-				m_menuCreateData[i] = new CreateMenuData[num[i]];
-				for (int j = 0; j < num[i]; j++)
+				m_menuCreateData[i] = new CreateMenuData[choiceCounts[i]];
+				for (int j = 0; j < choiceCounts[i]; j++)
 				{
 					String name;
 					if (i == MCID_SEX || i == 6) name = Util.getGameMessage(1584 + j);

@@ -679,8 +679,8 @@ namespace mainMode
 			
 			public void SetText(string text)
 			{
-				string text2 = text.Replace("@n","\n");
-				m_TextObj.text = wl3d.Utilwl3d.FONT_TINY.insertCR(text2, 395);
+				string textWithBreaks = text.Replace("@n","\n");
+				m_TextObj.text = wl3d.Utilwl3d.FONT_TINY.insertCR(textWithBreaks, 395);
 				// Unary minus applies before the shift, so the text is centred on 0; width 101
 				// gives -101 >> 1 = -51.
 				m_TextObj.x = -m_TextObj.stringWidth() >> 1;

@@ -226,11 +226,11 @@ namespace mainMode
                     {
                         Utilwl3d.log(2, "cleanup: request common resource") ;
 
-                        int flg = 1 ;
+                        int requestConnect = 1 ;
             
                         m_isCMDataRequested = true ;
                         crm.removeCommonResources(idListCommon, "ModeCharaSel2.cleanUp: fast") ;
-            			m_rm.autoDLGetBytesFromResourceIds(idListCommon, DLREQID_COMMON, null, flg, false, this);
+            			m_rm.autoDLGetBytesFromResourceIds(idListCommon, DLREQID_COMMON, null, requestConnect, false, this);
                     }
                     else
                     {
