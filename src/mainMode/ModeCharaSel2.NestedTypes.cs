@@ -798,9 +798,8 @@ namespace mainMode
 					for(int lmu=0;lmu<flmenu;lmu++)
 					{
 						//文字描画
-						int idx = lmu;
 						
-						ListItem li = (ListItem)m_MeuItem[idx];
+						ListItem li = (ListItem)m_MeuItem[lmu];
 						
 						// The decided row and the selected row use the same highlight colour.
 						if( m_DecideItem == lmu ){
