@@ -320,15 +320,15 @@ namespace mainMode
 			int selType = -1;
 			// Type 1 maps to chat selection 0, type 2 to 1 and type 3 to 2; any other stored type
 			// skips straight to the fallback loop.
-			if( serverType == 2 )
+			if( serverType == misaRex.GameDataSet.SERVER_SELECT_TYPE_FREE_CHAT )
 			{
 				selType = 1;
 			}
-			else if( serverType == 1 )
+			else if( serverType == misaRex.GameDataSet.SERVER_SELECT_TYPE_FIXED_CHAT )
 			{
 				selType = 0;
 			}
-			else if( serverType == 3 )
+			else if( serverType == misaRex.GameDataSet.SERVER_SELECT_TYPE_NO_CHAT )
 			{
 				selType = 2;
 			}
@@ -498,7 +498,7 @@ namespace mainMode
 				int select = convertToServerType( chatType );
 				m_gods.setGameServerSelectType( (byte)select );
 			} else {
-				m_gods.setGameServerSelectType( 4 );
+				m_gods.setGameServerSelectType( misaRex.GameDataSet.SERVER_SELECT_TYPE_SERVER );
 			}
 			m_gods.setLastServerSelected( info.m_serverId );
 			// Saves every time, unlike saveServerSelect, which saves only on change.
