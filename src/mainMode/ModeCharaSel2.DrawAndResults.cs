@@ -68,7 +68,7 @@ namespace mainMode
 					// character.
 					if(m_menuId != 3)
 					{
-						preDrawProceedCharaView(m_msInfoDialogMode != 3);
+						preDrawProceedCharaView(m_msInfoDialogMode != MCID_FACE);
 						
 						// Raises the base priority for the character view only. The matching -6
 						// restores it, and both lines must stay paired.
@@ -865,7 +865,7 @@ namespace mainMode
 				m_clm.createNewCharaSelData();
 				m_charaSelData = m_clm.getCharaSelData();
 				
-				setSlotMax(4);
+				setSlotMax(GameDataSet.CHARACTER_SLOTMAX);
 				
 				m_menuStack.removeAllElements();
 				gotoModeSelect(false);

@@ -940,7 +940,7 @@ namespace mainMode
         private void proceedOfReconnectWait()
         {
             TJL.ITJL tjl = (TJL.ITJL)m_im.getInstance(misaRex.INSTANCEID.TJL) ;
-            if( tjl.getState() == 2 ){
+            if( tjl.getState() == TJL.ITJL.STATE.CLOSED ){
                 m_ac.cleanup() ;
                 gotoModeSelect( true ) ;
             }
