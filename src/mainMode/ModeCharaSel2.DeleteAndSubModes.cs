@@ -518,10 +518,10 @@ namespace mainMode
 			if (m_iGDS.isNeedDownloadCharacter())
 			{
 				m_clm.detachAutoConnect();
-				TJL.ITJL tJL = (TJL.ITJL)m_im.getInstance(misaRex.INSTANCEID.TJL);
-				if (tJL.getState() == TJL.ITJL.STATE.CONNECTING)
+				TJL.ITJL tjl = (TJL.ITJL)m_im.getInstance(misaRex.INSTANCEID.TJL);
+				if (tjl.getState() == TJL.ITJL.STATE.CONNECTING)
 				{
-					tJL.cleanup();
+					tjl.cleanup();
 				}
 				m_iGDS.setRpgKingdomSessionId(null, 0L);
 				setModeChrsel(CHRSEL_MODE.RECONNECT_WAIT);
