@@ -151,11 +151,11 @@ namespace ixsavioGacha {
 			}
 			// The count comes straight from the coin total in the inventory and is capped at 10
 			// plays. For example, a total of 25 gives 10.
-			int num = m_userData.m_grandTotal;
-			if(num > 10) {
-				num = 10;
+			int playCount = m_userData.m_grandTotal;
+			if(playCount > 10) {
+				playCount = 10;
 			}
-			return num;
+			return playCount;
 		}
 
 		// ポケコインで回せる回数
@@ -164,8 +164,7 @@ namespace ixsavioGacha {
 				return 0;
 			}
 			// The uncapped counterpart of getLotteryPlayCount.
-			int num = m_userData.m_grandTotal;
-			return num;
+			return m_userData.m_grandTotal;
 		}
 
 		// レアモテくじかどうか
