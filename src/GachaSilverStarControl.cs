@@ -53,22 +53,22 @@ public class GachaSilverStarControl : MonoBehaviour
         for( int i = 0; i < m_starList.Length; ++i )
         {
           // プレハブからインスタンスを生成
-          GameObject obj = Instantiate(m_prefabStar) as GameObject;
+          GameObject star = Instantiate(m_prefabStar);
           
           // 名称を決める
-          obj.name = "Star" + string.Format("{0:D2}", i + 1);
+          star.name = "Star" + string.Format("{0:D2}", i + 1);
           
           // 親となるオブジェクトを設定
-          obj.transform.parent = grid.gameObject.transform;
+          star.transform.parent = grid.gameObject.transform;
           
           // 座標を設定
-          obj.transform.localPosition = new Vector3(0, 0, 0);
+          star.transform.localPosition = new Vector3(0, 0, 0);
           
           // スケールを調整
-          obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+          star.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
           
           // 格納する
-          m_starList[i] = obj;
+          m_starList[i] = star;
         }
         
         // リポジションで並び替えを行う
