@@ -667,7 +667,7 @@ namespace drawLib
 			}
 			m_bOpenFlag = true;
 			// Resets the display mode before the main window is built, so no mode left from an
-			// earlier session is drawn.
+			// earlier opening is drawn.
 			changeDispMode(DISP_MODE_NONE);
 			
 			{
@@ -880,15 +880,15 @@ namespace drawLib
 				for (int i = 0; i < 3; i++) {
 					// A stat with zero difference gets neither a number nor an arrow.
 					if (m_tempEquipParam[i] != 0) {
-						int temp = m_tempEquipParam[i];
-						if (temp<0) {
-							temp = temp*(-1);
+						int absDiff = m_tempEquipParam[i];
+						if (absDiff<0) {
+							absDiff = absDiff*(-1);
 						}
 						// Only the absolute value is printed, while the color and arrow carry the
 						// sign. For example, a new damage of 45 against an equipped 50 gives -5,
 						// drawn as a red "5" at x 328 with a down arrow at x 314. Slot 0 of the
 						// name array is reused as scratch space here.
-						m_selected_name[0] = new wrap.String(string.Empty + temp);
+						m_selected_name[0] = new wrap.String(string.Empty + absDiff);
 						
 						m_listSlider.buttonMsg(num, m_selected_name[0], (m_tempEquipParam[i] > 0) ? upColor : dnColor, 328, 2 + i * 22, 0, 2, 0.8f);
 						
