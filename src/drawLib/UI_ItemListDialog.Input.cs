@@ -22,7 +22,7 @@ public partial class UI_ItemListDialog
 		switch (newMode)
 		{
 
-		case 1:
+		case DISP_MODE_ITEM_LIST:
 
 			m_bActiveFlag = true;
 			setItemList(keepDispPos, true);
@@ -32,20 +32,20 @@ public partial class UI_ItemListDialog
 			}
 			break;
 
-		case 3:
+		case DISP_MODE_ITEM_DETAIL:
 
 			m_bActiveFlag = true;
 
-			m_nDispPage = 0;
+			m_nDispPage = DISP_PAGE_STATUS;
 
-			if (getSelItemData().getCategory() == 1)
+			if (getSelItemData().getCategory() == GameDataSet.ITEM_CATEGORY_EQUIP)
 			{
 				// Equipment (category 1) is shown on the character only when its sex mask shares a
 				// bit with the player's. Otherwise any earlier preview is cleared. The model is
 				// refreshed only when the make or clear call returns true.
-				bool result = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
+				bool canEquip = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
 
-				if (result)
+				if (canEquip)
 				{
 					if (makeTempEquipInfoList(getSelItemData()))
 					{
@@ -60,7 +60,7 @@ public partial class UI_ItemListDialog
 
 			break;
 
-		case 2:
+		case DISP_MODE_ITEM_SELECT:
 
 			m_bActiveFlag = true;
 			setSelItemData(getSelectItem(m_listPos), m_listPos);
@@ -71,7 +71,7 @@ public partial class UI_ItemListDialog
 				return;
 			}
 
-			if (getSelItemData().getCategory() == 1)
+			if (getSelItemData().getCategory() == GameDataSet.ITEM_CATEGORY_EQUIP)
 			{
 				bool canEquip = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
 
@@ -88,7 +88,7 @@ public partial class UI_ItemListDialog
 				}
 			}
 
-			m_selectPos = 2;
+			m_selectPos = SELECT_POS_CANCEL;
 			int max = getNumSelectMaxCnt();
 			// The quantity starts at 1 whenever the limit is non-zero, which includes -1, and at 0
 			// otherwise.
@@ -100,24 +100,24 @@ public partial class UI_ItemListDialog
 			{
 				m_selectNum = 0;
 			}
-			m_itemPhase = 0;
+			m_itemPhase = ITEM_PHASE_NONE;
 			break;
 
-		case 4:
+		case DISP_MODE_ITEM_BULKSELL:
 			m_bActiveFlag = true;
 
-			m_itemPhase = 0;
+			m_itemPhase = ITEM_PHASE_NONE;
 			break;
 
-		case 5:
-		case 6:
+		case DISP_MODE_ITEM_DELI:
+		case DISP_MODE_ITEM_BULKDELI:
 
-		case 8:
+		case DISP_MODE_ITEM_STORAGE:
 			m_bActiveFlag = true;
-			m_itemPhase = 0;
+			m_itemPhase = ITEM_PHASE_NONE;
 			break;
 
-		case 7:
+		case DISP_MODE_CATEGORY_LIST:
 
 			setUseCategory(true);
 			makeCategoryList(keepDispPos, true);
@@ -137,7 +137,7 @@ public partial class UI_ItemListDialog
 		m_nameScrollText.init();
 		m_priceScrollText.init();
 		m_equipEffectStrScrollText.init();
-		setDecide(false, 0);
+		setDecide(false, DECIDE_PARAM_NONE);
 	}
 
 
@@ -172,7 +172,7 @@ public partial class UI_ItemListDialog
 		if (isDeliveryMode())
 		{
 			misaRex.ItemDataSet pId = getSelItemData();
-			if (m_nListMode == 5)
+			if (m_nListMode == LIST_MODE_BULKDELI)
 			{
 				pId = getSelectItem(m_listPos);
 			}
@@ -239,7 +239,7 @@ public partial class UI_ItemListDialog
 					max = freeSlot;
 				}
 			}
-			if (m_nListMode == 5)
+			if (m_nListMode == LIST_MODE_BULKDELI)
 			{
 				if (max > 0)
 				{
@@ -259,19 +259,19 @@ public partial class UI_ItemListDialog
 					// The temporary mark is cleared before the result is used, whatever
 					// checkReceipt returned.
 					changeSellCheckBox(m_listPos, false, 0, 0, false);
-					if (receiptResult != 0)
+					if (receiptResult != RECEIPT_NUMCHECK_RESULT_OK)
 					{
-						if (receiptResult == -2)
+						if (receiptResult == RECEIPT_NUMCHECK_RESULT_CNT_ERR)
 						{
 							// On -2, checkReceipt runs again with the mark cleared. If that call
 							// also fails the limit is 0, otherwise the max it reports is used.
-							if (checkReceipt(ref receiptMax) != 0)
+							if (checkReceipt(ref receiptMax) != RECEIPT_NUMCHECK_RESULT_OK)
 							{
 								receiptMax = 0;
 							}
 							max = receiptMax;
 						}
-						else if (receiptResult == -4)
+						else if (receiptResult == RECEIPT_NUMCHECK_RESULT_STACK_WARN)
 						{
 							// On -4 the limit is the player's count of this item, converted to
 							// entries as above.
@@ -281,11 +281,11 @@ public partial class UI_ItemListDialog
 								max /= pId.nStackCnt;
 							}
 						}
-						else if (receiptResult == -3)
+						else if (receiptResult == RECEIPT_NUMCHECK_RESULT_STACK_ERR)
 						{
 							max = 0;
 						}
-						else if (receiptResult == -5)
+						else if (receiptResult == RECEIPT_NUMCHECK_RESULT_SEX_ERR)
 						{
 							// -5 and every other non-zero result both give -1.
 							max = -1;
@@ -298,11 +298,11 @@ public partial class UI_ItemListDialog
 				}
 			}
 		}
-		else if (m_nListMode == 9)
+		else if (m_nListMode == LIST_MODE_PRESENT)
 		{
 			max = getSelItemData().getStackCnt();
 		}
-		else if (m_nListMode == 11)
+		else if (m_nListMode == LIST_MODE_TRADE)
 		{
 			bool isStackable = getSelItemData().getMaxStackCnt() > 1;
 			if (isStackable)
@@ -314,14 +314,14 @@ public partial class UI_ItemListDialog
 				max = getSelItemData().getItemNum();
 			}
 		}
-		else if (m_nListMode == 7)
+		else if (m_nListMode == LIST_MODE_STORAGE_IN)
 		{
-			misaRex.ItemDataSet pId2 = getSelItemData();
+			misaRex.ItemDataSet storageInItem = getSelItemData();
 			if (isBulkMode())
 			{
-				pId2 = getSelectItem(m_listPos);
+				storageInItem = getSelectItem(m_listPos);
 			}
-			if (pId2 == null)
+			if (storageInItem == null)
 			{
 				return 0;
 			}
@@ -329,10 +329,10 @@ public partial class UI_ItemListDialog
 			// stack count. A non-stackable item returns 0 early when storage is full, before any
 			// check box is touched.
 			max = getStorageItemSlotMax() - getStorageItemUsedSlotNum();
-			bool isStackable = pId2.getMaxStackCnt() > 1;
+			bool isStackable = storageInItem.getMaxStackCnt() > 1;
 			if (isStackable)
 			{
-				max = pId2.getStackCnt();
+				max = storageInItem.getStackCnt();
 				changeSellCheckBox(m_listPos, true, max, 1, isStackable);
 			}
 			else
@@ -341,30 +341,30 @@ public partial class UI_ItemListDialog
 				{
 					return max;
 				}
-				if (max > pId2.getItemNum())
+				if (max > storageInItem.getItemNum())
 				{
-					max = pId2.getItemNum();
+					max = storageInItem.getItemNum();
 				}
 				changeSellCheckBox(m_listPos, true, 1, max, isStackable);
 			}
 			int storageInMax = 0;
 			int storageInResult = checkStorageIn(ref storageInMax);
 			changeSellCheckBox(m_listPos, false, 0, 0, false);
-			if (storageInResult != 0)
+			if (storageInResult != CHECK_RESULT_OK)
 			{
-				if (storageInResult == -1)
+				if (storageInResult == CHECK_RESULT_CNT_ERR)
 				{
-					if (checkStorageIn(ref storageInMax) != 0)
+					if (checkStorageIn(ref storageInMax) != CHECK_RESULT_OK)
 					{
 						storageInMax = 0;
 					}
 					max = storageInMax;
 				}
-				else if (storageInResult == -3)
+				else if (storageInResult == CHECK_RESULT_STACK_WARN)
 				{
-					max = countStorageStackCnt(pId2.getItemSrcId());
+					max = countStorageStackCnt(storageInItem.getItemSrcId());
 				}
-				else if (storageInResult == -2)
+				else if (storageInResult == CHECK_RESULT_STACK_ERR)
 				{
 					max = 0;
 				}
@@ -374,23 +374,23 @@ public partial class UI_ItemListDialog
 				}
 			}
 		}
-		else if (m_nListMode == 6)
+		else if (m_nListMode == LIST_MODE_STORAGE_OUT)
 		{
-			misaRex.ItemDataSet pId3 = getSelItemData();
+			misaRex.ItemDataSet storageOutItem = getSelItemData();
 			if (isBulkMode())
 			{
-				pId3 = getSelectItem(m_listPos);
+				storageOutItem = getSelectItem(m_listPos);
 			}
-			if (pId3 == null)
+			if (storageOutItem == null)
 			{
 				return 0;
 			}
 			// Same rules as storing, but measured against the player's free slots.
 			max = getPlayerItemSlotMax() - getPlayerItemUsedSlotNum();
-			bool isStackable = pId3.getMaxStackCnt() > 1;
+			bool isStackable = storageOutItem.getMaxStackCnt() > 1;
 			if (isStackable)
 			{
-				max = pId3.getStackCnt();
+				max = storageOutItem.getStackCnt();
 				changeSellCheckBox(m_listPos, true, max, 1, isStackable);
 			}
 			else
@@ -399,30 +399,30 @@ public partial class UI_ItemListDialog
 				{
 					return max;
 				}
-				if (max > pId3.getItemNum())
+				if (max > storageOutItem.getItemNum())
 				{
-					max = pId3.getItemNum();
+					max = storageOutItem.getItemNum();
 				}
 				changeSellCheckBox(m_listPos, true, 1, max, isStackable);
 			}
 			int storageOutMax = 0;
 			int storageOutResult = checkStorageOut(ref storageOutMax);
 			changeSellCheckBox(m_listPos, false, 0, 0, false);
-			if (storageOutResult != 0)
+			if (storageOutResult != CHECK_RESULT_OK)
 			{
-				if (storageOutResult == -1)
+				if (storageOutResult == CHECK_RESULT_CNT_ERR)
 				{
-					if (checkStorageOut(ref storageOutMax) != 0)
+					if (checkStorageOut(ref storageOutMax) != CHECK_RESULT_OK)
 					{
 						storageOutMax = 0;
 					}
 					max = storageOutMax;
 				}
-				else if (storageOutResult == -3)
+				else if (storageOutResult == CHECK_RESULT_STACK_WARN)
 				{
-					max = countPlayerStackCnt(pId3.getItemSrcId());
+					max = countPlayerStackCnt(storageOutItem.getItemSrcId());
 				}
-				else if (storageOutResult == -2)
+				else if (storageOutResult == CHECK_RESULT_STACK_ERR)
 				{
 					max = 0;
 				}
@@ -470,7 +470,7 @@ public partial class UI_ItemListDialog
 			{
 				max = m_iGDS.getItemSlotMax() - m_iGDS.getItemUsedSlotNum();
 			}
-			if (m_nListMode == 10)
+			if (m_nListMode == LIST_MODE_PAYITEM_VENDOR)
 			{
 				// Mode 10 counts whole stacks. For example, a limit of 10 with a stack count of 3
 				// gives 3.
@@ -508,7 +508,7 @@ public partial class UI_ItemListDialog
 				if (m_itemDialog.GetSelectIndex() == 0)
 				{
 					// 確認所持金へ
-					m_selectPos = 1;
+					m_selectPos = SELECT_POS_OK;
 					return m_selectNumDialog;
 				}
 			}
@@ -517,7 +517,7 @@ public partial class UI_ItemListDialog
 
 		// Swiping and arrow paging stay off while m_itemPhase is 1 to 3, the phases
 		// buttonDecisionPlay sets in list mode 11.
-		if (m_itemPhase != 1 && m_itemPhase != 2 && m_itemPhase != 3)
+		if (m_itemPhase != ITEM_PHASE_EQUIP && m_itemPhase != ITEM_PHASE_DU && m_itemPhase != ITEM_PHASE_END)
 		{
 			keyRLslideTouch();
 		}
@@ -554,15 +554,15 @@ public partial class UI_ItemListDialog
 			{
 				continue;
 			}
-			int num = m_buttonDecide[i].hitCheck();
+			int hitState = m_buttonDecide[i].hitCheck();
 			// Only hit result 4 triggers an action.
-			if (num == 4)
+			if (hitState == 4)
 			{
-				if (m_itemPhase == 0)
+				if (m_itemPhase == ITEM_PHASE_NONE)
 				{
 					switch (i)
 					{
-					case 2:
+					case ITEMBUTTON_TYPE_DECIDE:
 						if (isDeliveryMode() && itemLimitDeliCheck())
 						{
 							if (getSelectItem().getMaxStackCnt() > 1 && getHaveStackItemNum(getSelectItem().getItemSrcId()) > 0)
@@ -584,15 +584,15 @@ public partial class UI_ItemListDialog
 							// Default quantity for the paths that confirm without opening the
 							// picker.
 							m_selectNum = 1;
-							if (m_nListMode == 12)
+							if (m_nListMode == LIST_MODE_TRADE_TO)
 							{
-								setDecide(true, 0);
+								setDecide(true, DECIDE_PARAM_NONE);
 								m_bActiveFlag = false;
 								return m_selectNumDialog;
 							}
-							else if (m_nListMode == 9)
+							else if (m_nListMode == LIST_MODE_PRESENT)
 							{
-								if (isStackSet() && (getSelItemData().getStackCnt() > 1 && m_itemPhase == 0 || isDeliveryMode() && getSelItemData().getItemNum() > 1))
+								if (isStackSet() && (getSelItemData().getStackCnt() > 1 && m_itemPhase == ITEM_PHASE_NONE || isDeliveryMode() && getSelItemData().getItemNum() > 1))
 								{
 									m_numSelectDialog.open(1, 1, getNumSelectMaxCnt(), drawLib.UI_NumSelectDialog.VALUE_TYPE.NUM_ITEM);
 								}
@@ -605,9 +605,9 @@ public partial class UI_ItemListDialog
 									}
 								}
 							}
-							else if (m_nListMode == 11)
+							else if (m_nListMode == LIST_MODE_TRADE)
 							{
-								if (isStackSet() && ((getSelItemData().getStackCnt() > 1 || getSelItemData().getItemNum() > 1) && m_itemPhase == 0 || isDeliveryMode() && getSelItemData().getItemNum() > 1))
+								if (isStackSet() && ((getSelItemData().getStackCnt() > 1 || getSelItemData().getItemNum() > 1) && m_itemPhase == ITEM_PHASE_NONE || isDeliveryMode() && getSelItemData().getItemNum() > 1))
 								{
 									m_numSelectDialog.open(1, 1, getNumSelectMaxCnt(), drawLib.UI_NumSelectDialog.VALUE_TYPE.NUM_ITEM);
 								}
@@ -629,13 +629,13 @@ public partial class UI_ItemListDialog
 								{
 									if (getSelectItem().getMaxStackCnt() > 1 && getHaveStackItemNum(getSelectItem().getItemSrcId()) > 0)
 									{
-										wrap.String message2 = Util.getGameMessage(485);
+										wrap.String message = Util.getGameMessage(485);
 
-										message2 = Utilwl3d.replaceString(message2, "<ITEM>", getSelectItem().getName());
+										message = Utilwl3d.replaceString(message, "<ITEM>", getSelectItem().getName());
 
-										message2 = Utilwl3d.replaceString(message2, "<MAX>", "" + getSelectItem().getMaxStackCnt());
+										message = Utilwl3d.replaceString(message, "<MAX>", "" + getSelectItem().getMaxStackCnt());
 
-										openErrDialog(message2);
+										openErrDialog(message);
 									}
 									else
 									{
@@ -647,12 +647,12 @@ public partial class UI_ItemListDialog
 									m_numSelectDialog.open(1, 1, numSelectMaxCnt, drawLib.UI_NumSelectDialog.VALUE_TYPE.NUM_ITEM);
 								}
 							}
-							else if (m_nListMode == 13)
+							else if (m_nListMode == LIST_MODE_TRADE_FROM)
 							{
 							}
 							else
 							{
-								if (isStackSet() && (getSelItemData().getMaxStackCnt() > 1 || getSelItemData().getItemNum() > 1) && m_itemPhase == 0)
+								if (isStackSet() && (getSelItemData().getMaxStackCnt() > 1 || getSelItemData().getItemNum() > 1) && m_itemPhase == ITEM_PHASE_NONE)
 								{
 									int min = 1;
 									int maxCnt = getNumSelectMaxCnt();
@@ -678,12 +678,12 @@ public partial class UI_ItemListDialog
 				{
 					switch (i)
 					{
-					case 3:
-						m_selectPos = 1;
+					case ITEMBUTTON_TYPE_YES1:
+						m_selectPos = SELECT_POS_OK;
 						return i;
 
-					case 4:
-						m_itemPhase = 0;
+					case ITEMBUTTON_TYPE_NO1:
+						m_itemPhase = ITEM_PHASE_NONE;
 						break;
 					}
 				}
@@ -785,7 +785,7 @@ public partial class UI_ItemListDialog
 	private bool buttonDecisionPlay(int num)
 	{
 		// 装備削り作業時
-		if (m_nListMode == 9)
+		if (m_nListMode == LIST_MODE_PRESENT)
 		{
 			wrap.String message = Util.getGameMessage(686);
 			wrap.String itemName = getSelItemData().getName();
@@ -813,39 +813,39 @@ public partial class UI_ItemListDialog
 			itemDialogOpen(num, message);
 		}
 		// 装備付加作業時
-		else if (m_nListMode == 11)
+		else if (m_nListMode == LIST_MODE_TRADE)
 		{
 			// Phases run 0, then 1, then 2, then 3, stopping at the first step that applies: 1 if
 			// the item has an equip point, 2 if it is a dress-up target. Phase 3 decides and
 			// deactivates the dialog. For example, an item with no equip point but a dress-up flag
 			// goes from 0 straight to 2.
-			if (m_itemPhase == 0)
+			if (m_itemPhase == ITEM_PHASE_NONE)
 			{
-				m_itemPhase = 1;
+				m_itemPhase = ITEM_PHASE_EQUIP;
 				if (getSelItemData().getEquipPoint() != 0)
 				{
 					return true;
 				}
 			}
-			if (m_itemPhase == 1)
+			if (m_itemPhase == ITEM_PHASE_EQUIP)
 			{
-				m_itemPhase = 2;
+				m_itemPhase = ITEM_PHASE_DU;
 				if (getSelItemData().isDressUpFlagTarget())
 				{
 					return true;
 				}
 			}
-			m_itemPhase = 3;
-			setDecide(true, 0);
+			m_itemPhase = ITEM_PHASE_END;
+			setDecide(true, DECIDE_PARAM_NONE);
 			m_bActiveFlag = false;
 			return true;
 		}
 		// 通常ショップ時
 		else if (isBuyListMode())
 		{
-			if (m_nListMode == 10)
+			if (m_nListMode == LIST_MODE_PAYITEM_VENDOR)
 			{
-				m_selectPos = 1;
+				m_selectPos = SELECT_POS_OK;
 				m_selectNumDialog = num;
 				return true;
 			}
@@ -883,7 +883,7 @@ public partial class UI_ItemListDialog
 			changeSellCheckBox(m_listPos, false, 0, 0, false);
 			setSelItemData(getSelectItem(m_listPos), m_listPos);
 			wrap.String message;
-			if (m_nListMode == 4)
+			if (m_nListMode == LIST_MODE_DELI)
 			{
 				message = Util.getGameMessage(469);
 				message = Utilwl3d.replaceString(message, "<ITEM>", getSelectItem(m_listPos).getName());
@@ -898,7 +898,7 @@ public partial class UI_ItemListDialog
 				message = Utilwl3d.replaceString(message, "<COLOR>", "@c00ffff");
 			}
 			openBulkDeliDialog(message);
-			changeDispMode(5);
+			changeDispMode(DISP_MODE_ITEM_DELI);
 		}
 		else
 		{
@@ -936,24 +936,24 @@ public partial class UI_ItemListDialog
 		switch (m_nListMode)
 		{
 
-		case 1:
-		case 2:
-		case 4:
-		case 8:
-		case 10:
-		case 12:
-		case 13:
+		case LIST_MODE_BUY:
+		case LIST_MODE_SELL:
+		case LIST_MODE_DELI:
+		case LIST_MODE_MEDAL_TRADE:
+		case LIST_MODE_PAYITEM_VENDOR:
+		case LIST_MODE_TRADE_TO:
+		case LIST_MODE_TRADE_FROM:
 			m_listPos++;
 			if (m_listPos > m_listDataNum - 1)
 			{
 				m_listPos = 0;
 			}
 			setSelItemData(getSelectItem(m_listPos), m_listPos);
-			if (getSelItemData().getCategory() == 1)
+			if (getSelItemData().getCategory() == GameDataSet.ITEM_CATEGORY_EQUIP)
 			{
-				bool result = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
+				bool canEquip = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
 
-				if (result)
+				if (canEquip)
 				{
 					if (makeTempEquipInfoList(getSelItemData()))
 					{
@@ -968,24 +968,24 @@ public partial class UI_ItemListDialog
 
 			break;
 
-		case 3:
-		case 5:
-		case 6:
-		case 7:
-			int num = getItemInfoFlag() + 1;
-			if (num > m_listDataNum - 1)
+		case LIST_MODE_BULKSELL:
+		case LIST_MODE_BULKDELI:
+		case LIST_MODE_STORAGE_OUT:
+		case LIST_MODE_STORAGE_IN:
+			int nextPos = getItemInfoFlag() + 1;
+			if (nextPos > m_listDataNum - 1)
 			{
-				num = 0;
+				nextPos = 0;
 			}
-			setItemInfoFlag(num);
-			m_listPos = num;
+			setItemInfoFlag(nextPos);
+			m_listPos = nextPos;
 			break;
 
-		case 9:
-		case 11:
+		case LIST_MODE_PRESENT:
+		case LIST_MODE_TRADE:
 			m_listPos = presentSlideNext(true);
 			setSelItemData(getSelectItem(m_listPos), m_listPos);
-			if (getSelItemData().getCategory() == 1)
+			if (getSelItemData().getCategory() == GameDataSet.ITEM_CATEGORY_EQUIP)
 			{
 				bool canEquip = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
 
@@ -1013,24 +1013,24 @@ public partial class UI_ItemListDialog
 		switch (m_nListMode)
 		{
 
-		case 1:
-		case 2:
-		case 4:
-		case 8:
-		case 10:
-		case 12:
-		case 13:
+		case LIST_MODE_BUY:
+		case LIST_MODE_SELL:
+		case LIST_MODE_DELI:
+		case LIST_MODE_MEDAL_TRADE:
+		case LIST_MODE_PAYITEM_VENDOR:
+		case LIST_MODE_TRADE_TO:
+		case LIST_MODE_TRADE_FROM:
 			m_listPos--;
 			if (m_listPos < 0)
 			{
 				m_listPos = m_listDataNum - 1;
 			}
 			setSelItemData(getSelectItem(m_listPos), m_listPos);
-			if (getSelItemData().getCategory() == 1)
+			if (getSelItemData().getCategory() == GameDataSet.ITEM_CATEGORY_EQUIP)
 			{
-				bool result = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
+				bool canEquip = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
 
-				if (result)
+				if (canEquip)
 				{
 					if (makeTempEquipInfoList(getSelItemData()))
 					{
@@ -1045,24 +1045,24 @@ public partial class UI_ItemListDialog
 
 			break;
 
-		case 3:
-		case 5:
-		case 6:
-		case 7:
-			int num = getItemInfoFlag() - 1;
-			if (num < 0)
+		case LIST_MODE_BULKSELL:
+		case LIST_MODE_BULKDELI:
+		case LIST_MODE_STORAGE_OUT:
+		case LIST_MODE_STORAGE_IN:
+			int prevPos = getItemInfoFlag() - 1;
+			if (prevPos < 0)
 			{
-				num = m_listDataNum - 1;
+				prevPos = m_listDataNum - 1;
 			}
-			setItemInfoFlag(num);
-			m_listPos = num;
+			setItemInfoFlag(prevPos);
+			m_listPos = prevPos;
 			break;
 
-		case 9:
-		case 11:
+		case LIST_MODE_PRESENT:
+		case LIST_MODE_TRADE:
 			m_listPos = presentSlideNext(false);
 			setSelItemData(getSelectItem(m_listPos), m_listPos);
-			if (getSelItemData().getCategory() == 1)
+			if (getSelItemData().getCategory() == GameDataSet.ITEM_CATEGORY_EQUIP)
 			{
 				bool canEquip = (getSelItemData().getEquipLimitSexBit() & m_iGDS.m_myStatus.GetSexBit()) != 0;
 
@@ -1089,24 +1089,24 @@ public partial class UI_ItemListDialog
 	/// <returns> プレゼント可能なアイテムの位置。見つからなければ現在の位置 </returns>
 	public int presentSlideNext(bool checkdir)
 	{
-		// Visits every other position once, wrapping around. With num 5 and m_listPos 1, rightward
+		// Visits every other position once, wrapping around. With objectCount 5 and m_listPos 1, rightward
 		// visits 2, 3, 4, 0 and leftward visits 0, 4, 3, 2. Returns m_listPos when nothing is
-		// presentable, which includes the case num ≤ 1.
-		int num = m_listSlider.objectNum();
-		for (int i = m_listPos + 1; i < num + m_listPos; i++)
+		// presentable, which includes the case objectCount ≤ 1.
+		int objectCount = m_listSlider.objectNum();
+		for (int i = m_listPos + 1; i < objectCount + m_listPos; i++)
 		{
 			// 左ならば逆に計算
 			int index;
 			if (checkdir)
 			{
-				index = i % num;
+				index = i % objectCount;
 			}
 			else
 			{
 				index = m_listPos + (m_listPos - i);
 				if (index < 0)
 				{
-					index = num + index;
+					index = objectCount + index;
 				}
 			}
 
