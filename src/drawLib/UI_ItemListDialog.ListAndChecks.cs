@@ -78,8 +78,8 @@ namespace drawLib
 		{
 			if (c.filterBit == CATEGORY_FILTER_BIT_ALL) return true;
 			if (d.getCategory() != c.resBit) return false;
-			if (c.resBit == 1) return c.effectCategory == 255 ? d.isDressUpFlag() : d.convEquipPoint(d.getSrcEquipPointBit()) == c.effectCategory;
-			if (c.resBit == 2) return (c.effectCategory == 255) == (d.isDressUpKit() || d.isRepairKit() || d.isForgeKit());
+			if (c.resBit == GameDataSet.ITEM_CATEGORY_EQUIP) return c.effectCategory == 255 ? d.isDressUpFlag() : d.convEquipPoint(d.getSrcEquipPointBit()) == c.effectCategory;
+			if (c.resBit == GameDataSet.ITEM_CATEGORY_USE) return (c.effectCategory == 255) == (d.isDressUpKit() || d.isRepairKit() || d.isForgeKit());
 			return true;
 		}
 
@@ -412,7 +412,7 @@ namespace drawLib
 			}
 			m_listSlider.m_touchLock = m_ownerDialogOpen;
 			// 一覧には決定ボタンが無い: 選択画面で置いた矩形を外す (keyTouchDecido はどの表示でも当たりを見る)
-			m_buttonDecide[2].setPos(0, 0, 0, 0);
+			m_buttonDecide[ITEMBUTTON_TYPE_DECIDE].setPos(0, 0, 0, 0);
 			int tapped = -1;
 			for (int i = m_listSlider.m_listSliderUD.counter; i < m_listSlider.m_listSliderUD.disp_end && i < count; i++)
 			{
@@ -469,7 +469,7 @@ namespace drawLib
 			ItemDataSet d = getSelItemData();
 			if (d == null) return;
 			if (m_itemInfoPanel != null) m_itemInfoPanel.draw(g, 50, 100, 10);
-			TouchRect decide = m_buttonDecide[2];
+			TouchRect decide = m_buttonDecide[ITEMBUTTON_TYPE_DECIDE];
 			decide.setParent(baseObject);
 			decide.setPos(140, 640, 200, 60);
 			decide.imageDrawButton(GuiImageIndex.IMAGE_NO.SHOP_ITEM_BACKGROUND, 0, 0, 1);
