@@ -1417,10 +1417,10 @@ public class ShortcutManager2
 		}
 		
 		int posHorizontal = (GuiImage.getW(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW)>>1) - 102;
-		int posY2 = -(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW)>>1) + 20;
+		int palletPosY = -(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_SELECT_WINDOW)>>1) + 20;
 		for(int i=0; i<m_registerPalletButton.Length; i++){
 			m_registerPalletButton[i].setParent (spr);
-			m_registerPalletButton[i].setPos(posHorizontal, posY2+(i*(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE)+10)), 
+			m_registerPalletButton[i].setPos(posHorizontal, palletPosY+(i*(GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE)+10)), 
 				GuiImage.getW(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE), GuiImage.getH(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE));
 			SpriteObject imageBack = m_registerPalletButton[i].imageDraw(GuiImageIndex.IMAGE_NO.SHORTCUT_CH_REGISTER_BASE, 0, 0, zureValue+1);
 			if(imageBack != null && i != palletNo){
@@ -1730,16 +1730,16 @@ public class ShortcutManager2
 				
 				
 				int itemID = m_id;
-				bool flag = false;
+				bool isHealPlaceholder = false;
 				switch(m_id){
 				case 1:
 					itemID = iGDS.hpHealItemSrcId;
-					flag = true;
+					isHealPlaceholder = true;
 					m_icon = SHORTCUT_ICON_TBL[5];
 					break;
 				case 2:
 					itemID = iGDS.mpHealItemSrcId;
-					flag = true;
+					isHealPlaceholder = true;
 					m_icon = SHORTCUT_ICON_TBL[6];
 					break;
 				case 3:
@@ -1749,10 +1749,10 @@ public class ShortcutManager2
 					return;
 				}
 
-				int num = 0;
+				int itemCount = 0;
 				ItemDataSet itemData = iGDS.findItemDataSet(itemID);
 				if(itemData == null){
-					if(flag == true){
+					if(isHealPlaceholder == true){
 						m_name = null;
 						m_enable = false;
 						m_recastTime = 0;
@@ -1765,7 +1765,7 @@ public class ShortcutManager2
 				}
 				
 				
-				if(flag == true){
+				if(isHealPlaceholder == true){
 					int category = iGDS.getItemCategoryFromShortcut(itemData);
 					if(category != -1){
 						GuiImageIndex.IMAGE_NO imgNo = GuiImageIndex.IMAGE_NO.NOSUBSTANCE_START;
@@ -1788,13 +1788,13 @@ public class ShortcutManager2
 					}
 				}
 				
-				num = itemData.getStackCnt()*itemData.getItemNum();
-				if(num == 0 && flag == false){
+				itemCount = itemData.getStackCnt()*itemData.getItemNum();
+				if(itemCount == 0 && isHealPlaceholder == false){
 					reset(); 
 					return;
 				}
 				
-				m_num = num;
+				m_num = itemCount;
 				m_healHp = itemData.nUseHealHp;
 				m_healMp = itemData.nUseHealMp;
 				m_enable = iGDS.checkUseItemLimit(itemData, false);
@@ -1818,7 +1818,7 @@ public class ShortcutManager2
 					}
 				}
 				
-				if(flag == true){
+				if(isHealPlaceholder == true){
 					// The placeholder's name is refreshed, and shown again, whenever the current
 					// heal item changes.
 					if(m_name == null || m_healItemId != itemID){
