@@ -46,7 +46,7 @@ namespace misaRex
                     // reading it.
                     ItemDataSet itemDataSet = (ItemDataSet)m_categoryItemList.elementAt(counter);
 
-                    wrap.String sample = m_menuData[counter].m_name;
+                    wrap.String itemName = m_menuData[counter].m_name;
                     int rgb = Graphics.getColorOfRGB(255, 255, 255);
 
                     // An equip item the character cannot wear gets its name drawn in red. Every
@@ -59,20 +59,20 @@ namespace misaRex
                         }
                     }
 
-                    drawSliderButtonName(m_itemSlider, counter, sample, rgb, 10, directTextPosY, y,m_menuData[counter].m_EquipFlag);
+                    drawSliderButtonName(m_itemSlider, counter, itemName, rgb, 10, directTextPosY, y,m_menuData[counter].m_EquipFlag);
 
                     if (m_menuData[counter].m_extName.Length() > 0)
                     {
-                        int srcX_1 = 0, srcY_1 = 0, under_w_1 = 0, under_h_1 = 0;
+                        int buttonX = 0, buttonY = 0, buttonW = 0, buttonH = 0;
                         int extNameWidhth = m_itemSlider.getButtonMsgBBoxWidth(counter, m_menuData[counter].m_extName);
 
-                        m_itemSlider.getButtonRect(counter, ref srcX_1, ref srcY_1, ref under_w_1, ref under_h_1);
+                        m_itemSlider.getButtonRect(counter, ref buttonX, ref buttonY, ref buttonW, ref buttonH);
 
                         // Right-aligns the extra name with a 10 px right margin, for example a 250
                         // px button and 100 px text give x = 140. When the text is wider than the
                         // button, x is clamped to 0, so long names run off the right edge instead
                         // of the left.
-                        int fixPosX = under_w_1 - extNameWidhth - 10;
+                        int fixPosX = buttonW - extNameWidhth - 10;
                         if (fixPosX < 0)
                         {
                             fixPosX = 0;
@@ -252,13 +252,13 @@ namespace misaRex
             // button and the list.
             GuiManager.fillRect(6, 135, 367, 10, 0);
 
-            wrap.String imsit = util.Util.getGameMessage(879);
+            wrap.String boostLabel = util.Util.getGameMessage(879);
             m_boostButton.drawScaledImage(GuiImageIndex.IMAGE_NO.CHATMODE_TEXT, 0, 0, 1);
             m_boostButton.drawScaledImageBut(GuiImageIndex.IMAGE_NO.JOBCHANGE_BASE, GuiImageIndex.IMAGE_NO.SHOP_ITEM_BACKGROUND, 0, 0, CHATRECT_SIZE_X, CHATRECT_SIZE_Y, 2);
             int width = GuiImage.getW(GuiImageIndex.IMAGE_NO.COMBINE_ITEM_FRAME);
             // The label is centred on the width of the COMBINE_ITEM_FRAME image rather than the
             // button's own size. For example, a 200 px frame and 80 px text give x = 60.
-            m_boostButton.msgDraw(imsit, Graphics.getColorOfRGB(255, 255, 255), (width - Utilwl3d.FONT_TINY.getBBoxWidth(imsit)) / 2, 29, 3);
+            m_boostButton.msgDraw(boostLabel, Graphics.getColorOfRGB(255, 255, 255), (width - Utilwl3d.FONT_TINY.getBBoxWidth(boostLabel)) / 2, 29, 3);
             m_boostButton.imageDraw(GuiImageIndex.IMAGE_NO.ICON_OTHER_BASE2, 5, 3, 5);
             m_boostButton.imageDraw(GuiImageIndex.IMAGE_NO.ICON_OTHER_BASE2_COVER, 11, 9, 6);
             m_boostButton.imageDraw(GuiImageIndex.IMAGE_NO.MENU_ICON_ITEM, 6, 8, 7);
@@ -386,7 +386,7 @@ namespace misaRex
                         titleId = GuiImageIndex.IMAGE_NO.MENU_ICON_POTION;
                         switch (m_menuId)
                         {
-                            case 3010:
+                            case MID_CTG_DU_COMP_ITEM_CATEGORY_A:
                                 titleId = GuiImageIndex.IMAGE_NO.MENU_ICON_SMARTITEM;
                                 // These cases check size() > counter before reading the row. The
                                 // default case below only checks that the list is not empty.
@@ -601,9 +601,9 @@ namespace misaRex
 				itemText.x = (380-itemText.stringWidth())/2 ;
 
                 wrap.String str = util.Util.getGameMessage(847);
-                wrap.String str2 = Utilwl3d.replaceString(util.Util.getGameMessage(848), "<ITEM_NAME1>", m_selItemDataSetDressUpCompSP1.getName());
-                str2 = Utilwl3d.replaceString(str2, "<ITEM_NAME2>", m_selItemDataSetDressUpCompSP1.getDressUpItemName());
-                str += str2;
+                wrap.String itemNamesMessage = Utilwl3d.replaceString(util.Util.getGameMessage(848), "<ITEM_NAME1>", m_selItemDataSetDressUpCompSP1.getName());
+                itemNamesMessage = Utilwl3d.replaceString(itemNamesMessage, "<ITEM_NAME2>", m_selItemDataSetDressUpCompSP1.getDressUpItemName());
+                str += itemNamesMessage;
                 // The kit cost line is added only when fusing is not free.
                 if (!m_iGDS.isFuseFree())
 				{
