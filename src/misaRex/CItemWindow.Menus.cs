@@ -64,9 +64,9 @@ namespace misaRex {
 						renewCharaModelEquip();
 					}
 					m_categoryList = m_categoryList_normal;
-					int num = m_categoryList.Length;
-					m_menuData = new MenuData[num];
-					for ( int i = 0 ; i < num ; i++ ) {
+					int normalCategoryCount = m_categoryList.Length;
+					m_menuData = new MenuData[normalCategoryCount];
+					for ( int i = 0 ; i < normalCategoryCount ; i++ ) {
 						m_menuData[i] = new MenuData(
 							util.Util.getGameMessage(m_categoryList[i].m_name),
 							MID_CTG_ITEM_LIST,
@@ -83,9 +83,9 @@ namespace misaRex {
 						renewCharaModelEquip();
 					}
 					m_categoryList = m_categoryList_item;
-					int num2 = m_categoryList.Length;
-					m_menuData = new MenuData[num2];
-					for ( int i = 0 ; i < num2 ; i++ ) {
+					int itemCategoryCount = m_categoryList.Length;
+					m_menuData = new MenuData[itemCategoryCount];
+					for ( int i = 0 ; i < itemCategoryCount ; i++ ) {
 						m_menuData[i] = new MenuData(
 							util.Util.getGameMessage(m_categoryList[i].m_name),
 							MID_CTG_ITEM_LIST,
@@ -109,9 +109,9 @@ namespace misaRex {
 					m_targetItemSelIdx = -1;
 
 					m_categoryList = m_categoryList_equip;
-					int num3 = m_categoryList.Length;
-					m_menuData = new MenuData[num3];
-					for ( int i = 0 ; i < num3 ; i++ ) {
+					int equipCategoryCount = m_categoryList.Length;
+					m_menuData = new MenuData[equipCategoryCount];
+					for ( int i = 0 ; i < equipCategoryCount ; i++ ) {
 						m_menuData[i] = new MenuData(
 							util.Util.getGameMessage(m_categoryList[i].m_name),
 							MID_CTG_ITEM_LIST,
@@ -348,10 +348,10 @@ namespace misaRex {
 						}
 						case MID_CTG_ITEM_DU_SEP_CONFIRM_DIALOG:
 							m_msInfoDialog.SetSize(ITEMSUB_DIALOG_Y, 120);
-							wrap.String larg = util.Util.getGameMessage(140);
-							larg = wl3d.Utilwl3d.replaceString(larg, new wrap.String("<ITEM_NAME_COMP>"), util.Util.getGameMessage(2));
-							larg = wl3d.Utilwl3d.replaceString(larg, new wrap.String("<ITEM_NAME_SEP>"), util.Util.getGameMessage(3));
-							m_msInfoDialog.SetString(larg);
+							wrap.String sepConfirmText = util.Util.getGameMessage(140);
+							sepConfirmText = wl3d.Utilwl3d.replaceString(sepConfirmText, new wrap.String("<ITEM_NAME_COMP>"), util.Util.getGameMessage(2));
+							sepConfirmText = wl3d.Utilwl3d.replaceString(sepConfirmText, new wrap.String("<ITEM_NAME_SEP>"), util.Util.getGameMessage(3));
+							m_msInfoDialog.SetString(sepConfirmText);
 							m_msInfoDialog.SetDefaultYesNoButton();
 							break;
 						case MID_CTG_ITEM_EXCHANGE_BACK_CONFIRM: {
@@ -544,7 +544,7 @@ namespace misaRex {
 					makeCategoryItemListMenu(MID_CTG_DU_COMP_ITEM_SELECT);
 					break;
 
-				case 3001: {
+				case MID_CTG_ITEM_DU_SEP_EXEC: {
 					// The success message is reset up front so an old message is never shown if
 					// the dialog branch below doesn't set it.
 					m_stDressUpOKMessage = new wrap.String();
@@ -711,8 +711,8 @@ namespace misaRex {
 					compMenuListSet(m_menuId);
 					break;
 
-				case 3019:
-				case 3020:
+				case MID_CTG_DU_COMP_ITEM_INFO_B:
+				case MID_CTG_DU_COMP_ITEM_INFO_M:
 					break;
 
 				
@@ -797,7 +797,7 @@ namespace misaRex {
 		void compMenuListSet(int menuid)
 		{
 			m_menuData = null;
-			int num;
+			int rowCount;
 			switch(menuid)
 			{
 				case MID_CTG_DU_COMP_ITEM_CATEGORY_A:
@@ -823,9 +823,9 @@ namespace misaRex {
 							continue;
 						list.Add(m_categoryList_comp[i]);
 					}
-					num = list.Count;
-					m_menuData = new MenuData[num];
-					for (int i = 0; i < num; i++) {
+					rowCount = list.Count;
+					m_menuData = new MenuData[rowCount];
+					for (int i = 0; i < rowCount; i++) {
 						CategoryData cData = (CategoryData)list[i];
 						m_menuData[i] = new MenuData(util.Util.getGameMessage(cData.m_name),
 						                             m_menuId,
@@ -839,8 +839,8 @@ namespace misaRex {
 
 				case MID_CATEGORY_DRESSUP:
 				{
-					ArrayList list2 = new ArrayList();
-					list2.Add(m_categoryList_dressup[0]);
+					ArrayList list = new ArrayList();
+					list.Add(m_categoryList_dressup[0]);
 					
 					for ( int i = 1 ; i < m_categoryList_dressup.Length ; i++)
 					{
@@ -848,25 +848,25 @@ namespace misaRex {
 						// is added without a comply-list check.
 						if ( menuid == MID_CATEGORY_EQUIP2||menuid == MID_CATEGORY_DRESSUP )
 						{
-							list2.Add(m_categoryList_dressup[i]);
+							list.Add(m_categoryList_dressup[i]);
 							continue;
 						}
 						makeCompList(m_categoryList_dressup[i].m_category, ((menuid==MID_CTG_DU_COMP_ITEM_CATEGORY_B)? true : false));
 						if (m_categoryItemList.size() == 0)
 							continue;
-						list2.Add(m_categoryList_dressup[i]);
+						list.Add(m_categoryList_dressup[i]);
 					}
-					num = list2.Count;
-					m_menuData = new MenuData[num];
-					for (int i = 0; i < num; i++) {
-						CategoryData cData = (CategoryData)list2[i];
+					rowCount = list.Count;
+					m_menuData = new MenuData[rowCount];
+					for (int i = 0; i < rowCount; i++) {
+						CategoryData cData = (CategoryData)list[i];
 						m_menuData[i] = new MenuData(util.Util.getGameMessage(cData.m_name),
 						                             m_menuId,
 						                             util.Util.getGameMessage(cData.m_menuInfo));
 						m_menuData[i].m_category = cData.m_category;
 					}
 					compListSetUp(12);
-					list2 = null;
+					list = null;
 				}
 					break;
 
