@@ -84,7 +84,7 @@ namespace misaRex
 			case 3 :
 				// The kit count is drawn with an x in front, so 3 shows as x3, anchored at its
 				// right edge 160 right of posx.
-				wrap.String m_targetItemSelIdx = new wrap.String("x" + dressupKitNum);
+				wrap.String kitCountText = new wrap.String("x" + dressupKitNum);
 				GuiManager.drawImage(
 					GuiImageIndex.IMAGE_NO.COMBINE_TUBO,
 					posx,
@@ -93,7 +93,7 @@ namespace misaRex
 				// The colour is set to white before the text is drawn.
 				GuiManager.setColor(drawLib.Graphics.getColorOfRGB(255, 255, 255));
 				GuiManager.drawString(
-					m_targetItemSelIdx,
+					kitCountText,
 					posx + 160,
 					posy + 6,
 					1,
@@ -127,25 +127,23 @@ namespace misaRex
 				wl3d.Utilwl3d.log(4, "[CItemWindow::keyEventProceed] m_categoryList = NULL");
 				return false;
 			}
-			Int32 i0 = 0;
+			Int32 currentMenuId = 0;
 			Int32 i2 = 0;
-			Int32 i3 = 0;
+			Int32 compShopVendorId = 0;
 			Int32 i4 = 0;
-			Int32 i5 = 0;
+			Int32 compShopMode = 0;
 			polygonLib.DrawObjectManager dom;
 			polygonLib.DrawObjectManagerObject co;
 			Int32 targetType;
 			Int32 target;
 			Int32 target2;
-			Int32 i6;
-			Int32 i7;
-			Int32 i8;
-			Int32 i9;
-			Int32 i10;
-			Int32 i11;
-			Int32 i12;
+			Int32 execShopMode;
+			Int32 equipSlot;
+			Int32 otherButtonMenuId;
+			Int32 firstButtonMenuId;
+			Int32 sepShopMode;
 			wrap.Vector selectItems;
-			Int32 i13;
+			Int32 i;
 			BoostListItem bi;
 			Int32 cat;
 			// The number dialog gets input before anything else. Its result is read only once it
@@ -157,8 +155,7 @@ namespace misaRex
 				{
 					return true;
 				}
-				i9 = m_menuId;
-				if (i9 == MID_CTG_ITEM_DROP)
+				if (m_menuId == MID_CTG_ITEM_DROP)
 				{
 					if (m_numSelectDialog.getResult() == 1)
 					{
@@ -171,7 +168,7 @@ namespace misaRex
 					{
 						// Opened with parameter 2, cancelling goes back to menu 499 instead of
 						// rebuilding the current window.
-						m_menuId = 499;
+						m_menuId = MID_WND_ITEM;
 					}
 					else
 					{
@@ -190,9 +187,9 @@ namespace misaRex
 			{
 				switch (m_menuId)
 				{
-				case 500:
-				case 510:
-				case 521:
+				case MID_WND_EQUIP:
+				case MID_CTG_ITEM_CONFIRM:
+				case MID_CTG_ITEM_DETAILS:
 					if (m_itemInfoPanel != null)
 					{
 						if (m_itemInfoPanel.getUICharacter3D() != null)
@@ -206,8 +203,7 @@ namespace misaRex
 			}
 			else if (m_openParam == 5)
 			{
-				i10 = m_menuId;
-				if (i10 == 3019 || i10 == 3020)
+				if (m_menuId == MID_CTG_DU_COMP_ITEM_INFO_B || m_menuId == MID_CTG_DU_COMP_ITEM_INFO_M)
 				{
 					if (m_itemInfoPanel != null)
 					{
@@ -226,23 +222,22 @@ namespace misaRex
 				{
 					if (m_msInfoDialog.GetSelectIndex() == 0)
 					{
-						i11 = m_menuId;
+						firstButtonMenuId = m_menuId;
 						
 						// Menus 511 and 512 are the equip confirmations. Their first button runs
 						// the equip branch further down; every other menu handles its first button
 						// here.
-						if (!(i11 == 511 || i11 == 512)) {
-							if (i11 == 517) {
+						if (!(firstButtonMenuId == MID_CTG_ITEM_EQUIP || firstButtonMenuId == MID_CTG_ITEM_UNEQUIP)) {
+							if (firstButtonMenuId == MID_CTG_ITEM_EQUIP_DU) {
 								returnCategoryWindow(true);
 								makeWindow(3000);
 								return m_bOpenFlag;
-							} else if (i11 == 514) {
+							} else if (firstButtonMenuId == MID_CTG_ITEM_DROP_CONFIRM) {
 								if (m_selItemDataSet != null) {
-									int numberToDump = m_deleteItemNum;
-									m_sendMessage.clientItemCommandNotify(7, m_selItemDataSet.lItemId, numberToDump, 0);
+									m_sendMessage.clientItemCommandNotify(7, m_selItemDataSet.lItemId, m_deleteItemNum, 0);
 								}
 								return false;
-							} else if (i11 == 513) {
+							} else if (firstButtonMenuId == MID_CTG_ITEM_USE) {
 								if (m_selItemDataSet != null) {
 									if (!m_iGDS.checkUseItemLimit(m_selItemDataSet)) {
 										return false;
@@ -309,49 +304,49 @@ namespace misaRex
 								}
 								return false;
 							} else {
-								if (i11 == 515) {
+								if (firstButtonMenuId == MID_CTG_ITEM_EQUIP_ERR) {
 									makeWindow(-1);
 								}  else {
-									if (i11 == 3014) {
+									if (firstButtonMenuId == MID_CTG_DU_SEP_ITEM_CONFIRM_SP) {
 										if (m_dressUpMode == 7) {
 											if (m_dressUpMode == 6) {
-												i12 = 2;
+												sepShopMode = 2;
 												i4 = 900001;
 											} else {
-												i12 = 3;
+												sepShopMode = 3;
 												i4 = 900002;
 											}
 											setIntactMode(true);
 											// Mode 6 opens the vendor with 2 and 900001, mode 7
 											// with 3 and 900002. Intact mode is set first so this
 											// window stays under the vendor window.
-											m_iGDS.openPayItemVendorWindowEx(0, i12, 4, i4);
+											m_iGDS.openPayItemVendorWindowEx(0, sepShopMode, 4, i4);
 										} else {
 											closeLayer();
 										}
-									} else if (i11 == 3012) {
+									} else if (firstButtonMenuId == MID_CTG_DU_COMP_ITEM_CONFIRM_SP) {
 										if (m_dressUpMode == 6) {
 											if (m_dressUpMode == 6) {
-												i5 = 2;
-												i3 = 900001;
+												compShopMode = 2;
+												compShopVendorId = 900001;
 											} else {
-												i5 = 3;
-												i3 = 900002;
+												compShopMode = 3;
+												compShopVendorId = 900002;
 											}
 											setIntactMode(true);
-											m_iGDS.openPayItemVendorWindowEx(0, i5, 4, i3);
+											m_iGDS.openPayItemVendorWindowEx(0, compShopMode, 4, compShopVendorId);
 										} else {
 											closeLayer();
 										}
-									} else if (i11 == 3030) {
+									} else if (firstButtonMenuId == MID_CTG_BOOST_ITEM_WND) {
 										// Only checked entries that are not disabled are sent. The
 										// list is sent even when no entry qualifies, and the
 										// window closes either way.
 										if (m_selectItemCheckBox != null) {
 											selectItems = new wrap.Vector();
-											for (i13 = 0; i13 < m_selectItemCheckBox.Length;
-												i13++) {
-												bi = m_selectItemCheckBox[i13];
+											for (i = 0; i < m_selectItemCheckBox.Length;
+												i++) {
+												bi = m_selectItemCheckBox[i];
 												if (!bi.m_check || bi.disable) {
 													continue;
 												}
@@ -364,8 +359,8 @@ namespace misaRex
 										}
 										closeLayer();
 									} else if (
-										i11 == MID_CTG_DU_COMP_ITEM_SELECT_EXEC ||
-										i11 == MID_CTG_ITEM_DU_SEP_EXEC
+										firstButtonMenuId == MID_CTG_DU_COMP_ITEM_SELECT_EXEC ||
+										firstButtonMenuId == MID_CTG_ITEM_DU_SEP_EXEC
 									) {
 										// Mode 1 combines and mode 2 separates. Mode 4 returns to
 										// the category window, mode 5 (slots full) rebuilds, and
@@ -387,7 +382,7 @@ namespace misaRex
 											// The equip path sets this to 1, so moving it to 2
 											// records that a combine command was sent while
 											// equipping.
-											if (m_compAndEquipMode == 1)
+											if (m_compAndEquipMode == ITEMSCREEN_COMPEQUIPSTARTMODE_USER)
 											{
 												m_compAndEquipMode = 2;
 											}
@@ -413,23 +408,23 @@ namespace misaRex
 										case 6:
 										case 7:
 											if (m_dressUpMode == 6) {
-												i6 = 2;
+												execShopMode = 2;
 												i2 = 900001;
 											} else {
-												i6 = 3;
+												execShopMode = 3;
 												i2 = 900002;
 											}
 											setIntactMode(true);
-											m_iGDS.openPayItemVendorWindowEx(0, i6, 4, i2);
+											m_iGDS.openPayItemVendorWindowEx(0, execShopMode, 4, i2);
 											return false;
 										}
 									} else if (
-										i11 == MID_CTG_ITEM_USE_ERROR_SIZE ||
-										i11 == MID_CTG_ITEM_USE_ERROR_BUFF_LINE ||
-										i11 == 520
+										firstButtonMenuId == MID_CTG_ITEM_USE_ERROR_SIZE ||
+										firstButtonMenuId == MID_CTG_ITEM_USE_ERROR_BUFF_LINE ||
+										firstButtonMenuId == 520
 									) {
 										returnCategoryWindow(true);
-									} else if (i11 == MID_CTG_ITEM_EXCHANGE) {
+									} else if (firstButtonMenuId == MID_CTG_ITEM_EXCHANGE) {
 										// Mode 1 sends the exchange, mode 2 ignores the press and
 										// mode 3 rebuilds the window.
 										switch (m_exchangeMode)
@@ -448,7 +443,7 @@ namespace misaRex
 								}
 							}
 						} else {
-							m_compAndEquipMode = 1;
+							m_compAndEquipMode = ITEMSCREEN_COMPEQUIPSTARTMODE_USER;
 							if (m_selItemDataSet != null &&
 								m_selItemDataSet.isDressUpFlagComp()) {
 								makeWindow(MID_CTG_ITEM_EQUIP_DU);
@@ -457,14 +452,14 @@ namespace misaRex
 									// The low 8 bits of the category are sent as the slot, but
 									// only from the equip menu; every other menu sends 0. Example:
 									// category 0x0103 sends 3.
-									i7 = m_categoryList[m_selCategory].m_category & 0xFF;
-									if (i11 != MID_CTG_ITEM_EQUIP) {
-										i7 = 0;
+									equipSlot = m_categoryList[m_selCategory].m_category & 0xFF;
+									if (firstButtonMenuId != MID_CTG_ITEM_EQUIP) {
+										equipSlot = 0;
 									}
 									m_sendMessage.clientItemCommandNotify(
 										0,
 										m_selItemDataSet.lItemId,
-										i7,
+										equipSlot,
 										0);
 								}
 								// The category window is restored before the current window is
@@ -476,10 +471,10 @@ namespace misaRex
 					}
 					else
 					{
-						i8 = m_menuId;
+						otherButtonMenuId = m_menuId;
 						// In the combined-costume equip confirmation the second button also sends
 						// the equip command, with the category's low byte as the slot.
-						if (i8 == MID_CTG_ITEM_EQUIP_DU)
+						if (otherButtonMenuId == MID_CTG_ITEM_EQUIP_DU)
 						{
 							if (m_selItemDataSet != null)
 							{
@@ -489,11 +484,11 @@ namespace misaRex
 							returnCategoryWindow(true);
 							makeWindow(-1);
 						}
-						else if (i8 != 3012 && i8 != 3014 && i8 != 3030)
+						else if (otherButtonMenuId != MID_CTG_DU_COMP_ITEM_CONFIRM_SP && otherButtonMenuId != MID_CTG_DU_SEP_ITEM_CONFIRM_SP && otherButtonMenuId != MID_CTG_BOOST_ITEM_WND)
 						{
 							if (m_openParam == 2)
 							{
-								m_menuId = 499;
+								m_menuId = MID_WND_ITEM;
 							}
 							else
 							{
@@ -505,14 +500,14 @@ namespace misaRex
 			}
 			else
 			{
-				i0 = m_menuId;
-				if (i0 != 4000)
+				currentMenuId = m_menuId;
+				if (currentMenuId != MID_CATEGORY_EQUIP2)
 				{
-					if (i0 != MID_CATEGORY_DRESSUP)
+					if (currentMenuId != MID_CATEGORY_DRESSUP)
 					{
 						if (m_openParam == 2)
 						{
-							if (m_menuId == 501 || m_menuId == 499 || m_menuId == 3030)
+							if (m_menuId == MID_CTG_ITEM_LIST || m_menuId == MID_WND_ITEM || m_menuId == MID_CTG_BOOST_ITEM_WND)
 							{
 								if (m_menuData != null)
 								{
@@ -531,7 +526,7 @@ namespace misaRex
 								m_isReturnMenu = false;
 								return false;
 							}
-							if (m_menuId == 3013)
+							if (m_menuId == MID_CTG_DU_SEP_ITEM_SELECT_SP)
 							{
 								if (m_itemClose[1].pushCheck())
 								{
@@ -552,7 +547,7 @@ namespace misaRex
 									itemTouchPlay(mkeyInp);
 								}
 							}
-							else if (m_menuId == 3014)
+							else if (m_menuId == MID_CTG_DU_SEP_ITEM_CONFIRM_SP)
 							{
 								if (m_itemClose[1].pushCheck())
 								{
@@ -732,7 +727,7 @@ namespace misaRex
 														ITEM_DRESS_UP_COMMAND_ID_COMP,
 														m_selItemDataSetDressUpCompSP1.lItemId,
 														m_selItemDataSetDressUpCompSP2.lItemId);
-													if (m_compAndEquipMode == 1)
+													if (m_compAndEquipMode == ITEMSCREEN_COMPEQUIPSTARTMODE_USER)
 													{
 														m_compAndEquipMode = 2;
 													}
@@ -875,7 +870,7 @@ namespace misaRex
 									// Key 20 confirms an enabled row. The delivery box and
 									// category 1024 (repair) open other windows; any other row
 									// opens the window of its exec id.
-									if (mkeyInp.oneCheckKey(20) && m_menuData[m_menuPos].m_enable)
+									if (mkeyInp.oneCheckKey(util.InputManager.KeyCode.SELECT) && m_menuData[m_menuPos].m_enable)
 									{
 										if (m_menuData[m_menuPos].m_category == DELIVERYBOX_CATEGORY)
 										{
@@ -996,7 +991,7 @@ namespace misaRex
 						if (m_itemClose[1].pushCheck())
 						{
 							m_SlidePos.posSet(m_itemCase, 0);
-							makeWindow(499);
+							makeWindow(MID_WND_ITEM);
 						}
 						else if (m_itemClose[0].pushCheck())
 						{
@@ -1024,7 +1019,7 @@ namespace misaRex
 					if (m_itemClose[1].pushCheck())
 					{
 						m_SlidePos.posSet(m_itemCase, 0);
-						makeWindow(499);
+						makeWindow(MID_WND_ITEM);
 					}
 					else if (m_itemClose[0].pushCheck())
 					{
