@@ -93,23 +93,23 @@ public class CGuildListWindow : IExclusiveLayer
         int listSize = getListSize();
         // This is the top index that shows the last page, e.g. 12 guilds and 8 rows give 4. Fewer
         // guilds than rows give 0.
-        int ret = listSize - m_dispListSize;
-        if(ret < 0){
+        int lastPageTopIndex = listSize - m_dispListSize;
+        if(lastPageTopIndex < 0){
             return 0;
         }
-        return ret;
+        return lastPageTopIndex;
     }
 
     private bool isUseScrollBar()
     {
-        bool ret;
+        bool useScrollBar;
         int listSize = getListSize();
         if(listSize > m_dispListSize){
-            ret = true;
+            useScrollBar = true;
         }else{
-            ret = false;
+            useScrollBar = false;
         }
-        return ret;
+        return useScrollBar;
     }
 
     private void adjustDispTopListIndex()
@@ -192,7 +192,7 @@ public class CGuildListWindow : IExclusiveLayer
             }
 
             int[] list = getMenuListTbl();
-            int num = getMenuListNum();
+            int menuCount = getMenuListNum();
             int cursorIndex = m_listMenuDialog.GetSelectIndex();
             // Guard the row-to-command lookup. A RETURN row falls to the default case and only
             // drops back to the list, because the dialog is already closed.
@@ -295,9 +295,9 @@ public class CGuildListWindow : IExclusiveLayer
             }
 
             int[] list = getMenuListTbl();
-            int num = getMenuListNum();
+            int menuCount = getMenuListNum();
 
-            int menuNum = num;
+            int menuNum = menuCount;
             bool flgEnableChat = true;
             bool flgEnableChatLog = true;
             bool flgEnableGuildPage = true;
@@ -316,7 +316,7 @@ public class CGuildListWindow : IExclusiveLayer
 
             // The menu array holds one more entry than there are commands, and the guild name goes
             // in that last slot. menuNum must drop exactly as many entries as the loop below
-            // skips, or the writes run past the arrays. With every command enabled, num 4 gives 5
+            // skips, or the writes run past the arrays. With every command enabled, menuCount 4 gives 5
             // strings and 4 codes. With guild chat and the guild page both off, 4 - 2 - 1 = 1
             // leaves only RETURN.
             wrap.String[] menuArray = new wrap.String[menuNum + 1];
@@ -326,7 +326,7 @@ public class CGuildListWindow : IExclusiveLayer
 
             int index = 0;
             int menuI = 0;
-            for(menuI = 0; menuI < num; menuI++){
+            for(menuI = 0; menuI < menuCount; menuI++){
                 int menuIndex = list[menuI];
                 if(menuIndex == MENU_INDEX_CHAT && !flgEnableChat){
                     continue;
@@ -338,16 +338,16 @@ public class CGuildListWindow : IExclusiveLayer
                     continue;
                 }
 
-                wrap.String str = new wrap.String(Util.getGameMessage(m_menuListIndex[menuIndex]));
+                wrap.String menuLabel = new wrap.String(Util.getGameMessage(m_menuListIndex[menuIndex]));
 
                 if(menuIndex == MENU_INDEX_CHAT_LOG){
                     // An unread count above zero is appended in brackets, e.g. 3 unread gives the
                     // label plus "[3]"; zero adds nothing.
                     if(m_iGDS.m_MessageWindow.getUnreadMessageNum(7, gd.getGuildId()) > 0){
-                        str += "[" + m_iGDS.m_MessageWindow.getUnreadMessageNum(7, gd.getGuildId()) + "]";
+                        menuLabel += "[" + m_iGDS.m_MessageWindow.getUnreadMessageNum(7, gd.getGuildId()) + "]";
                     }
                 }
-                menuArray[index] = str;
+                menuArray[index] = menuLabel;
 
                 if(menuIndex == MENU_INDEX_CHAT || menuIndex == MENU_INDEX_CHAT_LOG){
                     // This is the same condition that would otherwise hide the chat rows when
@@ -405,11 +405,11 @@ public class CGuildListWindow : IExclusiveLayer
 
         GameDataSet gds = (GameDataSet)m_im.getInstance(INSTANCEID.GAMEDATASET);
 
-        wrap.String req = new wrap.String() + guildId;
+        wrap.String cirId = new wrap.String() + guildId;
         // The access index depends on the build setting; the guild id is then appended as the
         // cirId query parameter.
         wrap.String url = new wrap.String(IXSAVIO_url.getAccess(AppInfo.buildSetting == AppInfo.BUILD_TYPE.BUILD_CONNECT_REAL ? 25/*本番*/ : 11));
-        url += "&cirId=" + req;
+        url += "&cirId=" + cirId;
         Utilwl3d.log(2, "URL: " + url);
 
         gds.openWebString(url, miveVan.Protothread.PROTHREAD_ID.ONELINE_2);
@@ -547,7 +547,7 @@ public class CGuildListWindow : IExclusiveLayer
             return false;
         }
 
-        if(param == 0){
+        if(param == MODE_NONE){
             return false;
         }
 
