@@ -65,20 +65,20 @@ namespace util
                 m_resourceId = resourceId;
                 if (hash == null)
                 {
-                    m_hash = new byte[16];
+                    m_hash = new byte[HASH_LENGTH];
                 }
                 else
                 {
                     m_hash = hash;
                 }
-                m_realHash = new byte[16];
+                m_realHash = new byte[HASH_LENGTH];
                 m_size = size;
             }
             public void updateHash(byte[] hash)
             {
                 if (hash == null)
                 {
-                    m_hash = new byte[16];
+                    m_hash = new byte[HASH_LENGTH];
                 }
                 else
                 {
@@ -89,7 +89,7 @@ namespace util
             {
                 if (hash == null)
                 {
-                    m_realHash = new byte[16];
+                    m_realHash = new byte[HASH_LENGTH];
                 }
                 else
                 {
@@ -296,8 +296,7 @@ namespace util
                     idList = new ResourceIdDataSet[list.size()];
                     for ( int i = 0; i < list.size(); i++ )
                     {
-                        ResourceIdDataSet idData = (ResourceIdDataSet)list.elementAt( i );
-                        idList[i] = idData;
+                        idList[i] = (ResourceIdDataSet)list.elementAt( i );
                     }
                     // The Vector is emptied once it is copied, since it is not used after this
                     // point.
@@ -531,8 +530,8 @@ namespace util
             // keyed by the type, so a repeated type replaces the earlier record.
             dataList.clear();
 
-            int num = ba.readInt32();
-            for ( int i = 0; i < num; i++ )
+            int recordCount = ba.readInt32();
+            for ( int i = 0; i < recordCount; i++ )
             {
                 int type        = ba.readInt32();
                 String name     = ba.readString8();
@@ -577,8 +576,8 @@ namespace util
         {
             dataList.clear();
 
-            int num = ba.readInt32();
-            for ( int i = 0; i < num; i++ )
+            int recordCount = ba.readInt32();
+            for ( int i = 0; i < recordCount; i++ )
             {
                 int type        = ba.readInt32();
                 String name     = ba.readString8();
@@ -606,8 +605,8 @@ namespace util
         {
             dataList.clear();
 
-            int num = ba.readInt32();
-            for ( int i = 0; i < num; i++ )
+            int recordCount = ba.readInt32();
+            for ( int i = 0; i < recordCount; i++ )
             {
                 int type        = ba.readInt32();
                 String name     = ba.readString8();
