@@ -198,8 +198,8 @@ namespace ixsavioGacha {
 			// The current millisecond count modulo the list length picks the entry, so the result
 			// is not uniformly random. For example, 1234567 ms with 4 entries picks index 3. The
 			// early return above guards this modulo against a zero length.
-			int avoid = (int)(ms % m_otherGachaInfoList.Length);
-			return m_otherGachaInfoList[avoid];
+			int pickIndex = (int)(ms % m_otherGachaInfoList.Length);
+			return m_otherGachaInfoList[pickIndex];
 		}
 
 		// 大バナー：イメージ取得
