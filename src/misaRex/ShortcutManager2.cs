@@ -256,9 +256,9 @@ public class ShortcutManager2
 		// The pallet-switch animation runs in two phases of CHANGE_ANIM_TIME. The scale shrinks
 		// from 0.9 toward 0, then grows back to 1, and the width only is scaled in draw.
 		if(m_changeAnimTimer != -1){
-			float val = updateChangeAnim(CHANGE_ANIM_TIME, true);
-			m_changeAnimScale = (m_changeAnimCount==0)? 1-val: val;
-			if(val >= 1){
+			float animProgress = updateChangeAnim(CHANGE_ANIM_TIME, true);
+			m_changeAnimScale = (m_changeAnimCount==0)? 1-animProgress: animProgress;
+			if(animProgress >= 1){
 				if(m_changeAnimCount == 0){
 					m_changeAnimTimer = 0;	
 					m_changeAnimCount++;
