@@ -755,7 +755,7 @@ namespace misaRex
 													m_msInfoDialog
 														.SetCenteringMode(true);
 													m_msInfoDialog.SetCalcSize(
-														(wrap.String)null,
+														null,
 														0,
 														0);
 													m_msInfoDialog.setCenterPos();

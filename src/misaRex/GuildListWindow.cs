@@ -157,7 +157,7 @@ public class CGuildListWindow : IExclusiveLayer
         m_commandDialog.SetString(util.Util.getGameMessage(1822));
         m_commandDialog.SetSelectIndex(1);
 
-        m_commandDialog.SetCalcSize((wrap.String)null, 0, 0);
+        m_commandDialog.SetCalcSize(null, 0, 0);
         m_commandDialog.setCenterPos();
 
         m_commandDialog.Open();
