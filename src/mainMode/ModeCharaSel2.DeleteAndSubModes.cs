@@ -19,7 +19,7 @@ namespace mainMode
 						wrap.String typeString = new wrap.String(string.Empty);
 						int level = 0;
 						int param = m_selParam;
-						int i = -1;
+						int foundIndex = -1;
 						// Looks up the character chosen for deletion by id in m_selParam. If the
 						// list is null or the id is no longer in it, the user goes back to
 						// selection instead of seeing the next dialog.
@@ -29,7 +29,7 @@ namespace mainMode
 							{
 								if (m_charaSelData.m_charaSelList[j].m_characterId == param)
 								{
-									i = j;
+									foundIndex = j;
 									pushString = m_charaSelData.m_charaSelList[j].m_name;
 									typeString = misaRex.GameDataSet.getClassName(m_charaSelData.m_charaSelList[j].m_classId, true);
 									level = m_charaSelData.m_charaSelList[j].m_level;
@@ -37,7 +37,7 @@ namespace mainMode
 								}
 							}
 						}
-						if (i < 0)
+						if (foundIndex < 0)
 						{
 							gotoModeSelect(false);
 							backMenu("proceedOfCharacterDeleteConfirm2Mode:YES");
@@ -76,14 +76,14 @@ namespace mainMode
 						wrap.String typeString = new wrap.String(string.Empty);
 						int level = 0;
 						int param = m_selParam;
-						int i = -1;
+						int foundIndex = -1;
 						if (m_charaSelData.m_charaSelList != null)
 						{
 							for (int j = 0; j < m_charaSelData.m_charaSelList.Length; j++)
 							{
 								if (m_charaSelData.m_charaSelList[j].m_characterId == param)
 								{
-									i = j;
+									foundIndex = j;
 									pushString = m_charaSelData.m_charaSelList[j].m_name;
 									typeString = misaRex.GameDataSet.getClassName(m_charaSelData.m_charaSelList[j].m_classId, true);
 									level = m_charaSelData.m_charaSelList[j].m_level;
@@ -91,7 +91,7 @@ namespace mainMode
 								}
 							}
 						}
-						if (i < 0)
+						if (foundIndex < 0)
 						{
 							gotoModeSelect(false);
 							backMenu("proceedOfCharacterDeleteConfirm3Mode:YES");
@@ -407,7 +407,7 @@ namespace mainMode
 			{
 				// The soft key id to check depends on the BGM state, 4 while on and 5 while off. A
 				// hit flips BGM and saves it. This runs only while no game is being continued.
-				int POP_UP_BUTTON_OFF = m_gods.isEnableBgm() ? 4 : 5;
+				int POP_UP_BUTTON_OFF = m_gods.isEnableBgm() ? misaRex.GameDataSet.SOFTKEY_LABEL_SOUNDON : misaRex.GameDataSet.SOFTKEY_LABEL_SOUNDOFF;
 				if (m_iGDS.checkAndSet_SoftKey2(m_multiKeyInput, POP_UP_BUTTON_OFF))
 				{
 					setEnableBgm(!m_gods.isEnableBgm());
@@ -518,10 +518,10 @@ namespace mainMode
 			if (m_iGDS.isNeedDownloadCharacter())
 			{
 				m_clm.detachAutoConnect();
-				TJL.ITJL tJL = (TJL.ITJL)m_im.getInstance(misaRex.INSTANCEID.TJL);
-				if (tJL.getState() == TJL.ITJL.STATE.CONNECTING)
+				TJL.ITJL tjl = (TJL.ITJL)m_im.getInstance(misaRex.INSTANCEID.TJL);
+				if (tjl.getState() == TJL.ITJL.STATE.CONNECTING)
 				{
-					tJL.cleanup();
+					tjl.cleanup();
 				}
 				m_iGDS.setRpgKingdomSessionId(null, 0L);
 				setModeChrsel(CHRSEL_MODE.RECONNECT_WAIT);
@@ -584,16 +584,16 @@ namespace mainMode
 				m_charTurn.EnableTouch = true;
 			}
 			charViewTurn();
-			if (m_multiKeyInput.oneCheckKey(ENTERBUTTON_CASE_LOGIN))
+			if (m_multiKeyInput.oneCheckKey(InputManager.KeyCode.SELECT))
 			{
 				if (checkStartNeedDownloadCharacter())
 				{
 					return;
 				}
-				int execId2 = m_menuData[m_menuPos].m_execId;
+				int execId = m_menuData[m_menuPos].m_execId;
 				m_selItem = m_menuPos;
 				m_selParam = m_menuData[m_menuPos].m_param;
-				openMenu(execId2, "keyEventCharacterSelect: KEY_SELECT");
+				openMenu(execId, "keyEventCharacterSelect: KEY_SELECT");
 			}
 			else
 			{
@@ -641,11 +641,11 @@ namespace mainMode
 							case 2:
 								// Moves the cursor to the entry with exec id 500 before that entry
 								// is run below. If none exists the current entry runs.
-								for (int num = 0; num < m_menuData.Length; num++)
+								for (int k = 0; k < m_menuData.Length; k++)
 								{
-									if (m_menuData[num].m_execId == 500)
+									if (m_menuData[k].m_execId == 500)
 									{
-										m_menuPos = num;
+										m_menuPos = k;
 										break;
 									}
 								}
@@ -657,7 +657,7 @@ namespace mainMode
 									changeModeFlag = false;
 									return;
 								}
-								clientAccountActionNotify(24, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_CHARACTER_DELETE_START, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_selItem = m_menuPos;
 								m_selParam = m_menuData[m_menuPos].m_param;
 								openMenu(MID_DELETE_SELECT, "keyEventCharacterSelect:ENTERBUTTON_CASE_DELETE");
@@ -679,33 +679,33 @@ namespace mainMode
 									break;
 								}
 							case 9:
-								clientAccountActionNotify(ENTERBUTTON_CASE_DATA_TRANSFER2, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_INFORMATION, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (m_iGDS.strPopupURL != null)
 								{
 									if (util.AppInfo.buildSetting != util.AppInfo.BUILD_TYPE.BUILD_UNITY_DEV)
 									{
 										// The app id is joined with "&", so strPopupURL is
 										// expected to already hold a query string.
-										wrap.String text = new wrap.String(m_iGDS.strPopupURL + "&connect_app_id=" + util.AppInfo.appId);
-										wrap.JavaNativeInterface.startPopup(text, util.AppInfo.appVersionEscape);
+										wrap.String popupUrl = new wrap.String(m_iGDS.strPopupURL + "&connect_app_id=" + util.AppInfo.appId);
+										wrap.JavaNativeInterface.startPopup(popupUrl, util.AppInfo.appVersionEscape);
 									}
 									miveVan.ResolutionSetting.RotateScreenCheck();
 								}
 								changeModeFlag = false;
 								break;
 							case 10:
-								clientAccountActionNotify(ENTERBUTTON_MAX, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_DRAGON_TOWER, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_iGDS.setChallengeMapMode(!m_iGDS.isChallengeMapMode());
 								changeModeFlag = false;
 								break;
 							case 11:
-								clientAccountActionNotify(ENTERBUTTON_CASE_LOGIN, 1, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_SERVER_SELECT, 1, 0, 0, new wrap.String(), new wrap.String());
 								makeServerListWindow();
 								setModeChrsel(CHRSEL_MODE.SERVER_LIST_SELECT);
 								changeModeFlag = false;
 								break;
 							case 14:
-								clientAccountActionNotify(25, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_SERVER_OPTIMUS, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (updateSelectServer(m_optimusServer))
 								{
 									m_animScaleTime = 0f;
@@ -720,7 +720,7 @@ namespace mainMode
 								break;
 							case 12:
 								wl3d.Utilwl3d.log(2, "ENTERBUTTON_CASE_DATA_TRANSFER");
-								clientAccountActionNotify(ENTERBUTTON_SELECT_NEWGAME, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_DATA_TRANSFER, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (misaRex.CAccountDataTransferWindow.useAccountDataTransfer())
 								{
 									// The current mode is kept so the transfer window can return
@@ -738,12 +738,12 @@ namespace mainMode
 								changeModeFlag = false;
 								break;
 							case 15:
-								clientAccountActionNotify(26, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_GAME_LINK, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_iGDS.openWebIndex(42);
 								changeModeFlag = false;
 								break;
 							case 16:
-								clientAccountActionNotify(27, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_PAD_RECOMMENDETION, 0, 0, 0, new wrap.String(), new wrap.String());
 								m_iGDS.openWebIndex(43);
 								changeModeFlag = false;
 								break;
@@ -755,7 +755,7 @@ namespace mainMode
 								}
 								break;
 							case 18:
-								clientAccountActionNotify(28, 0, 0, 0, new wrap.String(), new wrap.String());
+								clientAccountActionNotify(misaRex.GameDataSet.ACCOUNT_ACTION_TYPE_RECOMMEND_APP, 0, 0, 0, new wrap.String(), new wrap.String());
 								if (m_iGDS.strRecommendAppURL != null)
 								{
 									wl3d.Utilwl3d.log(2, "RECOMMEND APP URL:" + m_iGDS.strRecommendAppURL);
@@ -788,15 +788,15 @@ namespace mainMode
 				// exists.
 				if (m_iGDS.m_emuratorFlag && util.AppInfo.buildSetting == util.AppInfo.BUILD_TYPE.BUILD_UNITY_DEV && m_multiKeyInput != null && m_multiKeyInput.oneCheckKey(InputManager.KeyCode.ESCAPE) && m_mode == CHRSEL_MODE.SELECT)
 				{
-					for (int i2 = 0; i2 < m_menuData.Length; i2++)
+					for (int i = 0; i < m_menuData.Length; i++)
 					{
-						if (m_menuData[i2].m_execId == 2)
+						if (m_menuData[i].m_execId == 2)
 						{
-							m_menuPos = i2;
-							int execId3 = m_menuData[m_menuPos].m_execId;
+							m_menuPos = i;
+							int execId = m_menuData[m_menuPos].m_execId;
 							m_selItem = m_menuPos;
 							m_selParam = m_menuData[m_menuPos].m_param;
-							openMenu(execId3, "keyEventCharacterSelect: key=ESCAPE j=" + i2);
+							openMenu(execId, "keyEventCharacterSelect: key=ESCAPE j=" + i);
 							return;
 						}
 					}
@@ -839,7 +839,7 @@ namespace mainMode
 
 		private void dispatchKeyEventToMenu()
 		{
-			if (m_multiKeyInput.oneCheckKey(ENTERBUTTON_CASE_LOGIN))
+			if (m_multiKeyInput.oneCheckKey(InputManager.KeyCode.SELECT))
 			{
 				if (m_menuPos >= m_menuData.Length)
 				{

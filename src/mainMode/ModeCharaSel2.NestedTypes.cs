@@ -320,15 +320,15 @@ namespace mainMode
 			int selType = -1;
 			// Type 1 maps to chat selection 0, type 2 to 1 and type 3 to 2; any other stored type
 			// skips straight to the fallback loop.
-			if( serverType == 2 )
+			if( serverType == misaRex.GameDataSet.SERVER_SELECT_TYPE_FREE_CHAT )
 			{
 				selType = 1;
 			}
-			else if( serverType == 1 )
+			else if( serverType == misaRex.GameDataSet.SERVER_SELECT_TYPE_FIXED_CHAT )
 			{
 				selType = 0;
 			}
-			else if( serverType == 3 )
+			else if( serverType == misaRex.GameDataSet.SERVER_SELECT_TYPE_NO_CHAT )
 			{
 				selType = 2;
 			}
@@ -498,7 +498,7 @@ namespace mainMode
 				int select = convertToServerType( chatType );
 				m_gods.setGameServerSelectType( (byte)select );
 			} else {
-				m_gods.setGameServerSelectType( 4 );
+				m_gods.setGameServerSelectType( misaRex.GameDataSet.SERVER_SELECT_TYPE_SERVER );
 			}
 			m_gods.setLastServerSelected( info.m_serverId );
 			// Saves every time, unlike saveServerSelect, which saves only on change.
@@ -630,7 +630,7 @@ namespace mainMode
 					// タイトル
 					m_TextObj = new miveVan.Text();
 					m_TextObj.parent		= m_ParentObj;
-					m_TextObj.priority		= ENTERBUTTON_CASE_LOGIN;
+					m_TextObj.priority		= 20;
 					m_TextObj.setPosition( -168 + 0, y1+yList );
 					m_TextObj.font			= GuiManager.defaultFont;
 					m_TextObj.setScale(0.8f, 0.8f);
@@ -653,7 +653,7 @@ namespace mainMode
 					GuiImageIndex.IMAGE_NO nImageNo;
 					miveVan.LayoutAnimation_Position posAnim;
 					nImageNo = GuiImageIndex.IMAGE_NO.MAIN_ARROW_UP;
-					m_ArrowUp = new GuiButton( nImageNo,nImageNo, 0, y1, string.Empty, ENTERBUTTON_CASE_LOGIN, true);
+					m_ArrowUp = new GuiButton( nImageNo,nImageNo, 0, y1, string.Empty, 20, true);
 					posAnim = new miveVan.LayoutAnimation_Position( 0.4f,
 						new UnityEngine.Vector2(0,y1+25), new UnityEngine.Vector2(0,y1+25-5));
 					posAnim.setLoop(-1);
@@ -664,7 +664,7 @@ namespace mainMode
 					int win_h = 60*nNum+45;// 選択肢の高さ
 					
 					nImageNo = GuiImageIndex.IMAGE_NO.MAIN_ARROW_DOWN;
-					m_ArrowDown = new GuiButton( nImageNo,nImageNo, 0, y1+win_h-10, string.Empty, ENTERBUTTON_CASE_LOGIN, true);
+					m_ArrowDown = new GuiButton( nImageNo,nImageNo, 0, y1+win_h-10, string.Empty, 20, true);
 					posAnim = new miveVan.LayoutAnimation_Position( 0.4f,
 						new UnityEngine.Vector2(0,y1+win_h-10), new UnityEngine.Vector2(0,y1+win_h-10+5));
 					posAnim.setLoop(-1);
@@ -679,8 +679,8 @@ namespace mainMode
 			
 			public void SetText(string text)
 			{
-				string text2 = text.Replace("@n","\n");
-				m_TextObj.text = wl3d.Utilwl3d.FONT_TINY.insertCR(text2, 395);
+				string textWithBreaks = text.Replace("@n","\n");
+				m_TextObj.text = wl3d.Utilwl3d.FONT_TINY.insertCR(textWithBreaks, 395);
 				// Unary minus applies before the shift, so the text is centred on 0; width 101
 				// gives -101 >> 1 = -51.
 				m_TextObj.x = -m_TextObj.stringWidth() >> 1;
@@ -798,9 +798,8 @@ namespace mainMode
 					for(int lmu=0;lmu<flmenu;lmu++)
 					{
 						//文字描画
-						int idx = lmu;
 						
-						ListItem li = (ListItem)m_MeuItem[idx];
+						ListItem li = (ListItem)m_MeuItem[lmu];
 						
 						// The decided row and the selected row use the same highlight colour.
 						if( m_DecideItem == lmu ){

@@ -245,7 +245,7 @@ namespace mainMode
             }
             else
             {
-                // REQ-H0050_REQ-H0060
+                // Common ids that failed to load are requested again, within the retry budget.
                 if (m_errorCommonIdSet != null && m_errorCommonIdSet.Length > 0)
                 {
                     ResourceIdDataSet[] ids = m_errorCommonIdSet;
@@ -573,7 +573,7 @@ namespace mainMode
                     //	HTMLへ飛ぶ
                     long time1 = JavaSystem.currentTimeMillisStatic();
 
-                    m_iGDS.openWebString(IXSAVIO_url.getUrl(ENTERBUTTON_CASE_DATA_TRANSFER2));
+                    m_iGDS.openWebString(IXSAVIO_url.getUrl(21));
 
                     long time2 = JavaSystem.currentTimeMillisStatic();
                     long diffTime = time2 - time1;
@@ -850,7 +850,7 @@ namespace mainMode
                         // changes don't alter what was requested.
                         m_createCharacterClassId = m_menuCreateData[MCID_CLASS][m_menuCreateValue[MCID_CLASS]].m_value;
 
-                        // EREQ-_REQ-H0090_REQ-H0100 サーバー障害判定用変数初期化
+                        // サーバー障害判定用変数初期化
                         m_iGDS.m_preServerCheckTime = 0;
                     }
                     m_msInfoDialogMode = 0;
@@ -881,7 +881,7 @@ namespace mainMode
         {
             // Dialog modes from MCID_SEX up to 5 are the character part menus. Other modes are
             // confirmations handled below.
-            return (MCID_SEX <= infoDialogMode) && (infoDialogMode <= 5);
+            return (MCID_SEX <= infoDialogMode) && (infoDialogMode <= MCID_HAIRCOLOR);
         }
 
         private void onChangeCreate(int mcid, int idx)
@@ -919,19 +919,19 @@ namespace mainMode
                     m_menuCreateValue[MCID_CLASS] = m_selectedClassIndex;
                     Utilwl3d.log(2, "parts[1:class] = " + vIds[1]);
                     //	顔はランダム
-                    int num = random.nextInt(9);
-                    vIds[2] = m_menuCreateData[MCID_FACE][num].m_value;
-                    m_menuCreateValue[MCID_FACE] = num;
+                    int randomIndex = random.nextInt(9);
+                    vIds[2] = m_menuCreateData[MCID_FACE][randomIndex].m_value;
+                    m_menuCreateValue[MCID_FACE] = randomIndex;
                     Utilwl3d.log(2, "parts[2:face] = " + vIds[2]);
                     //	髪タイプはランダム
-                    num = random.nextInt(12);
-                    vIds[3] = m_menuCreateData[MCID_HAIRTYPE][num].m_value;
-                    m_menuCreateValue[MCID_HAIRTYPE] = num;
+                    randomIndex = random.nextInt(12);
+                    vIds[3] = m_menuCreateData[MCID_HAIRTYPE][randomIndex].m_value;
+                    m_menuCreateValue[MCID_HAIRTYPE] = randomIndex;
                     Utilwl3d.log(2, "parts[3:hair] = " + vIds[3]);
                     //	髪の毛の色はランダム
-                    num = random.nextInt(9);
-                    vIds[4] = m_menuCreateData[MCID_HAIRCOLOR][num].m_value;
-                    m_menuCreateValue[MCID_HAIRCOLOR] = num;
+                    randomIndex = random.nextInt(9);
+                    vIds[4] = m_menuCreateData[MCID_HAIRCOLOR][randomIndex].m_value;
+                    m_menuCreateValue[MCID_HAIRCOLOR] = randomIndex;
                     Utilwl3d.log(2, "parts[4:color] = " + vIds[4]);
                 }
             }
@@ -941,7 +941,7 @@ namespace mainMode
                 // highlighted idx, and the others use their committed values. m_menuCreateValue is
                 // not changed here, so the highlight only affects the preview until the dialog
                 // closes.
-                for (int i = 1; i <= 5; i++)
+                for (int i = MCID_SEX; i <= MCID_HAIRCOLOR; i++)
                 {
                     if (i == mcid)
                     {
@@ -1072,7 +1072,7 @@ namespace mainMode
         {
             if ((m_charaView != null) && (m_charaView.m_viewModel != null))
             {
-                bool hasSwordWeapon = m_charaView.m_viewModel.findWeaponType(10);
+                bool hasSwordWeapon = m_charaView.m_viewModel.findWeaponType(GameDataSet.WEAPON_TYPE_GUN);
                 m_charaView.m_viewModel.setActionForm((m_animIndex == 0), false, (m_animIndex == 1), (m_animIndex == 2), (m_animIndex == 3), (m_animIndex == 4), (m_animIndex == 5), hasSwordWeapon, false);
             }
         }

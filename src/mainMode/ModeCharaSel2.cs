@@ -226,11 +226,11 @@ namespace mainMode
                     {
                         Utilwl3d.log(2, "cleanup: request common resource") ;
 
-                        int flg = 1 ;
+                        int requestConnect = 1 ;
             
                         m_isCMDataRequested = true ;
                         crm.removeCommonResources(idListCommon, "ModeCharaSel2.cleanUp: fast") ;
-            			m_rm.autoDLGetBytesFromResourceIds(idListCommon, DLREQID_COMMON, null, flg, false, this);
+            			m_rm.autoDLGetBytesFromResourceIds(idListCommon, DLREQID_COMMON, null, requestConnect, false, this);
                     }
                     else
                     {
@@ -940,7 +940,7 @@ namespace mainMode
         private void proceedOfReconnectWait()
         {
             TJL.ITJL tjl = (TJL.ITJL)m_im.getInstance(misaRex.INSTANCEID.TJL) ;
-            if( tjl.getState() == 2 ){
+            if( tjl.getState() == TJL.ITJL.STATE.CLOSED ){
                 m_ac.cleanup() ;
                 gotoModeSelect( true ) ;
             }
