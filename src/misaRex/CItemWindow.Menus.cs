@@ -335,7 +335,7 @@ namespace misaRex {
 						case MID_CTG_ITEM_REPAIR_DIALOG:
 							m_msInfoDialog.SetString(util.Util.getGameMessage(582)); // "リペアしますか？"
 							m_msInfoDialog.SetButtonNum(1);
-							m_msInfoDialog.SetButtonText(0, util.Util.getGameMessage(ITEMSCREEN_CASE_BOOSTLISTSHORT));
+							m_msInfoDialog.SetButtonText(0, util.Util.getGameMessage(12));
 							break;
 						case MID_CTG_ITEM_USE:
 							m_msInfoDialog.SetString(util.Util.getGameMessage(583)); // "使用しますか？"
@@ -763,9 +763,7 @@ namespace misaRex {
 						} else if (m_iGDS.isFuseFree()
 						||         0 < m_iGDS.getItemDressUpCompKitCountTotal()) {
 							if (m_selItemDataSet != null) {
-								// MID_CTG_ITEM_REPAIR_DIALOG is used here as a message number, not
-								// as a menu id.
-								st = util.Util.getGameMessage(MID_CTG_ITEM_REPAIR_DIALOG);
+								st = util.Util.getGameMessage(516);
 								st = wl3d.Utilwl3d.replaceString(st, "<ITEM_NAME>", m_selItemDataSet.getName());
 							}
 						} else {

@@ -32,10 +32,10 @@ namespace misaRex
 
                     y++;
 
-                    // ITEMSCREEN_CASE_BOOSTLISTSHORT serves here as the default vertical offset of
+                    // 12 is the default vertical offset of
                     // the name. Rows with a second text line move the name up to 6 so that the
                     // line at directTextPosY + 22 still fits on the button.
-                    int directTextPosY = ITEMSCREEN_CASE_BOOSTLISTSHORT;
+                    int directTextPosY = 12;
 
                     if (m_menuData[counter].m_extName.Length() > 0 || m_menuData[counter].m_extName2.Length() > 0)
                     {
@@ -195,7 +195,7 @@ namespace misaRex
                 {
                     m_itemSlider.buttonImage(counter, GuiImageIndex.IMAGE_NO.JOBCHANGE_BASE, GuiImageIndex.IMAGE_NO.SHOP_ITEM_BACKGROUND, 0, 0, 0);
 
-                    drawSliderButtonName(m_itemSlider, counter, m_menuData[counter].m_name, Graphics.getColorOfRGB(255, 255, 255), 10, ITEMSCREEN_CASE_BOOSTLISTSHORT , 0, m_menuData[counter].m_EquipFlag);
+                    drawSliderButtonName(m_itemSlider, counter, m_menuData[counter].m_name, Graphics.getColorOfRGB(255, 255, 255), 10, 12 , 0, m_menuData[counter].m_EquipFlag);
 
                     // Icons are skipped both in case 0 and in the short boost list case.
                     if (m_itemCase != 0 && m_itemCase != ITEMSCREEN_CASE_BOOSTLISTSHORT && m_categoryItemList.size() > 0)
@@ -207,7 +207,7 @@ namespace misaRex
                         // The book icon marks an item that is equipped by another class.
                         if (itemDataSet != null && itemDataSet.isOtherClassEquiped())
                         {
-                            m_itemSlider.imageDraw(counter, GuiImageIndex.IMAGE_NO.ADV_ICON_BOOK, 10, ITEMSCREEN_CASE_BOOSTLIST, 1);
+                            m_itemSlider.imageDraw(counter, GuiImageIndex.IMAGE_NO.ADV_ICON_BOOK, 10, 11, 1);
                         }
                     }
 
