@@ -282,7 +282,7 @@ namespace mainMode
 				{
 					// The preview touch area is 1.5 times the width of the challenge map image,
 					// placed relative to it with orientation-specific offsets.
-					m_3DCharaTouchRect.setPos(m_challengeMapMode1.nPosX + fWinOfsY - ENTERBUTTON_CASE_LOGIN, m_challengeMapMode1.nPosY + sldWinY + 40, (int)(GuiImage.getW(m_challengeMapMode1.imageNb) * 1.5), GuiImage.getH(m_challengeMapMode1.imageNb));
+					m_3DCharaTouchRect.setPos(m_challengeMapMode1.nPosX + fWinOfsY - 20, m_challengeMapMode1.nPosY + sldWinY + 40, (int)(GuiImage.getW(m_challengeMapMode1.imageNb) * 1.5), GuiImage.getH(m_challengeMapMode1.imageNb));
 				}
 			}
 			else
@@ -421,7 +421,7 @@ namespace mainMode
 			// m_menuCreateData for cases other than 0, so it must be a valid index.
 			m_newCharCase = num;
 			listSliderSetPotion();
-            m_listSlider.clickSet(40, ENTERBUTTON_CASE_LOGIN);
+            m_listSlider.clickSet(40, 20);
 			switch (num)
 			{
 			case 0:
@@ -449,7 +449,7 @@ namespace mainMode
 			clrBaseSlideObject();
 			this.m_newCharCase = 1;
 			this.listSliderSetPotion();
-			this.m_listSlider.clickSet(40, ENTERBUTTON_CASE_LOGIN);
+			this.m_listSlider.clickSet(40, 20);
             m_listSlider.setup(m_baseSlideObject, m_menuCreateData[MCID_SEX].Length, 2);
         }
 
@@ -461,7 +461,7 @@ namespace mainMode
             clrBaseSlideObject();
             m_newCharCase = 6;
             listSliderSetPotion();
-            m_listSlider.clickSet(40, ENTERBUTTON_CASE_LOGIN);
+            m_listSlider.clickSet(40, 20);
             m_listSlider.setup(m_baseSlideObject, m_menuCreateData[6].Length, 5);
         }
 
@@ -487,7 +487,7 @@ namespace mainMode
 			}
 			else
 			{
-				ofsX = ENTERBUTTON_CASE_LOGIN;
+				ofsX = 20;
 				ofsY = -90;
 				extraOfsY = -30;
 				rowSpacing = 12;
