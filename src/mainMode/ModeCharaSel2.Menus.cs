@@ -942,7 +942,7 @@ namespace mainMode
                 // the model holds weapon type 10.
                 if (this.m_charaView.m_viewModel != null)
                 {
-                    bool weaponType = this.m_charaView.m_viewModel.findWeaponType(misaRex.GameDataSet.WEAPON_TYPE_GUN);
+                    bool weaponType = this.m_charaView.m_viewModel.findWeaponType(10);
                     this.m_charaView.m_viewModel.setActionForm(false, false, true, false, false, false, false, weaponType, false);
                 }
                 this.m_charaView.proceed(this.m_iGDS.m_oneFlameSpeed);

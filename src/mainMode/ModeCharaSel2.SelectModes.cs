@@ -1072,7 +1072,7 @@ namespace mainMode
         {
             if ((m_charaView != null) && (m_charaView.m_viewModel != null))
             {
-                bool hasSwordWeapon = m_charaView.m_viewModel.findWeaponType(GameDataSet.WEAPON_TYPE_GUN);
+                bool hasSwordWeapon = m_charaView.m_viewModel.findWeaponType(10);
                 m_charaView.m_viewModel.setActionForm((m_animIndex == 0), false, (m_animIndex == 1), (m_animIndex == 2), (m_animIndex == 3), (m_animIndex == 4), (m_animIndex == 5), hasSwordWeapon, false);
             }
         }
