@@ -186,6 +186,8 @@ public class DownloadImagePath : MonoBehaviour, IGetContentManagerObserver
                 tex.filterMode = m_filterMode;
                 tex.name = uri.ToString();
 
+                // The image shown until now was made here too, so it is freed as it is replaced.
+                if (m_uiTexture != null && m_uiTexture.mainTexture != null) Destroy(m_uiTexture.mainTexture);
                 m_texture = tex;
 
                 attachTexture();

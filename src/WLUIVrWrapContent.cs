@@ -243,9 +243,8 @@ public class WLUIVrWrapContent : MonoBehaviour {
         if (mHorizontal)
         {
             float size = mScroll.panel.baseClipRegion.z;
-            // Whole-number sizes are rounded up here. A size of 450 with itemSize 100 gives
-            // 549/100, so 5 views.
-            fillAmount = (int)((size + itemSize - 1) / itemSize);
+            // Only whole views count here. A size of 450 with itemSize 100 gives 4.
+            fillAmount = (int)(size / itemSize);
             // When those views already cover every item, exactly m_itemNum views are made, and
             // bExist stays false, so dragging is disabled.
             if(fillAmount >= m_itemNum)
@@ -280,7 +279,7 @@ public class WLUIVrWrapContent : MonoBehaviour {
         else
         {
             float size = mScroll.panel.baseClipRegion.w;
-            fillAmount = (int)((size + itemSize - 1) / itemSize);
+            fillAmount = (int)(size / itemSize);
             if (fillAmount >= m_itemNum)
             {
                 fillAmount = m_itemNum;

@@ -242,11 +242,13 @@ namespace miveVan
       public UnityEngine.Object findObject(string objName, string from)
       {
         string str = getNameOnly(objName);
-        // m_loadedAssets is null for containers holding only a texture or bytes, and foreach then
-        // throws NullReferenceException.
-        foreach(UnityEngine.Object obj in m_loadedAssets) {
-          if(obj.name.Equals(str)) {
-            return obj;
+        // m_loadedAssets is null for containers holding only a texture or bytes; nothing is found
+        // in them.
+        if(m_loadedAssets != null) {
+          foreach(UnityEngine.Object obj in m_loadedAssets) {
+            if(obj.name.Equals(str)) {
+              return obj;
+            }
           }
         }
         Utilwl3d.log(4, "ResPoolUnity.ResourceContinater.findObject: not found name=" + str + " from=" + from);
@@ -395,9 +397,11 @@ namespace miveVan
 
       // リソースが見つからないので登録する
       ResourceContainer resContNew = new ResourceContainer(this, name, poolType);
-      // The result of setDownloadResource is ignored. A null dlRes or a missing bundle still
-      // registers an empty container, and getLoadedAssets() returns null for it.
-      resContNew.setDownloadResource(dlRes);
+      // A null dlRes or a missing bundle registers nothing and returns null, so a later call tries
+      // again.
+      if(!resContNew.setDownloadResource(dlRes)) {
+        return null;
+      }
 
       // リソース配下にあるAssetBundleを全てリソース名管理に登録
       if(resContNew.getLoadedAssets() != null) {

@@ -22,7 +22,7 @@ namespace miveVan
 
         public string getName(int id)
         {
-            if( id >= 0 && id < m_texInfoArray.Count ){
+            if( id >= 0 && id < m_texInfoArray.Count && m_texInfoArray[id] != null ){
                 return m_texInfoArray[id].nameOnly;
             }
             return string.Empty;

@@ -141,6 +141,9 @@ namespace Game.Tests
 			Assert.True(m_rm.containsSendQueue(ids));
 			Assert.True(run(() => obs.ready == 1));
 			Assert.False(crm.isLoadedCommonResources(ids, "test"));
+			// A download whose bundle does not open registers nothing, so the good one that follows is taken.
+			crm.registerCommonResource(new DownloadResourceInfo(new wrap.String("CM000001"), new byte[] { 0x50, 0x4B, 3, 4 }));
+			Assert.False(crm.isLoadedCommonResources(ids.Take(1).ToArray(), "test"));
 			foreach (IDownloadResource d in obs.datas)
 				crm.registerCommonResource(d);
 			Assert.True(crm.isLoadedCommonResources(ids, "test"));
@@ -171,6 +174,8 @@ namespace Game.Tests
 			ResPoolUnity pool = new ResPoolUnity();
 			ResPoolUnity.ResourceContainer c = pool.registResourceContainer("TX1", png, ResPoolUnity.PoolType.NORMAL, "a");
 			Assert.Same(c, pool.getResourceContiner("TX1", "b"));
+			Assert.Null(pool.getResource("TX1", "c"));
+			c.decRefCounter("c");
 			Texture tex = c.getTextureResource("t").texture;
 			Assert.Equal(16, tex.width);
 			c.decRefCounter("a");
@@ -211,6 +216,7 @@ namespace Game.Tests
 			for (int i = 0; i < 4; i++)
 				ta.proceed(1f);
 			Assert.False(ta.contains("a"));
+			Assert.Equal("", ta.getName(a));
 			Assert.False(pool.isExistsResourceContiner("ui/a"));
 			Assert.Equal(a, ta.createFromFile("ui/b", pool, "r"));
 			Assert.True(pool.isExistsResource("ui/b"));
@@ -230,6 +236,12 @@ namespace Game.Tests
 			Assert.Equal("banner/top.png", ui.mainTexture.name);
 			Assert.Equal(100, ui.width);
 			Assert.Equal(50, ui.height);
+			// A new path replaces the image, and the one shown before is freed.
+			Texture first = ui.mainTexture;
+			dl.ImagePath = "banner/next.png";
+			Assert.True(run(() => ui.mainTexture != first));
+			EngineHost.Step(0f);
+			Assert.True(first == null);
 		}
 
 		[Fact]
